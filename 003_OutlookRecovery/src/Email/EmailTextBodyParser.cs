@@ -1,0 +1,20 @@
+#region NameSpaces
+
+using System;
+
+
+#endregion
+
+namespace OutlookRecovery.Email
+{
+    public class EmailTextBodyParser
+    {
+        public static string GetTextFormat(string text)
+        {
+            if (!string.IsNullOrEmpty(text))
+                text = text.Replace("\r\n", "<br>");
+
+            return text;
+        }
+    }
+}
