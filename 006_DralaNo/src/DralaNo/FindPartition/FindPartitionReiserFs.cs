@@ -432,6 +432,28 @@ namespace DralaNo.FindPartition
             drive.VolumeLabel = "REISERFS VOLUME";
             return 1;
         }
+        /// <summary>
+        /// Follows the leftmost child pointers from the root block down to a leaf, and tells
+        /// whether that leaf holds the root directory's key
+        /// </summary>
+        unsafe bool isFindRoot(long startingValue, int rootBlock, int blocksize, long startBlock)
+        {
+            long block = rootBlock;
+            for (int level = 0; level < 5 && block > startBlock; level++)
+            {
+                byte[] buffer = TempObjSectorReader.ReadSector(startingValue + block * (blocksize / 512), (uint)(blocksize / 512));
+                if (buffer == null) return false;
+                fixed (byte* node = buffer)
+                {
+                    if (IsLeaf(node, blocksize) == 0) return true;
+                    if (IsInternal(node, blocksize) != 0) return false;
+                    REISERFS_BLOCK_HEAD head = new REISERFS_BLOCK_HEAD(node);
+                    block = ((REISERFS_DISK_KEY*)(node + SizeOf_REISERFS_BLOCK_HEAD + SizeOf_REISERFS_KEY * head.blk_nr_item))->dc_block_number;
+                }
+            }
+            return false;
+        }
+
         #region FindPartition Members
 
 

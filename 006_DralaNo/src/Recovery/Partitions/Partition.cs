@@ -85,6 +85,10 @@ namespace Recovery.Partitions
 			PartitionsFound,
 			TooManyBadSectors,
 			SecurityEnabled,
+			PERMISSION_DENIED = SecurityEnabled,
+			DEVICE_INACCESSIBLE = DriveInAccessible,
+			FILE_NOT_FOUND = DriveLocked,
+			NOT_FOUND = PartitionsNotFound,
 		};
 
 		public enum PartitionPriority
@@ -516,6 +520,8 @@ namespace Recovery.Partitions
             }
             else
                 return PartitionError.PartitionsFound;
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return PartitionError.PartitionsFound;
             
             ManagementObjectSearcher mos = new
             ManagementObjectSearcher("SELECT * FROM Win32_LogicalDiskToPartition");
@@ -777,6 +783,8 @@ namespace Recovery.Partitions
 
 			//Create All Physical Disks Entries
 			CreatePTableEntries();
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+				return PartitionError.PartitionsFound;
 			foreach (ManagementObject mo in mos.Get())
 			{
 				try
@@ -2457,7 +2465,7 @@ namespace Recovery.Partitions
 				//Ext2 E X T
                 if (buffptr[1080] == 83 && buffptr[1081] == 239)
                 {
-                    Ext2 ext = new Ext2(objSectorReader, 0, drive.StartSector);
+                    Ext2 ext = new Ext2(disk_reader, 0, drive.StartSector);
                     fsname = ext.ExtType;
                     if (ext.FindFileSystem)
                         return fsname.ToUpper();
@@ -2466,7 +2474,7 @@ namespace Recovery.Partitions
 				//J F S
 				if(!fsname.Contains("EXT"))
 				{
-					JFS jfs = new JFS( objSectorReader,   1, drive.StartSector, PhysicalDrive.GetSizeFromSectorCount(drive.SectorCount));
+					JFS jfs = new JFS( disk_reader,   1, drive.StartSector, PhysicalDrive.GetSizeFromSectorCount(drive.SectorCount));
 					fsname = jfs._FileSystemName;
 					if(jfs.FindFileSystem)
 						return fsname.ToUpper();
@@ -2475,7 +2483,7 @@ namespace Recovery.Partitions
 				//R E I S E R F S
 				if(fsname != "JFS")
 				{
-					ReiserFs reiserfs = new ReiserFs(objSectorReader, 1, drive.StartSector, PhysicalDrive.GetSizeFromSectorCount(drive.SectorCount));
+					ReiserFs reiserfs = new ReiserFs(disk_reader, 1, drive.StartSector, PhysicalDrive.GetSizeFromSectorCount(drive.SectorCount));
 					fsname = reiserfs._FileSystemName;
 					if(reiserfs.FindFileSystem)
 						return fsname.ToUpper();				
@@ -2507,6 +2515,8 @@ namespace Recovery.Partitions
 			LogicalDrive drive = new LogicalDrive();
 
 			string drvletter = "";
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+				return drvletter;
 
 			foreach (ManagementObject mo in mos.Get())
 			{

@@ -1,0 +1,121 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using Xunit;
+using MediaAccess.Partitions;
+using MediaAccess.PhysicalMedia;
+using MediaAccess.ReadDisk;
+using Recovery.Partitions;
+using Recovery.PhysicalMedia;
+
+namespace Tests
+{
+    public class DiskTests
+    {
+        static Partition.LogicalDrive[] List(string disk)
+        {
+            Partition part = new Partition(disk, true, 0, 0);
+            Assert.Equal(Partition.PartitionError.PartitionsFound, part.ErrorStatus);
+            return part.Partitions.Values.Cast<Partition.LogicalDrive>().OrderBy(d => d.StartSector).ToArray();
+        }
+
+        static byte[] ImageBytes(string path, long offset, int count)
+        {
+            using (FileStream f = File.OpenRead(path))
+            {
+                byte[] data = new byte[count];
+                f.Seek(offset, SeekOrigin.Begin);
+                f.Read(data, 0, count);
+                return data;
+            }
+        }
+
+        [Fact]
+        public void EnumeratesTheDisksOfTheSetting()
+        {
+            Images.UseDisks(Images.Sample, Images.Gpt);
+            Assert.Equal(new[] { "PHYSICALDRIVE0", "PHYSICALDRIVE1" }, PhysicalDrive.PhysicalDrives.Keys.Cast<string>());
+            PhysicalDrive.DriveInfo info = PhysicalDrive.GetPhysicalDrive("PHYSICALDRIVE1");
+            Assert.Equal(200L << 20, info.Size);
+            Assert.Equal(409600, info.SectorCount);
+            Assert.Equal(409600 / (255 * 63), info.Cylinders);
+
+            ObbevexPhysicalDrive obbevex = new ObbevexPhysicalDrive();
+            Assert.Equal(PhysicalDrive.PhysicalDrives.Keys.Cast<string>(), obbevex.PhysicalDrives.Keys.Cast<string>());
+            Assert.Equal(new FileInfo(Images.Sample).Length, obbevex.GetPhysicalDriveSize("PHYSICALDRIVE0"));
+            Assert.Equal(108544, obbevex.GetPhysicalDriveLBACount("PHYSICALDRIVE0"));
+            string signature = BitConverter.ToUInt32(ImageBytes(Images.Sample, 440, 4), 0).ToString("X8");
+            Assert.Equal(signature, obbevex.GetPhysicalDriveSerial("PHYSICALDRIVE0"));
+            Assert.Equal("PHYSICALDRIVE0: sample.img(" + signature + ") 55.57 MB", obbevex.GetDriveDisplayLabel("PHYSICALDRIVE0"));
+            Assert.Equal("PHYSICALDRIVE0", obbevex.GetFirstDriveId());
+        }
+
+        [Fact]
+        public void ListsThePartitionsOfAnMbrDiskWithItsExtendedChain()
+        {
+            Images.UseDisks(Images.Sample);
+            Partition.LogicalDrive[] drives = List("PHYSICALDRIVE0");
+            Assert.Equal(new[] { "FAT32", "NTFS", "EXT4" }, drives.Select(d => d.FileSystem));
+            Assert.Equal(new long[] { 2048, 71680, 90112 }, drives.Select(d => d.StartSector));
+            Assert.Equal(new long[] { 69632, 16384, 16384 }, drives.Select(d => d.SectorCount));
+            Assert.Equal(new[] { "SAMPLEFAT", "SAMPLENTFS", "SAMPLEEXT" }, drives.Select(d => d.VolumeLabel));
+            Assert.Equal(new long[] { 0, 0, 2 }, drives.Select(d => d.SBStartSector));
+            Assert.All(drives, d => Assert.Matches("^PART[0-9]{3}:$", d.DriveLetter));
+
+            SortedList obbevex = new ObbevexPartition("PHYSICALDRIVE0").GetLogicalDrives("PHYSICALDRIVE0");
+            Assert.Equal(drives.Select(d => d.DriveLetter), obbevex.Keys.Cast<string>());
+            ObbevexPartition.ObbevexLogicalDrive ext = (ObbevexPartition.ObbevexLogicalDrive)obbevex[drives[2].DriveLetter];
+            Assert.Equal(90112u, ext.StartSector);
+            Assert.Equal("EXT4", ext.FileSystem);
+        }
+
+        [Fact]
+        public void ListsThePartitionsOfAGptDiskByTheirFileSystems()
+        {
+            Images.UseDisks(Images.Gpt);
+            Partition.LogicalDrive[] drives = List("PHYSICALDRIVE0");
+            Assert.Equal(new[] { "FAT16", "FAT12", "EXT2", "EXT3", "JFS", "REISERFS" }, drives.Select(d => d.FileSystem));
+            Assert.Equal(new long[] { 2048, 34816, 43008, 59392, 75776, 116736 }, drives.Select(d => d.StartSector));
+            Assert.Equal(new long[] { 32768, 8192, 16384, 16384, 40960, 80000 }, drives.Select(d => d.SectorCount));
+            Assert.Equal(new[] { "GPTFAT16", "GPTFAT12", "GPTEXT2", "GPTEXT3" }, drives.Take(4).Select(d => d.VolumeLabel));
+            Assert.Equal(new long[] { 0, 0, 2, 2, 64, 128 }, drives.Select(d => d.SBStartSector));
+        }
+
+        [Fact]
+        public void AMissingDiskFileIsInaccessible()
+        {
+            Images.UseDisks(Path.Combine(Images.Dir, "no-such-disk.img"));
+            Assert.Equal(new[] { "PHYSICALDRIVE0" }, PhysicalDrive.PhysicalDrives.Keys.Cast<string>());
+            Partition part = new Partition("PHYSICALDRIVE0", true, 0, 0);
+            Assert.Equal(Partition.PartitionError.DEVICE_INACCESSIBLE, part.ErrorStatus);
+            Assert.Equal(0, part.Partitions.Count);
+        }
+
+        [Fact]
+        public void ReadsTheDiskAndAPartitionSectorBySector()
+        {
+            Images.UseDisks(Images.Sample);
+            Partition.LogicalDrive ntfs = List("PHYSICALDRIVE0")[1];
+
+            DiskReader disk = new DiskReader("PHYSICALDRIVE0", "localhost");
+            int err = 99;
+            Assert.Equal(ImageBytes(Images.Sample, 0, 512), disk.ReadSector(0, 1, ref err));
+            Assert.Equal(0, err);
+            Assert.Equal(ImageBytes(Images.Sample, 510, 4), disk.ReadBuffer(510, 4, ref err));
+            disk.StartReading();
+            Assert.Equal(ImageBytes(Images.Sample, 0, 8192 * 512), disk.ReadNextBlock(ref err));
+            Assert.Equal(8192 * 100 / 108544, disk.GetProgress());
+            Assert.Null(disk.ReadSector(108545, 1, ref err));
+            Assert.Equal(-1, err);
+
+            PartitionReader part = new PartitionReader(ntfs.DriveLetter, "PHYSICALDRIVE0", "localhost");
+            Assert.Equal(ImageBytes(Images.Sample, 71680L * 512, 1024), part.ReadSector(0, 2, ref err));
+            Assert.Equal(16384, part.GetMaxSectors());
+            part.StartReading();
+            byte[] block = part.ReadNextBlock(ref err);
+            Assert.Equal(ImageBytes(Images.Sample, 71680L * 512, 512), block.Take(512));
+            Assert.Equal(ImageBytes(Images.Sample, 1000 + 71680L * 512, 600), part.ReadBuffer(1000, 600, ref err));
+        }
+    }
+}
