@@ -89,7 +89,7 @@ namespace Tests
             Assert.Equal(new[] { "PHYSICALDRIVE0" }, PhysicalDrive.PhysicalDrives.Keys.Cast<string>());
             Partition part = new Partition("PHYSICALDRIVE0", true, 0, 0);
             Assert.Equal(Partition.PartitionError.DEVICE_INACCESSIBLE, part.ErrorStatus);
-            Assert.Equal(0, part.Partitions.Count);
+            Assert.Empty(part.Partitions);
         }
 
         [Fact]

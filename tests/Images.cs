@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using Xunit;
 using Recovery.Partitions;
 using Recovery.PhysicalMedia;
@@ -13,7 +14,15 @@ namespace Tests
     public static class Images
     {
         public static readonly string Dir = Path.Combine(Path.GetTempPath(), "recovery-tests-" + Process.GetCurrentProcess().Id);
-        static string sample, gpt;
+        static string sample, gpt, filesystems;
+
+        static Images()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+            {
+                try { Directory.Delete(Dir, true); } catch (IOException) { }
+            };
+        }
 
         public static string Root
         {
@@ -28,7 +37,10 @@ namespace Tests
 
         public static void Run(string script)
         {
-            ProcessStartInfo info = new ProcessStartInfo("bash", "-c \"" + script.Replace("\"", "\\\"") + "\"");
+            Directory.CreateDirectory(Dir);
+            string file = Path.Combine(Dir, "script.sh");
+            File.WriteAllText(file, script);
+            ProcessStartInfo info = new ProcessStartInfo("bash", file);
             info.UseShellExecute = false;
             info.RedirectStandardError = true;
             info.Environment["PATH"] = "/usr/sbin:/sbin:" + Environment.GetEnvironmentVariable("PATH");
@@ -74,6 +86,75 @@ namespace Tests
                     gpt = path;
                 }
                 return gpt;
+            }
+        }
+
+        /// <summary>
+        /// A disk with FAT32, FAT16, FAT12 and NTFS partitions, each holding the files of
+        /// <see cref="SampleFiles"/>: readme.txt, Mail/big.bin, Mail/long.bin, and frag.bin written into the hole
+        /// of a deleted file so that it is fragmented; on the FAT ones deleted.txt is deleted.
+        /// </summary>
+        public static string FileSystems
+        {
+            get
+            {
+                if (filesystems == null)
+                {
+                    Directory.CreateDirectory(Dir);
+                    string files = SampleFiles;
+                    string path = Path.Combine(Dir, "fs.img");
+                    Run("set -e; cd '" + Dir + "'; rm -f fs.img; truncate -s 80M fs.img; export MTOOLS_SKIP_CHECK=1; " +
+                        "printf 'label: dos\n2048,69632,c\n71680,32768,6\n104448,8192,1\n112640,32768,7\n' | sfdisk -q fs.img; " +
+                        "fat() { truncate -s $(($3*512)) p; mkfs.fat $1 -n $4 -h $2 p >/dev/null; " +
+                        "mcopy -i p '" + files + "/readme.txt' '" + files + "/Mail' ::/; mcopy -i p '" + files + "/a.bin' ::/a.bin; " +
+                        "mcopy -i p '" + files + "/b.bin' ::/b.bin; mdel -i p ::/a.bin; mcopy -i p '" + files + "/frag.bin' ::/frag.bin; " +
+                        "mcopy -i p '" + files + "/deleted.txt' ::/deleted.txt; mdel -i p ::/deleted.txt; " +
+                        "dd if=p of=fs.img bs=512 seek=$2 conv=notrunc status=none; rm p; }; " +
+                        "fat '-F 32 -s 1' 2048 69632 FAT32VOL; fat '-F 16' 71680 32768 FAT16VOL; fat '-F 12' 104448 8192 FAT12VOL; " +
+                        "truncate -s $((32768*512)) p; mkntfs -q -F -f -L NTFSVOL -p 112640 -H 255 -S 63 p >/dev/null 2>&1; " +
+                        "mkdir -p m; ntfs-3g p m; cp -r '" + files + "/readme.txt' '" + files + "/Mail' '" + files + "/a.bin' '" + files + "/b.bin' '" + files + "/deleted.txt' m/; " +
+                        "mkdir m/comp; python3 -c \"import os; os.setxattr('m/comp', 'system.ntfs_attrib_be', bytes([0, 0, 8, 16]))\"; " +
+                        "cp '" + files + "/text.txt' m/comp/; sync; " +
+                        // a filler leaves 12 free clusters, so that frag.bin (15) takes a.bin's hole and the tail
+                        "head -c $(( ($(stat -f -c %a m) - 12) * $(stat -f -c %S m) )) /dev/zero > m/filler; " +
+                        "rm m/a.bin m/deleted.txt; sync; cp '" + files + "/frag.bin' m/; umount m; " +
+                        "python3 '" + Path.Combine(Root, "tests", "narrow-run.py") + "' p long.bin; " +
+                        "dd if=p of=fs.img bs=512 seek=112640 conv=notrunc status=none; rm p");
+                    filesystems = path;
+                }
+                return filesystems;
+            }
+        }
+
+        /// <summary>The files that the test volumes hold, in a folder of their own.</summary>
+        public static string SampleFiles
+        {
+            get
+            {
+                string dir = Path.Combine(Dir, "files");
+                if (!Directory.Exists(dir))
+                {
+                    Directory.CreateDirectory(Path.Combine(dir, "Mail"));
+                    Random random = new Random(7);
+                    Action<string, int> write = (name, size) =>
+                    {
+                        byte[] data = new byte[size];
+                        random.NextBytes(data);
+                        File.WriteAllBytes(Path.Combine(dir, name), data);
+                    };
+                    File.WriteAllText(Path.Combine(dir, "readme.txt"), "Sample text on the disk.\n");
+                    File.WriteAllText(Path.Combine(dir, "deleted.txt"), "This file was deleted.\n");
+                    write(Path.Combine("Mail", "big.bin"), 300000);
+                    write(Path.Combine("Mail", "long.bin"), 800000);
+                    write("a.bin", 20000);
+                    write("b.bin", 5000);
+                    write("frag.bin", 60000);
+                    StringBuilder text = new StringBuilder();
+                    for (int i = 0; i < 3000; i++)
+                        text.Append("Line " + i + " of a text that compresses well.\n");
+                    File.WriteAllText(Path.Combine(dir, "text.txt"), text.ToString());
+                }
+                return dir;
             }
         }
 

@@ -136,15 +136,15 @@ namespace Recovery.FileSystems
             {
 
                 if (BiosParam.intRootDirectory == 0)
-                    TS = (BiosParam.intTotalSectors - BiosParam.intResSectorCount - (BiosParam.intFATCount * BiosParam.intSectorPerFat) + (2 * SectorsPerCluster)) / SectorsPerCluster;
+                    TS = (uint)((BiosParam.intTotalSectors - BiosParam.intResSectorCount - (BiosParam.intFATCount * BiosParam.intSectorPerFat) + (2 * SectorsPerCluster)) / SectorsPerCluster);
                 else
-                    TS = BiosParam.intTotalSectors;
+                    TS = (uint)BiosParam.intTotalSectors;
                 SSA = 2;
                 DSA = ((BiosParam.intMaxRootEntries * 32) + (BPS - 1)) / BPS;
                 FDTSectorCount = DSA;
 
 
-                if (type != "EXFAT")
+                if (type != "EXFAT" && TS >= 4085)
                 {
                     type = "FAT16";
                     RootEntry = BiosParam.intRootDirectory;
@@ -155,7 +155,7 @@ namespace Recovery.FileSystems
                 {
                     type = "FAT12";
                     RootEntry = BiosParam.intRootDirectory;
-                    IncrementValue = 2;
+                    IncrementValue = 1;
                 }
             }
             else
@@ -224,7 +224,159 @@ namespace Recovery.FileSystems
 
         public override int ScanDrive(TextBox lblStatus, TextBox lblFolderCount, TextBox lblFileCount, TextBox lblCurrentSector, TextBox lblBadSectors, TextBox lblPercent, Label lblTitle, ProgressBar pbStatus)
         {
+            this.lblStatus = lblStatus;
+            this.lblFolders = lblFolderCount;
+            this.lblFiles = lblFileCount;
+            this.lblCurrentSector = lblCurrentSector;
+            this.lblBadSectors = lblBadSectors;
+            this.lblPercent = lblPercent;
+            this.lblTitle = lblTitle;
+            this.pbStatus = pbStatus;
+
+            LoadFATTable();
+            max_sector = LogDrive.SectorCount;
+            //From the root down, then the folders that were deleted
+            ScanNormalDrive(BiosParam.intRootDirectory, false, false);
+            ScanDeletedFolderEntries();
+            crnt_percent = 100;
             return 0;
+        }
+
+        /// <summary>
+        /// Reads the free clusters that start like a directory ("." and "..") and were not
+        /// reached from the root: folders whose parent is lost.
+        /// </summary>
+        protected unsafe void ScanRemainingClusters()
+        {
+            if (FATTable == null)
+                LoadFATTable();
+            uint last = GetEquivalentCluster(LogDrive.SectorCount);
+            uint per_read = Math.Max(1, SecPerBuffHit / BiosParam.intSectorPerCluster);
+            for (uint first = 2; first < last && first < FATTable.Length; first += per_read)
+            {
+                uint count = Math.Min(per_read, last - first);
+                byte[] buffer = RawSectorReader.ReadSector(GetLogicalSector(first), count * BiosParam.intSectorPerCluster);
+                if (buffer == null)
+                    continue;
+                for (uint i = 0; i < count && first + i < FATTable.Length; i++)
+                {
+                    uint cluster = first + i;
+                    if (FATTable[cluster] != 0 || ScannedClusters.Contains(cluster))
+                        continue;
+                    fixed (byte* pbuffer = buffer)
+                    {
+                        if (!ValidFDTEntry(pbuffer + i * BiosParam.intBytesPerCluster))
+                            continue;
+                    }
+                    ScanNormalDrive(cluster, false, true);
+                }
+                CurrentSectorNumber = GetLogicalSector(first);
+                crnt_percent = (int)((float)first / last * 100);
+            }
+        }
+
+        /// <summary>
+        /// Adds the entries of one directory cluster (or of the FAT12/16 root directory) and
+        /// returns its sub-folders: their first cluster, and whether they are deleted. The first
+        /// cluster of a sub-directory must start with its "." and ".." entries.
+        /// </summary>
+        unsafe protected SortedList AddDirectories(byte[] buffer, uint FoundAt, bool RootEntry, bool FirstCluster, ref bool isValidEntries, ref bool blnLastEntry)
+        {
+            SortedList folders = new SortedList();
+            fixed (byte* pbuffer = buffer)
+            {
+                isValidEntries = RootEntry || !FirstCluster || ValidFDTEntry(pbuffer);
+                if (!isValidEntries)
+                    return folders;
+
+                for (int offset = 0; offset + 32 <= buffer.Length; offset += 32)
+                {
+                    if (pbuffer[offset] == 0x00)
+                    {
+                        blnLastEntry = true;
+                        break;
+                    }
+                    FileEntry entry = GetFileEntry(pbuffer + offset);
+                    if (entry.Name == "")
+                        continue;
+                    entry.ParentId = FoundAt;
+
+                    if (entry.Extension == "Folder")
+                    {
+                        FolderCount++;
+                        if (entry.FileId < 2 || folders.Contains(entry.FileId))
+                            continue;
+                        folders.Add(entry.FileId, entry.Deleted);
+                        if (entry.Deleted)
+                            DelEntries.Add(entry);
+                        else
+                        {
+                            AddEntry(ref entry);
+                            NormalClusters.Add(entry.FileId);
+                        }
+                    }
+                    else
+                    {
+                        FileCount++;
+                        AddEntry(ref entry);
+                    }
+                }
+            }
+            return folders;
+        }
+
+        /// <summary>
+        /// Reads the 32-byte directory entry at pbuffer, with its long name when one stands
+        /// before it. Dot entries, long-name parts and the volume label give an empty Name.
+        /// </summary>
+        unsafe protected FileEntry GetFileEntry(byte* pbuffer)
+        {
+            FileEntry entry = new FileEntry();
+            entry.Name = "";
+            byte flag = pbuffer[0];
+            entry.Attribute = pbuffer[11];
+            if (flag == 0x00 || flag == 0x2E || (entry.Attribute & 0x0F) == 0x0F || (entry.Attribute & 0x08) != 0)
+                return entry;
+
+            entry.Deleted = flag == 0xE5;
+            bool Complete = false;
+            string name = GetLongName(pbuffer, ref Complete);
+            if (name == "")
+            {
+                //8.3 name, with the lower-case flags of byte 12
+                string basename = ToString(pbuffer, 8).TrimEnd(' ');
+                string ext = ToString(pbuffer + 8, 3).TrimEnd(' ');
+                if ((pbuffer[12] & 0x08) != 0) basename = basename.ToLower();
+                if ((pbuffer[12] & 0x10) != 0) ext = ext.ToLower();
+                if (flag == 0x05) basename = (char)0xE5 + basename.Substring(1);
+                if (entry.Deleted) basename = "x" + basename.Substring(1);
+                name = ext == "" ? basename : basename + "." + ext;
+            }
+            entry.Name = name;
+            entry.Extension = (entry.Attribute & Flag_Folder) != 0 ? "Folder" : GetFileExtension(name);
+            entry.FileId = (uint)(*(ushort*)(pbuffer + 20) << 16 | *(ushort*)(pbuffer + 26));
+            entry.Length = *(uint*)(pbuffer + 28);
+            entry.StartSector = entry.FileId;
+            entry.FileFlags = GetAttributes(entry.Attribute);
+            if (entry.Deleted)
+                entry.FileFlags |= Flag_Deleted;
+            entry.CreateDateTime = FatDateTime(*(ushort*)(pbuffer + 16), *(ushort*)(pbuffer + 14));
+            entry.AccessDateTime = FatDateTime(*(ushort*)(pbuffer + 18), 0);
+            entry.UpdateDateTime = FatDateTime(*(ushort*)(pbuffer + 24), *(ushort*)(pbuffer + 22));
+            return entry;
+        }
+
+        //A FAT date (day, month, years from 1980) and time (2-second steps)
+        private static DateTime FatDateTime(ushort date, ushort time)
+        {
+            try
+            {
+                return new DateTime(1980 + (date >> 9), (date >> 5) & 0x0F, date & 0x1F, time >> 11, (time >> 5) & 0x3F, (time & 0x1F) * 2);
+            }
+            catch (ArgumentException)
+            {
+                return DateTime.MinValue;
+            }
         }
 
         /// <summary>
@@ -1520,10 +1672,11 @@ namespace Recovery.FileSystems
                 if (!blnValidated)
                     pbuffer = new byte[sec * BytesPerSector];
 
-                stream.Write(pbuffer, 0, pbuffer.Length);
+                int count = (int)Math.Min((ulong)pbuffer.Length, FileLength - (ulong)CurrentFileDataRecover);
+                stream.Write(pbuffer, 0, count);
 
-                CurrentFileDataRecover += pbuffer.Length;
-                if ((ulong)CurrentFileDataRecover > FileLength)
+                CurrentFileDataRecover += count;
+                if ((ulong)CurrentFileDataRecover >= FileLength)
                 {
                     LastChunk = true;
                     return;

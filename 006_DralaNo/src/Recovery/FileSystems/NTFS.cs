@@ -440,9 +440,9 @@ namespace Recovery.FileSystems
 										EncryptEntry(MFTStartSector);
 
 									if(entry.Flags == 1 | entry.Flags == 0)
-										cnt_dirs++;
-									else
 										cnt_files++;
+									else
+										cnt_dirs++;
 									cnt_total++;
 									
 									FileEntry mentry = CopyMFTEntry(entry);
@@ -651,7 +651,7 @@ namespace Recovery.FileSystems
 								lblStatus.Text	= "INDEX Entry ->" + cnt_index_entries;
 								
 								IndexHeader* pheader = (IndexHeader *)pb;
-								uint BufferSize = (*pheader).USNsize - 1;
+								uint BufferSize = (uint)((*pheader).USNsize - 1);
 								if((long)BufferSize < (totalsectors - sectorindx))
 									ReadIndexBuffer(pb);
 								else
@@ -750,9 +750,9 @@ namespace Recovery.FileSystems
 										}
 									}
 									if(entry.Flags == 1 | entry.Flags == 0)
-										cnt_dirs++;
-									else
 										cnt_files++;
+									else
+										cnt_dirs++;
 									cnt_total++;
 									MFTEntryNumber++;
 								}
@@ -930,7 +930,7 @@ namespace Recovery.FileSystems
 			for(int index=0; index<this.UnknownIndexEntries.Count; index++)
 			{
 				FileEntry entry							= (FileEntry)UnknownIndexEntries[index];
-				if((entry.FileFlags & Flag_Broken) == 1)
+				if((entry.FileFlags & Flag_Broken) != 0)
 				{
 					if (!BrokenMFTs.Contains(entry.FileId))
 					{
@@ -2452,6 +2452,7 @@ namespace Recovery.FileSystems
 			string str							= "";
 			char[] tok							= new char[]{':'};
 			char[] tok2							= new char[]{','};
+			base.LoadFileSystemMeta(reader);
 
 			this.SequencedBaseExtMFTsChain				= new Hashtable();
 			//reading sequencedbasexernalmftchain
@@ -2487,6 +2488,7 @@ namespace Recovery.FileSystems
 			ArrayList starts;
 			string valuestring;
 			int lmt				= 0;
+			base.WriteFileSystemMeta(writer);
 			foreach(object obj in this.SequencedBaseExtMFTsChain.Keys)
 			{
 				id				= (uint)obj;
@@ -2692,6 +2694,8 @@ namespace Recovery.FileSystems
 					continue;
 
 				count					= this.GetNumber(pbuffer, cnt);
+				if(count < 0 && cnt < 4)//a run length is unsigned
+					count					+= 1 << (cnt * 8);
 				pbuffer					= (byte *)(pbuffer + cnt);
 
 				if(pos == 0)//sparce files

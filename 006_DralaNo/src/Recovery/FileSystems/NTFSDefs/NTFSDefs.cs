@@ -182,4 +182,26 @@ namespace Recovery.FileSystems.NTFSDefs
 		public ushort sequencenumber;
 		public ushort attributeid;
 	}
+
+	/// <summary>What an MFT file record says of its file: names, times, flags and size.</summary>
+	public struct MFTEntry
+	{
+		public string Signature;        // "FILE"
+		public ushort Flags;            // 1 in use, 2 directory
+		public bool Deleted;
+		public ushort HeaderLength;     // offset of the first attribute
+		public uint MFTRecNumber;
+		public uint MFTParentDir;
+		public string FileName;
+		public byte FileNameLength;
+		public byte FileNameType;
+		public uint FileFlags;          // $STANDARD_INFORMATION file attributes
+		public long CreateTime;         // 100-ns ticks since 1601
+		public long ModifyTime;
+		public long RecModifyTime;
+		public long AccessTime;
+		public ulong AllocSize;
+		public ulong RealSize;
+		public ulong FileSize;          // size of the unnamed $DATA stream
+	}
 }

@@ -1,0 +1,144 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using MediaAccess.ReadDisk;
+using Recovery.FileSystems;
+using Recovery.Partitions;
+
+namespace Tests
+{
+    public class FileSystemTests
+    {
+        static Partition.LogicalDrive Volume(int index)
+        {
+            Images.UseDisks(Images.FileSystems);
+            Partition part = new Partition("PHYSICALDRIVE0", true, 0, 0);
+            return part.Partitions.Values.Cast<Partition.LogicalDrive>().OrderBy(d => d.StartSector).ElementAt(index);
+        }
+
+        /// <summary>Runs a scan as the scan forms do, with the type they set.</summary>
+        static FileSystem Scan(FileSystem fs, FileSystem.ScanTypes type)
+        {
+            fs.SetRAMMode(false, "");
+            fs.FileSystemScanAlgo = type;
+            Assert.Equal(0, fs.ScanDrive(new TextBox(), new TextBox(), new TextBox(), new TextBox(), new TextBox(), new TextBox(), new Label(), new ProgressBar()));
+            fs.PostConfigureScan();
+            return fs;
+        }
+
+        /// <summary>The tree from the root, as RecoveryTreeCreator walks it: path to entry.</summary>
+        static Dictionary<string, FileSystem.FileEntry> Walk(FileSystem fs)
+        {
+            Dictionary<string, FileSystem.FileEntry> tree = new Dictionary<string, FileSystem.FileEntry>();
+            Walk(fs, fs.RootEntry, "", tree);
+            return tree;
+        }
+
+        static void Walk(FileSystem fs, uint folder, string path, Dictionary<string, FileSystem.FileEntry> tree)
+        {
+            foreach (FileSystem.FileEntry entry in fs.objFEM.GetFilesnFolders(folder, true))
+            {
+                string name = path + entry.Name;
+                if (entry.Name.StartsWith("$") || tree.ContainsKey(name))
+                    continue;
+                tree.Add(name, entry);
+                if (entry.Extension == "Folder")
+                    Walk(fs, entry.FileId, name + "/", tree);
+            }
+        }
+
+        /// <summary>The file as the viewer reads it: one block of RawFileReader (the files are smaller).</summary>
+        static byte[] Restore(FileSystem fs, FileSystem.FileEntry entry)
+        {
+            int err = 0;
+            return new RawFileReader(fs, entry).ReadNextBlock(ref err);
+        }
+
+        /// <summary>The file's bytes from its clusters (GetFileClustersList, GetClusterData); it must be fragmented.</summary>
+        static byte[] FromClusters(FileSystem fs, FileSystem.FileEntry entry)
+        {
+            int fragments = 0;
+            ArrayList clusters = fs.GetFileClustersList(entry.StartSector, entry.FileId, ref fragments, 0);
+            Assert.True(fragments > 1);
+            List<byte> data = new List<byte>();
+            foreach (uint cluster in clusters)
+                data.AddRange(fs.GetClusterData(cluster));
+            return data.Take((int)entry.Length).ToArray();
+        }
+
+        static byte[] Sample(string name)
+        {
+            return File.ReadAllBytes(Path.Combine(Images.SampleFiles, name));
+        }
+
+        [Theory]
+        [InlineData(0, "FAT32")]
+        [InlineData(1, "FAT16")]
+        [InlineData(2, "FAT12")]
+        public void ScansAFatVolumeAndRestoresItsFiles(int index, string type)
+        {
+            Partition.LogicalDrive drive = Volume(index);
+            Assert.Equal(type, drive.FileSystem);
+            FileSystem fs = type == "FAT32" ? (FileSystem)new Fat32(drive.DriveLetter, "PHYSICALDRIVE0", false)
+                                            : new Fat16(drive.DriveLetter, "PHYSICALDRIVE0", false);
+            Dictionary<string, FileSystem.FileEntry> tree = Walk(Scan(fs, FileSystem.ScanTypes.DUAL));
+
+            Assert.Equal(type, fs.type);
+            Assert.Equal("Folder", tree["Mail"].Extension);
+            Assert.Equal(300000UL, tree["Mail/big.bin"].Length);
+            Assert.False(tree["readme.txt"].Deleted);
+            Assert.True(tree.Values.Single(e => e.Name.EndsWith("eleted.txt")).Deleted);
+            Assert.Equal(Sample("readme.txt"), Restore(fs, tree["readme.txt"]));
+            Assert.Equal(Sample("Mail/big.bin"), Restore(fs, tree["Mail/big.bin"]));
+            Assert.Equal(Sample("Mail/long.bin"), Restore(fs, tree["Mail/long.bin"]));
+            Assert.Equal(Sample("frag.bin"), Restore(fs, tree["frag.bin"]));
+            Assert.Equal(Sample("frag.bin"), FromClusters(fs, tree["frag.bin"]));
+            Assert.Equal(Sample("deleted.txt"), Restore(fs, tree.Values.Single(e => e.Name.EndsWith("eleted.txt"))));
+        }
+
+        [Theory]
+        [InlineData(FileSystem.ScanTypes.DUAL)]
+        [InlineData(FileSystem.ScanTypes.ST_EXHAUSTED)]
+        public void ScansAnNtfsVolumeAndRestoresItsFiles(FileSystem.ScanTypes scan)
+        {
+            Partition.LogicalDrive drive = Volume(3);
+            Assert.Equal("NTFS", drive.FileSystem);
+            NTFS fs = new NTFS(drive.DriveLetter, "PHYSICALDRIVE0", false);
+            Dictionary<string, FileSystem.FileEntry> tree = Walk(Scan(fs, scan));
+
+            Assert.Equal("Folder", tree["Mail"].Extension);
+            Assert.Equal(300000UL, tree["Mail/big.bin"].Length);
+            Assert.False(tree["readme.txt"].Deleted);
+            Assert.True(tree["deleted.txt"].Deleted);
+            Assert.Equal(Sample("readme.txt"), Restore(fs, tree["readme.txt"]));
+            Assert.Equal(Sample("Mail/big.bin"), Restore(fs, tree["Mail/big.bin"]));
+            Assert.Equal(Sample("Mail/long.bin"), Restore(fs, tree["Mail/long.bin"]));
+            Assert.Equal(Sample("frag.bin"), Restore(fs, tree["frag.bin"]));
+            Assert.Equal(Sample("frag.bin"), FromClusters(fs, tree["frag.bin"]));
+            Assert.Equal(Sample("text.txt"), Restore(fs, tree["comp/text.txt"]));
+        }
+
+        [Fact]
+        public void SavesAScanAndLoadsItBack()
+        {
+            Partition.LogicalDrive drive = Volume(3);
+            NTFS scanned = (NTFS)Scan(new NTFS(drive.DriveLetter, "PHYSICALDRIVE0", false), FileSystem.ScanTypes.DUAL);
+            MemoryStream saved = new MemoryStream();
+            StreamWriter writer = new StreamWriter(saved);
+            Assert.Equal(0, scanned.WriteFileSystemMeta(writer));
+            writer.Flush();
+
+            NTFS loaded = new NTFS(drive.DriveLetter, "PHYSICALDRIVE0", false);
+            saved.Position = 0;
+            Assert.Equal(0, loaded.LoadFileSystemMeta(new StreamReader(saved)));
+            Dictionary<string, FileSystem.FileEntry> before = Walk(scanned), after = Walk(loaded);
+            Assert.Equal(before.Keys.OrderBy(k => k), after.Keys.OrderBy(k => k));
+            Assert.Equal(before.Values.Select(e => e.Length + "/" + e.Deleted + "/" + e.StartSector), before.Keys.Select(k => after[k].Length + "/" + after[k].Deleted + "/" + after[k].StartSector));
+            Assert.Equal(Sample("Mail/big.bin"), Restore(loaded, after["Mail/big.bin"]));
+        }
+    }
+}
