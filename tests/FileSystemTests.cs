@@ -8,14 +8,15 @@ using Xunit;
 using MediaAccess.ReadDisk;
 using Recovery.FileSystems;
 using Recovery.Partitions;
+using DralaNo.Ext;
 
 namespace Tests
 {
     public class FileSystemTests
     {
-        static Partition.LogicalDrive Volume(int index)
+        static Partition.LogicalDrive Volume(int index, string image = null)
         {
-            Images.UseDisks(Images.FileSystems);
+            Images.UseDisks(image ?? Images.FileSystems);
             Partition part = new Partition("PHYSICALDRIVE0", true, 0, 0);
             return part.Partitions.Values.Cast<Partition.LogicalDrive>().OrderBy(d => d.StartSector).ElementAt(index);
         }
@@ -43,7 +44,7 @@ namespace Tests
             foreach (FileSystem.FileEntry entry in fs.objFEM.GetFilesnFolders(folder, true))
             {
                 string name = path + entry.Name;
-                if (entry.Name.StartsWith("$") || tree.ContainsKey(name))
+                if (entry.Name.StartsWith("$"))
                     continue;
                 tree.Add(name, entry);
                 if (entry.Extension == "Folder")
@@ -139,6 +140,39 @@ namespace Tests
             Assert.Equal(before.Keys.OrderBy(k => k), after.Keys.OrderBy(k => k));
             Assert.Equal(before.Values.Select(e => e.Length + "/" + e.Deleted + "/" + e.StartSector), before.Keys.Select(k => after[k].Length + "/" + after[k].Deleted + "/" + after[k].StartSector));
             Assert.Equal(Sample("Mail/big.bin"), Restore(loaded, after["Mail/big.bin"]));
+        }
+
+        [Theory]
+        [InlineData(0, "EXT2", FileSystem.ScanTypes.DUAL)]
+        [InlineData(1, "EXT3", FileSystem.ScanTypes.ST_EXHAUSTED)]
+        [InlineData(2, "EXT4", FileSystem.ScanTypes.DUAL)]
+        [InlineData(2, "EXT4", FileSystem.ScanTypes.FileScan)]
+        public void ScansAnExtVolumeAndRestoresItsFiles(int index, string type, FileSystem.ScanTypes scan)
+        {
+            Partition.LogicalDrive drive = Volume(index, Images.Linux);
+            Assert.Equal(type, drive.FileSystem);
+            FileSystem_Ext fs = type == "EXT4" ? (FileSystem_Ext)new FileSystem_Ext4(drive.DriveLetter, "PHYSICALDRIVE0", false)
+                                               : new FileSystem_Ext2_3(drive.DriveLetter, "PHYSICALDRIVE0", false);
+            Dictionary<string, FileSystem.FileEntry> tree = Walk(Scan(fs, scan));
+
+            Assert.Equal("Folder", tree["Mail"].Extension);
+            Assert.Equal("Folder", tree["lost+found"].Extension);
+            Assert.Equal(new[] { "a.bin", "b.bin", "frag.bin", "readme.txt", "text.txt" }, tree.Keys.Where(k => !k.Contains("/") && k.Contains(".")).OrderBy(k => k));
+            Assert.Equal(800000UL, tree["Mail/long.bin"].Length);
+            Assert.Equal(Sample("readme.txt"), Restore(fs, tree["readme.txt"]));
+            Assert.Equal(Sample("Mail/long.bin"), Restore(fs, tree["Mail/long.bin"]));
+
+            string saved = Path.Combine(Images.Dir, "saved-" + type);
+            Directory.CreateDirectory(saved);
+            fs.DirPath = saved;
+            fs.SaveFile(Path.Combine(saved, "big.bin"), tree["Mail/big.bin"].FileId);
+            Assert.Equal(Sample("Mail/big.bin"), File.ReadAllBytes(Path.Combine(saved, "big.bin")));
+            if (fs is FileSystem_Ext2_3)
+            {
+                ((FileSystem_Ext2_3)fs).CopyFolder(tree["Mail"].FileId, Path.Combine(saved, "Mail"));
+                Assert.Equal(Sample("Mail/long.bin"), File.ReadAllBytes(Path.Combine(saved, "Mail", "long.bin")));
+                Assert.Equal(Sample("Mail/big.bin"), File.ReadAllBytes(Path.Combine(saved, "Mail", "big.bin")));
+            }
         }
     }
 }

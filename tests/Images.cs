@@ -14,7 +14,7 @@ namespace Tests
     public static class Images
     {
         public static readonly string Dir = Path.Combine(Path.GetTempPath(), "recovery-tests-" + Process.GetCurrentProcess().Id);
-        static string sample, gpt, filesystems;
+        static string sample, gpt, filesystems, linux;
 
         static Images()
         {
@@ -123,6 +123,32 @@ namespace Tests
                     filesystems = path;
                 }
                 return filesystems;
+            }
+        }
+
+        /// <summary>
+        /// A disk with ext2, ext3, ext4, JFS and ReiserFS partitions; the ext ones hold the files of
+        /// <see cref="SampleFiles"/> (mke2fs -d), with deleted.txt removed by debugfs.
+        /// </summary>
+        public static string Linux
+        {
+            get
+            {
+                if (linux == null)
+                {
+                    Directory.CreateDirectory(Dir);
+                    string files = SampleFiles;
+                    string path = Path.Combine(Dir, "linux.img");
+                    Run("set -e; cd '" + Dir + "'; rm -f linux.img; truncate -s 140M linux.img; " +
+                        "printf 'label: dos\n2048,32768,83\n34816,32768,83\n67584,32768,83\n100352,122880,5\n102400,38912,83\n143360,79872,83\n' | sfdisk -q linux.img; " +
+                        "mk() { truncate -s $(($3*512)) p; $1 p >/dev/null 2>&1; dd if=p of=linux.img bs=512 seek=$2 conv=notrunc status=none; rm p; }; " +
+                        "ext() { truncate -s $(($3*512)) p; mke2fs -q -F -t $1 -L $4 -d '" + files + "' p; " +
+                        "debugfs -w -R 'rm deleted.txt' p >/dev/null 2>&1; dd if=p of=linux.img bs=512 seek=$2 conv=notrunc status=none; rm p; }; " +
+                        "ext ext2 2048 32768 LINUXEXT2; ext ext3 34816 32768 LINUXEXT3; ext ext4 67584 32768 LINUXEXT4; " +
+                        "mk 'mkfs.jfs -q -L LINUXJFS' 102400 38912; mk 'mkreiserfs -q -f -l LINUXREISER' 143360 79872");
+                    linux = path;
+                }
+                return linux;
             }
         }
 

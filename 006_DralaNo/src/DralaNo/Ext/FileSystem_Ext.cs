@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Collections;
 using System.Collections.Generic;
-using Recovery.Common;
 using Recovery.FileSystems;
 
 namespace DralaNo.Ext
@@ -695,20 +694,6 @@ namespace DralaNo.Ext
                     {
                         // Adds the child's size to the parent's running total.
                         guifile.Isize = guifile.Isize + temGuifile.Isize;
-                        if (temGuifile.ParentInode == 2)
-                        {
-                            int summary = ScanResult.IndexOfKey(2ul);
-                            if (summary == -1)
-                            {
-                                GetWinFileEntry(temGuifile, ref sEntry);
-                                AddEntry(ref sEntry);
-                            }
-                            else
-                            {
-                                GetWinFileEntry(temGuifile, ref sEntry);
-                                AddEntry(ref sEntry);
-                            }
-                        }
                         if (temGuifile.FileType == (uint)JFS.BlocksFileType.DirectoryType)
                             try
                             {

@@ -184,6 +184,47 @@ namespace DralaNo.Ext
             return 0;
         }
 
+        protected override unsafe void GetIntab1(ulong inode, Ext2DirEntry1* dirEntry, ref Filedetails objFileDetails, int isam, byte* tempPtr2)
+        {
+            byte* child = tempPtr2 + isam * InodeSize;
+            SetDetailsFromInode(inode, dirEntry, ref objFileDetails, child, new Ext2Inode(child).Size);
+        }
+
+        /// <summary>
+        /// Reads the blocks of a directory (direct, single and double indirect) and the entries
+        /// in each; while finding data, a block read once is not read again.
+        /// </summary>
+        protected override unsafe void ReadingData(byte* inodeBuffer, ulong inode, string dirPath)
+        {
+            Ext2Inode directory = new Ext2Inode(inodeBuffer);
+            System.Collections.Generic.List<uint> blocks = new System.Collections.Generic.List<uint>();
+            for (int i = 0; i < 12; i++)
+                blocks.Add(directory.BlockPointers[i]);
+            if (directory.BlockPointers[12] != 0)
+                blocks.AddRange(new Sindirect(objSReader.ReadSector(Size / 512 * directory.BlockPointers[12], Size / 512)).Add);
+            if (directory.BlockPointers[13] != 0)
+                foreach (uint single in new Dindirect(objSReader.ReadSector(Size / 512 * directory.BlockPointers[13], Size / 512)).Add)
+                    if (single != 0 && single <= NumberOfBlockInPartition)
+                        blocks.AddRange(new Sindirect(objSReader.ReadSector(Size / 512 * single, Size / 512)).Add);
+
+            foreach (uint block in blocks)
+            {
+                if (block == 0 || block > NumberOfBlockInPartition)
+                    continue;
+                if (ObjCurrentProcess == CurrentProcess.FindData)
+                {
+                    if (ScannedBlock.ContainsKey(block))
+                        continue;
+                    ScannedBlock.Add(block, block);
+                }
+                byte[] data = objSReader.ReadSector(Size / 512 * block, Size / 512);
+                if (data == null)
+                    continue;
+                fixed (byte* pdata = data)
+                    FindData(pdata, inode, dirPath);
+            }
+        }
+
         /// <summary>
         /// Save file
         /// </summary>

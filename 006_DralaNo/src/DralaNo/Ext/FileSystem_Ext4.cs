@@ -43,7 +43,7 @@ namespace DralaNo.Ext
         }
         public override byte[] GetClusterData(uint clusterNumber)
         {
-            byte[] b = objSReader.ReadSector(clusterNumber / 512, Size / 512);
+            byte[] b = objSReader.ReadSector(clusterNumber * (Size / 512), Size / 512);
             return b;
         }
 
@@ -291,6 +291,37 @@ namespace DralaNo.Ext
                 return _list;
             }
         }
+        /// <summary>Adds the extents of the tree below the root's index entries (a tree of depth 2 or more).</summary>
+        private void GetListOfChildExtent(ext4_dtree_SavingData dtree, ref ArrayList list)
+        {
+            for (int i = 0; i < Math.Min((int)dtree.Header.eh_entries, 4); i++)
+                AddNodeExtents(IdxPblock(dtree.TreeData.Leaf[i]), ref list, 1);
+        }
+
+        private unsafe void AddNodeExtents(ulong block, ref ArrayList list, int level)
+        {
+            byte[] buffer = objSReader.ReadSector((long)((Size / 512) * block), Size / 512);
+            ext4_dtree node = new ext4_dtree(buffer);
+            if (node.Header.eh_magic != 0xF30A || level > 5)
+                return;
+            fixed (byte* pbuffer = buffer)
+            {
+                for (int m = 0; m < node.Header.eh_entries && 12 + (m + 1) * 12 <= buffer.Length; m++)
+                {
+                    if (node.Header.eh_depth == 0)
+                        list.Add(*(ext4_extent*)(pbuffer + 12 + m * 12));
+                    else
+                        AddNodeExtents(IdxPblock(*(ext4_extent_idx*)(pbuffer + 12 + m * 12)), ref list, level + 1);
+                }
+            }
+        }
+
+        protected override unsafe void GetIntab1(ulong inode, Ext2DirEntry1* dirEntry, ref Filedetails objFileDetails, int isam, byte* tempPtr2)
+        {
+            byte* child = tempPtr2 + isam * InodeSize;
+            SetDetailsFromInode(inode, dirEntry, ref objFileDetails, child, Ext4Isize(new ext4_inode(child)));
+        }
+
         private static ulong IdxPblock(ext4_extent_idx ix)
         {
             ulong blockNr = ix.ei_leaf_lo;

@@ -178,6 +178,11 @@ namespace Recovery.FileSystems
 		public Label lblTitle;
 		public ProgressBar pbStatus;
 
+		//What a Linux file-system scan is doing, the size of the file it restores, and its inode count
+		protected CurrentProcess ObjCurrentProcess = CurrentProcess.None;
+		protected long CurrentRecoveryFileSize = 0;
+		protected long TotalNumberOfInode = 0;
+
 		private int folder_count = 0, file_count = 0;
 		private string current_entry_name = "";
 		private bool ram_mode = true;
@@ -373,6 +378,25 @@ namespace Recovery.FileSystems
 		#endregion
 
 		#region helpers
+		protected byte[] ReadSector(long StartSector, uint Count)
+		{
+			return objSReader.ReadSector(StartSector, Count);
+		}
+
+		protected byte[] ReadBadSector(long StartSector, uint Count, Control lblBadSectors)
+		{
+			return objSReader.ReadBadSectorChunk(StartSector, Count, lblBadSectors);
+		}
+
+		/// <summary>Shows the scan's sector and percent on the controls ScanDrive was given.</summary>
+		protected void UpdateProgressGUI()
+		{
+			if (lblCurrentSector != null)
+				lblCurrentSector.Text = CurrentSectorNumber.ToString();
+			if (lblPercent != null)
+				lblPercent.Text = crnt_percent + "%";
+		}
+
 		public uint CalculateBytesPerSector(int bytes)
 		{
 			if (bytes == 512 || bytes == 1024 || bytes == 2048 || bytes == 4096)

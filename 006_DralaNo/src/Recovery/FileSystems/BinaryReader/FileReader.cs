@@ -35,19 +35,21 @@ namespace Recovery.FileSystems.BinaryReader
 			return data;
 		}
 
+		//Some file systems close the stream when the file is written: it is opened again to be read
 		private bool Restore()
 		{
-			FileStream stream = new FileStream(Path.GetTempFileName(), FileMode.Create, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
+			string path = Path.GetTempFileName();
+			FileStream stream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
 			ProgressBar pbar = new ProgressBar();
 			fs.ConfigureForRecovery();
 			fs.CurrentFileDataRecover = 0;
-			if (fs.RestoreFile(entry.StartSector, entry.FileId, entry.Length, GetFlags(entry.FileFlags), ref stream, ref pbar, true) < 0)
-			{
-				stream.Close();
-				return false;
-			}
-			restored = stream;
-			return true;
+			long result = fs.RestoreFile(entry.StartSector, entry.FileId, entry.Length, GetFlags(entry.FileFlags), ref stream, ref pbar, true);
+			stream.Close();
+			if (result >= 0)
+				restored = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.DeleteOnClose);
+			else
+				File.Delete(path);
+			return restored != null;
 		}
 
 		//The file's flags as the letters RestoreFile looks for: R, H, S, A, C (compressed), D
