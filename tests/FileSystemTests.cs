@@ -9,6 +9,8 @@ using MediaAccess.ReadDisk;
 using Recovery.FileSystems;
 using Recovery.Partitions;
 using DralaNo.Ext;
+using DralaNo.JFS;
+using DralaNo.ReiserFS;
 
 namespace Tests
 {
@@ -173,6 +175,71 @@ namespace Tests
                 Assert.Equal(Sample("Mail/long.bin"), File.ReadAllBytes(Path.Combine(saved, "Mail", "long.bin")));
                 Assert.Equal(Sample("Mail/big.bin"), File.ReadAllBytes(Path.Combine(saved, "Mail", "big.bin")));
             }
+        }
+
+        [Fact]
+        public void ScansJfsAndReiserFsVolumes()
+        {
+            // The volumes are empty (no tool here writes files into them): the scans go through
+            // their trees and find the root alone.
+            Partition.LogicalDrive jfs = Volume(3, Images.Linux), reiser = Volume(4, Images.Linux);
+            Assert.Equal("JFS", jfs.FileSystem);
+            Assert.Equal("REISERFS", reiser.FileSystem);
+            FileSystem fs = Scan(new FileSystemJfs(jfs.DriveLetter, "PHYSICALDRIVE0", false), FileSystem.ScanTypes.DUAL);
+            Assert.Equal(1, fs.GetMaxEntriesCount());
+            Assert.Empty(Walk(fs));
+            fs = Scan(new FileSystemReiserFs(reiser.DriveLetter, "PHYSICALDRIVE0", false), FileSystem.ScanTypes.DUAL);
+            Assert.Empty(Walk(fs));
+            StringWriter meta = new StringWriter();
+            MemoryStream saved = new MemoryStream();
+            StreamWriter writer = new StreamWriter(saved);
+            Assert.Equal(0, fs.WriteFileSystemMeta(writer));
+            writer.Flush();
+            Assert.EndsWith("FFFF" + Environment.NewLine, System.Text.Encoding.UTF8.GetString(saved.ToArray()));
+        }
+
+        [Fact]
+        public void FindsExtAndReiserFsVolumesOfAWipedTable()
+        {
+            string wiped = Path.Combine(Images.Dir, "wiped.img");
+            File.Copy(Images.Linux, wiped, true);
+            using (FileStream disk = new FileStream(wiped, FileMode.Open))
+            {
+                disk.Seek(446, SeekOrigin.Begin);
+                disk.Write(new byte[64], 0, 64);
+            }
+            Images.UseDisks(wiped);
+            foreach (string name in new[] { "EXT2", "EXT3", "EXT4", "REISERFS" })
+                if (!FileSystem.SupportedFileSystems.Contains(name))
+                    FileSystem.SupportedFileSystems.Add(name);
+            Partition part = new Partition("PHYSICALDRIVE0", false, 0, new FileInfo(wiped).Length / 512);
+            Assert.Empty(part.Partitions);
+            ListView list = new ListView();
+            part.AdvanceScan(ref list, new Label(), new Label(), new Label(), new Label(), new Label(), new PictureBox());
+            Partition.LogicalDrive[] found = part.Partitions.Values.Cast<Partition.LogicalDrive>().OrderBy(d => d.StartSector).ToArray();
+            Assert.Equal(new[] { "EXT2", "EXT3", "EXT4", "REISERFS" }, found.Select(d => d.FileSystem));
+            Assert.Equal(new long[] { 2048, 34816, 67584, 143360 }, found.Select(d => d.StartSector));
+            Assert.Equal(new long[] { 2, 2, 2, 128 }, found.Select(d => d.SBStartSector));
+            Assert.Equal(79872, found[3].SectorCount);
+            Assert.All(found.Take(3), d => Assert.InRange(d.SectorCount, 32768 - 2, 32768 + 2));
+        }
+
+        [Fact]
+        public void BacksUpAnExtSuperblockAndWritesItBack()
+        {
+            string disk = Path.Combine(Images.Dir, "corrupt.img");
+            File.Copy(Images.Linux, disk, true);
+            Images.UseDisks(disk);
+            GeekInitiate.PartitionInfo info = new GeekInitiate.PartitionInfo { StartSector = 2048, SectorInPartition = 32768, FileSystem = "EXT2", ParentDrive = 0, ParentDriveName = "PHYSICALDRIVE0" };
+            long size = new FileInfo(disk).Length;
+            string backup = Path.Combine(Images.Dir, "backup");
+            new DralaNo.FindPartition.FindPartition_EXT().CorruptPartition(ref info, ref size, backup + ".txt");
+            Assert.NotEqual("EXT2", new Partition("PHYSICALDRIVE0", true, 0, 0).Partitions.Values.Cast<Partition.LogicalDrive>().First().FileSystem);
+
+            string saved = Directory.GetFiles(Images.Dir, "backup EXT2 Superblock [2050]*").Single();
+            new DralaNo.FindPartition.FindPartition_EXT().RestorePartition(ref info, ref size, saved);
+            Images.UseDisks(disk);
+            Assert.Equal("EXT2", new Partition("PHYSICALDRIVE0", true, 0, 0).Partitions.Values.Cast<Partition.LogicalDrive>().First().FileSystem);
         }
     }
 }

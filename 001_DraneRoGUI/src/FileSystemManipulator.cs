@@ -65,6 +65,14 @@ namespace DraneRo.GUI
                     objNTFS = new Recovery.FileSystems.NTFS( strDriveName, disk_name, this._IsFormattedScan );
                     obj_fs = objNTFS;
                 }
+                else if (fileSystemType == "EXT2" || fileSystemType == "EXT3")
+                    obj_fs = new DralaNo.Ext.FileSystem_Ext2_3(strDriveName, disk_name, this._IsFormattedScan);
+                else if (fileSystemType == "EXT4")
+                    obj_fs = new DralaNo.Ext.FileSystem_Ext4(strDriveName, disk_name, this._IsFormattedScan);
+                else if (fileSystemType == "JFS")
+                    obj_fs = new DralaNo.JFS.FileSystemJfs(strDriveName, disk_name, this._IsFormattedScan);
+                else if (fileSystemType == "REISERFS")
+                    obj_fs = new DralaNo.ReiserFS.FileSystemReiserFs(strDriveName, disk_name, this._IsFormattedScan);
 
 
             }

@@ -150,6 +150,11 @@ namespace DraneRo.GUI
             Recovery.FileSystems.FileSystem.SupportedFileSystems.Add("FAT");
             Recovery.FileSystems.FileSystem.SupportedFileSystems.Add("Unknown");
             Recovery.FileSystems.FileSystem.SupportedFileSystems.Add("Encrypted");
+            Recovery.FileSystems.FileSystem.SupportedFileSystems.Add("EXT2");
+            Recovery.FileSystems.FileSystem.SupportedFileSystems.Add("EXT3");
+            Recovery.FileSystems.FileSystem.SupportedFileSystems.Add("EXT4");
+            Recovery.FileSystems.FileSystem.SupportedFileSystems.Add("JFS");
+            Recovery.FileSystems.FileSystem.SupportedFileSystems.Add("REISERFS");
         }
 
         private void InitializeObjects()

@@ -60,6 +60,7 @@ namespace DralaNo.FindPartition
         {
 
             byte* TempBufferPointer = bufferPointer;
+            found_part = 0;
             FindPartitions.Incr = 512;
             int numberOfSector = (int)FileSystem.SecPerBuffHit * 512;
             int i = 0;

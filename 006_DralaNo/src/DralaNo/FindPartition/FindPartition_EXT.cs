@@ -12,7 +12,7 @@ using Recovery.FileSystems;
 namespace DralaNo.FindPartition
 {
     /// <summary>
-    /// Copies the 16-byte UUID at superblock offset 98 and the 16-byte volume name at offset 120
+    /// Copies the 16-byte UUID at superblock offset 104 and the 16-byte volume name at offset 120
     /// out of the raw buffer.
     /// </summary>
     public struct tempSupperBlock2
@@ -26,8 +26,8 @@ namespace DralaNo.FindPartition
             this.s_uuid = new byte[16];
             this.s_volume_name = new byte[16];
 
-            //byte for offset 98
-            Buffer.BlockCopy(tempBuffer, offset + 98, s_uuid, 0, 16);
+            //byte for offset 104
+            Buffer.BlockCopy(tempBuffer, offset + 104, s_uuid, 0, 16);
 
             //byte for offset 120
             Buffer.BlockCopy(tempBuffer, offset + 120, s_volume_name, 0, 16);
@@ -320,7 +320,7 @@ namespace DralaNo.FindPartition
                 if (fileName.EndsWith(".txt", StringComparison.OrdinalIgnoreCase))
                     fileName = fileName.Substring(0, fileName.Length - 4);
 
-                GeekInitiate.SectorReader objSectorReader = new GeekInitiate.SectorReader("PhysicalDrive" + partitionInfo.ParentDrive);
+                Recovery.ReadDisk.SectorReader objSectorReader = new Recovery.ReadDisk.SectorReader("PhysicalDrive" + partitionInfo.ParentDrive);
 
                 objSectorReader.UnmountDevice(objSectorReader.HDevice);
 
@@ -395,7 +395,7 @@ namespace DralaNo.FindPartition
 
                 System.IO.BinaryReader In = new System.IO.BinaryReader(fin);
 
-                GeekInitiate.SectorReader objSectorReader = new GeekInitiate.SectorReader("PhysicalDrive" + partitionInfo.ParentDrive);
+                Recovery.ReadDisk.SectorReader objSectorReader = new Recovery.ReadDisk.SectorReader("PhysicalDrive" + partitionInfo.ParentDrive);
 
                 objSectorReader.UnmountDevice(objSectorReader.HDevice);
 

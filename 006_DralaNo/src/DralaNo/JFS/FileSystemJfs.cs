@@ -84,7 +84,6 @@ namespace DralaNo.JFS
                         crnt_percent = (int)(((float)((float)j / (float)i)) * 100.0f);
                 }
             }
-            ag = null;
             return 0;
         }
 

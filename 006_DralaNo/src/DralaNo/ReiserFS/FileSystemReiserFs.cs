@@ -542,7 +542,8 @@ namespace DralaNo.ReiserFS
             var nodeOffset = new InodeOffset();
             nodeOffset.inodeNumber = 2;
             nodeOffset.blockNumber = (ulong)minBlockNum;
-            ag.Add(nodeOffset, new InodeData());
+            if (!ag.ContainsKey(nodeOffset))
+                ag.Add(nodeOffset, new InodeData());
 
             for (long j = (minBlockNum * (_objReiserfsSuperBlock.s_blocksize / 512)); j < partitonLength; j += 1024)
             {
@@ -1095,9 +1096,9 @@ namespace DralaNo.ReiserFS
             return buffer;
         }
 
-        public override ArrayList GetFileClustersList(long fileStart, uint fileId, ref int fragmentsCount, int functionOption, ulong offset)
+        public override ArrayList GetFileClustersList(long fileStart, uint fileId, ref int fragmentsCount, int functionOption)
         {
-            var offSets = new InodeOffset {inodeNumber = (ulong)fileStart, blockNumber = offset};
+            var offSets = new InodeOffset {inodeNumber = fileId, blockNumber = (ulong)fileStart};
             var clusterList = new ArrayList();
 
             if (_savingBlockList.Contains(offSets))

@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Runtime.InteropServices;
 
 namespace DralaNo.ReiserFS
@@ -77,5 +79,108 @@ namespace DralaNo.ReiserFS
         public uint dc_block_number;
         public ushort dc_size;
         public ushort dc_reserved;
+    }
+
+    /// <summary>A directory entry head (16 bytes): hash offset, the entry's key and where its name lies in the item.</summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct REISERFS_DIRECTORY_HEAD
+    {
+        public uint deh_offset;
+        public uint deh_dir_id;
+        public uint deh_objectid;
+        public ushort deh_location;
+        public ushort deh_state;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct REISERFS_STAT1_UNION
+    {
+        public uint sd_rdev;
+    }
+
+    /// <summary>A version-1 stat item (32 bytes).</summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct REISERFS_STAT1
+    {
+        public ushort sd_mode;
+        public ushort sd_nlink;
+        public ushort sd_uid;
+        public ushort sd_gid;
+        public uint sd_size;
+        public uint sd_atime;
+        public uint sd_mtime;
+        public uint sd_ctime;
+        public REISERFS_STAT1_UNION u;      // rdev, or blocks
+        public uint sd_first_direct_byte;
+    }
+
+    /// <summary>A version-2 stat item (44 bytes).</summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct REISERFS_STAT2
+    {
+        public ushort sd_mode;
+        public ushort sd_attrs;
+        public uint sd_nlink;
+        public ulong sd_size;
+        public uint sd_uid;
+        public uint sd_gid;
+        public uint sd_atime;
+        public uint sd_mtime;
+        public uint sd_ctime;
+        public uint sd_blocks;
+        public REISERFS_STAT1_UNION u;      // rdev, or generation
+    }
+
+    /// <summary>The file type bits of a stat item's mode.</summary>
+    public enum EntryType
+    {
+        None = 0,
+        S_IFIFO = 0x1000,
+        S_IFCHR = 0x2000,
+        S_IFDIR = 0x4000,
+        S_IFBLK = 0x6000,
+        S_IFREG = 0x8000,
+        S_IFLNK = 0xA000,
+        S_IFSOCK = 0xC000
+    }
+
+    /// <summary>What the items of a file read from a leaf are handed to.</summary>
+    public enum CallBack
+    {
+        None,
+        PerformListDirCallback,
+        PerformGetFileDirect,
+        PerformGetFileIndirect
+    }
+
+    /// <summary>What a ReiserFS scan keeps of an object: its stat data, name, parent, children and the blocks of its items.</summary>
+    public struct InodeData
+    {
+        public string Name;
+        public ulong InodeNumber;
+        public ulong PrentInode;
+        public EntryType FileType;
+        public long Isize;
+        public DateTime Creationtime;
+        public DateTime Accesstime;
+        public DateTime Modificationtime;
+        public SortedList Child;
+        public ArrayList BlockNumber;
+        public InodeOffset CurrentInodeOffset;   // the object and the leaf holding its stat item
+        public InodeOffset ParentInodeOffset;
+    }
+
+    /// <summary>Where an object and its parent were found.</summary>
+    public struct SaveChildInfo : IComparable
+    {
+        public InodeOffset ParentInodeOffset;
+        public InodeOffset CurrentInodeOffset;
+
+        public int CompareTo(object obj)
+        {
+            SaveChildInfo other = (SaveChildInfo)obj;
+            int parent = ParentInodeOffset.CompareTo(other.ParentInodeOffset);
+            return parent != 0 ? parent : CurrentInodeOffset.CompareTo(other.CurrentInodeOffset);
+        }
     }
 }

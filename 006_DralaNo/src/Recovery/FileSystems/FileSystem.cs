@@ -182,6 +182,12 @@ namespace Recovery.FileSystems
 		protected CurrentProcess ObjCurrentProcess = CurrentProcess.None;
 		protected long CurrentRecoveryFileSize = 0;
 		protected long TotalNumberOfInode = 0;
+		protected int NumberofFolders = 0, NumberofFiles = 0;
+		protected long TotalScanSize = 0, OverallRecoverySize = 0;
+		protected string CurretnFileName = "";
+		//The inodes a Linux scan found, and the sector of the volume's superblock
+		protected FragList ag;
+		protected long StartSector;
 
 		private int folder_count = 0, file_count = 0;
 		private string current_entry_name = "";
@@ -430,10 +436,11 @@ namespace Recovery.FileSystems
 			return name;
 		}
 
-		/// <summary>A Linux name may hold what a Windows name cannot: those characters become '_'.</summary>
+		/// <summary>A Linux name may hold what a Windows name cannot: those characters become '_'; NULs go.</summary>
 		public static string ValidateLinuxFileName(string name)
 		{
-			foreach (char c in "\\/:*?\"<>|\0")
+			name = name.Replace("\0", "");
+			foreach (char c in "\\/:*?\"<>|")
 				name = name.Replace(c, '_');
 			return name;
 		}

@@ -27,6 +27,10 @@ namespace Recovery.FileSystems
 	/// <summary>Found entries keyed by inode number.</summary>
 	public class FragList : SortedList
 	{
+		public void Update(int index, object value)
+		{
+			SetByIndex(index, value);
+		}
 	}
 
 	public static class UnixTime

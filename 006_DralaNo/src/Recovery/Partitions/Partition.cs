@@ -1315,6 +1315,7 @@ namespace Recovery.Partitions
 			StartScanStateSaveThread();
 
 			FindPartitionReiserFs ReiserFsObj = new FindPartitionReiserFs(objSectorReader);
+			FindPartition_EXT ExtObj = new FindPartition_EXT();
 
 			while(AdvanceScanCurrSector < this.EndSector)
 			{
@@ -1331,7 +1332,7 @@ namespace Recovery.Partitions
 				{
 					byte *buffptr = ptr;
 
-					if( ReiserFsObj.FindPartition(oldsector, ref part, buffptr) ==1 )
+					if( ReiserFsObj.FindPartition(oldsector, ref part, buffptr) ==1 || ExtObj.FindPartition(oldsector, ref part, buffptr) == 1 )
                     {
 						part.DriveLetter = GetValidDriveLetter();
 						part.Type = part_type;

@@ -171,6 +171,17 @@ namespace Recovery.ReadDisk
         {
             return 0;
         }
+
+        /// <summary>The open device (null until it is read or written).</summary>
+        public FileStream HDevice
+        {
+            get { return device; }
+        }
+
+        public int UnmountDevice(FileStream hDevice)
+        {
+            return UnmountDevice();
+        }
     }
 
     /// <summary>A disk of this machine, whole or partition-relative.</summary>
