@@ -25,7 +25,8 @@ namespace OutlookRecovery
     public enum ReadTypes : byte
     {
         DiskRead,
-        FileRead
+        FileRead,
+        FullRead
     }
     #endregion
 }

@@ -298,7 +298,7 @@ namespace OutlookRecovery.PST
             {
                 _array = arrayReader.ReadBytes(_array.Length);
 
-                Int64 index = BitConverter.ToInt32(_array, 0);
+                Int64 index = BitConverter.ToInt64(_array, 0);
 
                 longArrayItems.Add(index);
             }

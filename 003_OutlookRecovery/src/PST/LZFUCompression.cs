@@ -31,7 +31,7 @@ namespace OutlookRecovery.PST
         /// back-references into it resolve to these bytes.
         /// </summary>
         public static string rtfString = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss " +
-                    "\\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\n\r" +
+                    "\\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\r\n" +
                     "\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx";
         #endregion
 

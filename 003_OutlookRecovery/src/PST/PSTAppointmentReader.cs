@@ -61,8 +61,8 @@ namespace OutlookRecovery.PST
 
         /// <summary>
         /// Tries pairs of start and end identifiers in order and takes the first pair where both
-        /// are present and start is before end. Reading this property also sets _endDate, so
-        /// GetAppointmentEndDate is empty until this has run.
+        /// are present and start is before end. Reading this property also sets _endDate, which
+        /// GetAppointmentEndDate reads.
         /// </summary>
         public string GetAppointmentStartDate
         {
@@ -168,6 +168,8 @@ namespace OutlookRecovery.PST
         {
             get
             {
+                if (string.IsNullOrEmpty(_endDate))
+                    _endDate = GetAppointmentStartDate == null ? "" : _endDate;
                 if (!string.IsNullOrEmpty(_endDate))
                 {
                     return _endDate;

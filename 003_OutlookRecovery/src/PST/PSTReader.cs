@@ -261,11 +261,10 @@ namespace OutlookRecovery.PST
                         Reader.Read(ref PSTBlocksFinder._FullBlock, Reader.Position, PSTBlocksFinder._FullBlock.Length);
 
                         int counter = 0;
-                        // A window is scanned only if more bytes follow it, so the last 512 bytes
-                        // or fewer are never scanned. For example, a 1300-byte tail scans windows
-                        // at 0 and 512 and leaves 276 bytes unscanned; a tail of exactly 512 bytes
-                        // scans nothing.
-                        while (counter + 512 < PSTBlocksFinder._FullBlock.Length)
+                        // Every whole 512-byte window of the tail is scanned. For example, a
+                        // 1300-byte tail scans windows at 0 and 512 and leaves 276 bytes, which
+                        // hold no whole block trailer window.
+                        while (counter + 512 <= PSTBlocksFinder._FullBlock.Length)
                         {
                             Buffer.BlockCopy(PSTBlocksFinder._FullBlock, counter, PSTBlocksFinder.buffer, 0, 512);
                             pstBlockFinder.ReadPSTBlocks(currentPosition);

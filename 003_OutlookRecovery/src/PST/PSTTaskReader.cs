@@ -361,7 +361,7 @@ namespace OutlookRecovery.PST
                     if (!string.IsNullOrEmpty(completedDate))
                     {
                         string date = DateTime.Parse(completedDate).ToShortDateString();
-                        if (date == "1/1/1601")
+                        if (DateTime.Parse(completedDate).Date == new DateTime(1601, 1, 1))
                         {
                             return "None";
                         }

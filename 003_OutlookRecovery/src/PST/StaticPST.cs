@@ -64,9 +64,8 @@ namespace OutlookRecovery.PST
 					long value = Convert.ToInt64(val, 16);
 					dt = new DateTime(value).AddYears(1600);
 
-                    // The check compares culture-formatted text, so it only matches where the
-                    // current culture formats dates this way.
-                    if (dt.ToString() != "1/1/1601 12:00:00 AM")
+                    // A zero value (1 January 1601) means no date.
+                    if (dt != new DateTime(1601, 1, 1))
                     {
                         return dt.ToLocalTime().ToString();
                     }
@@ -99,7 +98,7 @@ namespace OutlookRecovery.PST
 				long value = Convert.ToInt64(val, 16);
 				dt = new DateTime(value).AddYears(1600);
 
-                if (dt.ToString() != "1/1/1601 12:00:00 AM")
+                if (dt != new DateTime(1601, 1, 1))
                 {
                     return dt.ToLocalTime();
                 }

@@ -1,7 +1,6 @@
 #region Namespaces
 
 using System;
-using OutlookRecovery.RTF2RTF;
 using System.Collections.Generic;
 
 #endregion
