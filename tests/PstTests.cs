@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using Xunit;
 using OutlookRecovery;
@@ -19,26 +18,28 @@ namespace Tests
         const string Rtf = "{\\rtf1\\ansi\\ansicpg1252\\fromhtml1 \\deff0{\\fonttbl{\\f0\\fswiss Arial;}}{\\colortbl\\red0\\green0\\blue0\r\n\\par \\pard\\plain" +
             "{\\*\\htmltag19 <html>}{\\*\\htmltag50 <body>}{\\*\\htmltag64 <p>}Compressed RTF body{\\*\\htmltag72 </p>}{\\*\\htmltag58 </body>}{\\*\\htmltag27 </html>}}";
 
-        //The permute encoding: the inverse of the decoding the reader uses
-        static byte[] PermuteEncoding()
+        //The encodings (bCryptMethod 1 permute, 2 cyclic): permute is the inverse of the decoding,
+        //cyclic is its own inverse
+        static Func<byte[], long, byte[]> Encoding(int crypt)
         {
-            byte[] all = Enumerable.Range(0, 256).Select(i => (byte)i).ToArray();
-            byte[] decoded = CompressedPST.ReturnUnEncryptedArray(all, 0, (int)EncryptionType.Compressed);
+            if (crypt == 2)
+                return (data, bid) => CompressedPST.ReturnUnEncryptedArray(data, bid, crypt);
+            byte[] decoded = CompressedPST.ReturnUnEncryptedArray(Enumerable.Range(0, 256).Select(i => (byte)i).ToArray(), 0, crypt);
             byte[] encode = new byte[256];
             for (int i = 0; i < 256; i++)
                 encode[decoded[i]] = (byte)i;
-            return encode;
+            return (data, bid) => data.Select(b => encode[b]).ToArray();
         }
 
         /// <summary>A PST with Inbox (two mails, one with an attachment), Contacts, Calendar, Tasks, and a mail no folder holds.</summary>
         static readonly Dictionary<string, string> made = new Dictionary<string, string>();
 
-        static string Make(bool unicode, bool encoded)
+        static string Make(bool unicode, int crypt)
         {
-            string path = Path.Combine(Images.Dir, (unicode ? "unicode" : "ansi") + (encoded ? "-encoded" : "") + ".pst");
+            string path = Path.Combine(Images.Dir, (unicode ? "unicode" : "ansi") + crypt + ".pst");
             if (made.ContainsKey(path))
                 return path;
-            PstWriter pst = new PstWriter(unicode, encoded ? PermuteEncoding() : null);
+            PstWriter pst = new PstWriter(unicode, crypt, crypt == 0 ? null : Encoding(crypt));
             Func<string, ushort, PstWriter.Prop> str = (s, id) => pst.Str(id, s);
             pst.Node(0x21, pst.Block(PstWriter.PropertyContext(str("Test Store", 0x3001))), 0, 0);
             pst.Node(0x122, pst.Block(PstWriter.PropertyContext(str("Root", 0x3001))), 0, 0x122);
@@ -53,7 +54,7 @@ namespace Tests
                 str("alice@example.com", 0x65), str("Bob Receiver", 0x0E04), str("bob@example.com", 0x76), str("Carol Copy", 0x0E03),
                 str("Dave Blind", 0x0E02), PstWriter.Time(0x0E06, Sent), PstWriter.Int(0x0E08, 1234), str("Hello Bob,\r\nthe text body.", 0x1000))),
                 pst.SubNodes(new long[] { 0x671, table }, new long[] { 0x8025, attachment }), 0x8022);
-            long html = pst.Block(Encoding.ASCII.GetBytes("<html><body><p>HTML body</p></body></html>"));
+            long html = pst.Block(System.Text.Encoding.ASCII.GetBytes("<html><body><p>HTML body</p></body></html>"));
             long rtf = pst.Block(PstWriter.CompressRtf(Rtf));
             pst.Node(0x200044, pst.Block(PstWriter.PropertyContext(
                 str("IPM.Note", 0x1A), str("Second mail", 0x70), str("Alice Sender", 0x0C1A), str("alice@example.com", 0x65),
@@ -81,12 +82,13 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(true, true)]
-        [InlineData(false, false)]
-        public void BuildsTheFolderTreeWithItsLostItems(bool unicode, bool encoded)
+        [InlineData(true, 1)]
+        [InlineData(false, 0)]
+        [InlineData(false, 2)]
+        public void BuildsTheFolderTreeWithItsLostItems(bool unicode, int crypt)
         {
-            PSTReader pst = Open(Make(unicode, encoded));
-            Assert.Equal(encoded ? EncryptionType.Compressed : EncryptionType.Simple, PSTReader.EncryptionType);
+            PSTReader pst = Open(Make(unicode, crypt));
+            Assert.Equal((EncryptionType)crypt, PSTReader.EncryptionType);
             CustomTreeNode root = new PSTTreeBuilder(ref pst).BuildTree();
             Assert.Equal("Test Store", root.Text);
             Assert.Equal(new[] { "Inbox  (2 )", "Contacts  (1 )", "Calendar  (1 )", "Tasks  (1 )", "Lost Emails  (1 )" },
@@ -110,11 +112,12 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(true, true)]
-        [InlineData(false, false)]
-        public void ReadsMailsWithTheirBodiesAndAttachments(bool unicode, bool encoded)
+        [InlineData(true, 1)]
+        [InlineData(false, 0)]
+        [InlineData(false, 2)]
+        public void ReadsMailsWithTheirBodiesAndAttachments(bool unicode, int crypt)
         {
-            PSTReader pst = Open(Make(unicode, encoded));
+            PSTReader pst = Open(Make(unicode, crypt));
             CustomTreeNode root = new PSTTreeBuilder(ref pst).BuildTree();
             List<EmailStructure> mails = Messages(pst, (CustomTreeNode)root.Nodes[0]);
             EmailItemsReader first = new EmailItemsReader(ref LastMessages, mails[0]);
@@ -132,7 +135,6 @@ namespace Tests
             Assert.Equal(AttachmentBytes, attachment.GetAttachmentData());
 
             EmailItemsReader second = new EmailItemsReader(ref LastMessages, mails[1]);
-            Console.WriteLine("HTML [" + second.GetHTMLBody() + "] RTF [" + second.GetRTFBody() + "]");
             Assert.Equal("<html><body><p>HTML body</p></body></html>", second.GetHTMLBody());
             Assert.Contains("Compressed RTF body", second.GetRTFBody());
         }
@@ -140,7 +142,7 @@ namespace Tests
         [Fact]
         public void ReadsAContactATaskAndAnAppointment()
         {
-            PSTReader pst = Open(Make(true, false));
+            PSTReader pst = Open(Make(true, 0));
             CustomTreeNode root = new PSTTreeBuilder(ref pst).BuildTree();
             Assert.Equal(PSTItemType.Contact, ((CustomTreeNode)root.Nodes[1]).itemsType);
             PSTContactReader contact = new PSTContactReader(Messages(pst, (CustomTreeNode)root.Nodes[1])[0]);

@@ -8,7 +8,7 @@ namespace Tests
 {
     /// <summary>
     /// Writes small PST files after the published MS-PST format, ANSI or Unicode, plain or with
-    /// the permute encoding: the header, the blocks (heap-on-node property contexts, an attachment
+    /// an encoding (permute or cyclic): the header, the blocks (heap-on-node property contexts, an attachment
     /// table context, sub-node blocks) with their trailers, and the leaf pages of the node B-tree.
     /// </summary>
     public class PstWriter
@@ -21,15 +21,18 @@ namespace Tests
         }
 
         public readonly bool Unicode;
-        private readonly byte[] encode;
+        private readonly int crypt;
+        private readonly Func<byte[], long, byte[]> encode;
         private readonly MemoryStream file = new MemoryStream();
         private readonly List<long[]> nodes = new List<long[]>();
         private long nextBid = 4;
 
-        public PstWriter(bool unicode, byte[] permuteEncode)
+        /// <summary>crypt is the header's bCryptMethod; encode encodes a data block (with its identifier) that way.</summary>
+        public PstWriter(bool unicode, int crypt, Func<byte[], long, byte[]> encode)
         {
             Unicode = unicode;
-            encode = permuteEncode;
+            this.crypt = crypt;
+            this.encode = encode;
             file.SetLength(0x4400);
         }
 
@@ -155,7 +158,7 @@ namespace Tests
             nextBid += 4;
             int trailerSize = Unicode ? 16 : 12;
             long at = (file.Length + 63) / 64 * 64;
-            byte[] stored = !isInternal && encode != null ? data.Select(b => encode[b]).ToArray() : data;
+            byte[] stored = !isInternal && encode != null ? encode(data, bid) : data;
             byte[] block = new byte[(data.Length + trailerSize + 63) / 64 * 64];
             stored.CopyTo(block, 0);
             int trailer = block.Length - trailerSize;
@@ -244,7 +247,7 @@ namespace Tests
             BitConverter.GetBytes((ushort)(Unicode ? 23 : 14)).CopyTo(bytes, 10);
             BitConverter.GetBytes((ushort)19).CopyTo(bytes, 12);
             bytes[14] = bytes[15] = 1;
-            bytes[Unicode ? 0x201 : 0x1CD] = (byte)(encode != null ? 1 : 0);
+            bytes[Unicode ? 0x201 : 0x1CD] = (byte)crypt;
             return bytes;
         }
         #endregion

@@ -137,7 +137,7 @@ namespace OutlookRecovery.PST
                 return;
             }
             EncryptionType encoding;
-            if (IsHeapOnNode(data, out encoding))
+            if (IsHeapOnNode(data, bid, out encoding))
             {
                 if (!pstObj.PstTableBlocks.ContainsKey(bid))
                     pstObj.PstTableBlocks.Add(bid, new PSTTableBlocks { startOffset = blockStart, dataSize = dataSize, encType = encoding });
@@ -147,17 +147,24 @@ namespace OutlookRecovery.PST
         }
 
         //A heap-on-node starts with its page map offset, then 0xEC and the client signature; the
-        //block may be plain or permute-encoded
-        private static bool IsHeapOnNode(byte[] data, out EncryptionType encoding)
+        //block may be plain, permute- or cyclic-encoded
+        private static bool IsHeapOnNode(byte[] data, long bid, out EncryptionType encoding)
         {
-            encoding = EncryptionType.Simple;
+            encoding = EncryptionType.None;
             if (data.Length < 12)
                 return false;
-            if (data[2] == HeapSignature && Array.IndexOf(TableClientSignatures, data[3]) >= 0)
-                return true;
-            byte[] head = CompressedPST.ReturnUnEncryptedArray(new byte[] { data[2], data[3] }, 0, (int)EncryptionType.Compressed);
-            encoding = EncryptionType.Compressed;
-            return head[0] == HeapSignature && Array.IndexOf(TableClientSignatures, head[1]) >= 0;
+            byte[] head = new byte[4];
+            Buffer.BlockCopy(data, 0, head, 0, 4);
+            foreach (EncryptionType candidate in new[] { EncryptionType.Simple, EncryptionType.Compressed, EncryptionType.HighlyCompressed })
+            {
+                byte[] plain = CompressedPST.ReturnUnEncryptedArray(head, bid, (int)candidate);
+                if (plain[2] == HeapSignature && Array.IndexOf(TableClientSignatures, plain[3]) >= 0)
+                {
+                    encoding = candidate;
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static PSTArrayBlocks ReadArrayBlock(byte[] data)
