@@ -52,7 +52,24 @@ namespace Tests
             }
         }
 
-        /// <summary>The README's sample disk: FAT32, NTFS, and ext4 in an extended partition.</summary>
+        /// <summary>The generated mail samples (PST, DBX, WAB) that make-disk puts beside its own.</summary>
+        public static string MailSamples
+        {
+            get
+            {
+                string dir = Path.Combine(Dir, "mail");
+                if (!Directory.Exists(dir))
+                {
+                    Directory.CreateDirectory(dir);
+                    File.Copy(PstTests.Make(true, 1), Path.Combine(dir, "sample.pst"));
+                    File.WriteAllBytes(Path.Combine(dir, "sample.dbx"), DbxWriter.Write(MailTests.Messages));
+                    File.WriteAllBytes(Path.Combine(dir, "sample.wab"), WabWriter.Write(MailTests.Contacts));
+                }
+                return dir;
+            }
+        }
+
+        /// <summary>The README's sample disk: FAT32, NTFS, and ext4 in an extended partition, with mail samples.</summary>
         public static string Sample
         {
             get
@@ -61,7 +78,7 @@ namespace Tests
                 {
                     Directory.CreateDirectory(Dir);
                     string path = Path.Combine(Dir, "sample.img");
-                    Run("'" + Path.Combine(Root, "stubs", "make-disk") + "' '" + path + "'");
+                    Run("'" + Path.Combine(Root, "stubs", "make-disk") + "' '" + path + "' '" + MailSamples + "'");
                     sample = path;
                 }
                 return sample;

@@ -34,7 +34,7 @@ namespace Tests
         /// <summary>A PST with Inbox (two mails, one with an attachment), Contacts, Calendar, Tasks, and a mail no folder holds.</summary>
         static readonly Dictionary<string, string> made = new Dictionary<string, string>();
 
-        static string Make(bool unicode, int crypt)
+        public static string Make(bool unicode, int crypt)
         {
             string path = Path.Combine(Images.Dir, (unicode ? "unicode" : "ansi") + crypt + ".pst");
             if (made.ContainsKey(path))
@@ -98,10 +98,10 @@ namespace Tests
             Assert.Equal("Lost mail", new EmailItemsReader(ref LastMessages, lost[0]).GetEmailSubject());
         }
 
-        static MessageItems LastMessages;
+        public static MessageItems LastMessages;
 
         //The messages of a tree node, read as the viewer reads them
-        static List<EmailStructure> Messages(PSTReader pst, CustomTreeNode node)
+        public static List<EmailStructure> Messages(PSTReader pst, CustomTreeNode node)
         {
             LastMessages = new MessageItems(ref pst, node.treeItem);
             if (node.treeItem.LostEmailIdentifiers != null)

@@ -247,6 +247,7 @@ namespace Tests
             BitConverter.GetBytes((ushort)(Unicode ? 23 : 14)).CopyTo(bytes, 10);
             BitConverter.GetBytes((ushort)19).CopyTo(bytes, 12);
             bytes[14] = bytes[15] = 1;
+            BitConverter.GetBytes((long)bytes.Length).CopyTo(bytes, Unicode ? 0xB8 : 0xA8);
             bytes[Unicode ? 0x201 : 0x1CD] = (byte)crypt;
             return bytes;
         }

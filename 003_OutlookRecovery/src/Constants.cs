@@ -39,7 +39,7 @@ namespace OutlookRecovery
             {
                 fixed (byte* ptr = array)
                 {
-                    s = new string((sbyte *) ptr, 0, array.Length);
+                    s = new string((sbyte*)ptr, 0, array.Length, System.Text.Encoding.GetEncoding(1252));
                 }
             }
 
@@ -74,6 +74,13 @@ namespace OutlookRecovery
             // unmappable bytes.
             m_String = m_String.Replace("?", "");
             return m_String;
+        }
+
+        /// <summary>Releases a COM object; the managed stand-ins of stubs/ need no release.</summary>
+        public static void ReleaseComObject(object comObject)
+        {
+            if (System.Runtime.InteropServices.Marshal.IsComObject(comObject))
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(comObject);
         }
 
         public static void ShowExceptionMessage(Exception ex)

@@ -193,21 +193,27 @@ namespace OutlookRecovery
                 // the whole block for context.
                 byte[] x = new byte[Constants.sectorSize];
 
-                //get the buffer from Partition disk
+                //get the buffer from Partition disk, from its first sector
                 int bytesRead = 0;
                 if (!flag)
-                    sectorsBuffer = partitionReader.ReadNextBlock(out bytesRead);
+                    {
+                    partitionReader.StartReading();
+                    sectorsBuffer = partitionReader.ReadNextBlock(ref bytesRead);
+                    }
                 else if (flag)
-                    sectorsBuffer = diskReader.ReadNextBlock(out bytesRead);
+                    {
+                    diskReader.StartReading();
+                    sectorsBuffer = diskReader.ReadNextBlock(ref bytesRead);
+                    }
                 
                 //number of sectors read from the buffer
                 int sectorsReadCount = sectorsBuffer.Length / Constants.sectorSize;
 
                 do
                     {
-                    // A bytesRead of 1 marks a block with data, 0 marks a block to skip that still
-                    // takes up sector positions, and -1 ends the loop.
-                    if (bytesRead == 1)
+                    // A bytesRead of 0 marks a block with data, 1 marks a block that failed to read
+                    // and still takes up sector positions, and -1 ends the loop.
+                    if (bytesRead == 0)
                         {
                         for (int index = 0; index < sectorsReadCount; index++)
                             {
@@ -232,15 +238,15 @@ namespace OutlookRecovery
                                 return;
                             }
                         }
-                    else if (bytesRead == 0) // a 0 buffer, shift the pos
+                    else if (bytesRead == 1) // an unread block, shift the pos
                         {
                         currentSector += sectorsReadCount; // increment the sector
                         }
 
                     if (!flag)
-                        sectorsBuffer = partitionReader.ReadNextBlock(out bytesRead);
+                        sectorsBuffer = partitionReader.ReadNextBlock(ref bytesRead);
                     else if (flag)
-                        sectorsBuffer = diskReader.ReadNextBlock(out bytesRead);
+                        sectorsBuffer = diskReader.ReadNextBlock(ref bytesRead);
                     
                     // This is called once per block read, including skipped blocks and the last -1
                     // read.

@@ -10,10 +10,6 @@ namespace OutlookRecovery
 		public string extension;
 		public string filesize;
 		public string location;
-		/// <summary>
-		/// Stored nowhere: the constructor's parameter hides this field, so it stays at its
-		/// default.
-		/// </summary>
 		OutlookFileTypes fileType;
 		public string RecordKey;		
 		public DBX.DBXFiles dbxFile;
@@ -24,6 +20,7 @@ namespace OutlookRecovery
 
 		public FileStructure(OutlookFileTypes fileType)
 		{
+			this.fileType = fileType;
             // Only DBX and PST get a backing object; for other types dbxFile and pstFile stay
             // null.
             if (fileType == OutlookFileTypes.DBX)

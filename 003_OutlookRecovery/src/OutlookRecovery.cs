@@ -40,6 +40,10 @@ namespace OutlookRecovery
                 fileReader = new FileReader(partitionReader);
             }
             
+            if (Constants.Vram)
+            {
+                VRAMFile.InitializeVramWriting();
+            }
             dbxFileRecords = new List<DBXFiles>();
             singleDBXRecord = new DBXFiles(OutlookFileTypes.DBX);
             dbxBlockFinderObj = new DBXBlockFinder(ReadTypes.DiskRead);

@@ -8,10 +8,10 @@ namespace OutlookRecovery.DBX
 
         /// <summary>
         /// A reader is created only for the DBX file type; for any other type dbxObj stays null.
-        /// The fileType field is never assigned here.
         /// </summary>
         public DBXFiles(OutlookFileTypes fileType)
         {
+            this.fileType = fileType;
             if (fileType == OutlookFileTypes.DBX)
                 dbxObj = new DBXReader();
         }

@@ -55,6 +55,7 @@ namespace OutlookRecovery.DBX
 
             this.reader = reader;
             this.reader.Position = 0;
+            readFileType = OutlookFileTypes.DBX;
             ReadDBXFile();
         }
 
@@ -154,10 +155,9 @@ namespace OutlookRecovery.DBX
                         reader.Read(ref data, reader.Position, data.Length);
 
                         int i = 0;
-                        // The strict < means a final slice that is 512 bytes or shorter is never
-                        // searched. With 1300 bytes left, slices at 0 and 512 are scanned and the
-                        // last 276 bytes are not.
-                        for (; i + 512 < data.Length; i += 512)
+                        // Every whole slice is searched. With 1300 bytes left, slices at 0 and 512
+                        // are scanned and the last 276 bytes are not.
+                        for (; i + 512 <= data.Length; i += 512)
                         {
                             Buffer.BlockCopy(data, i, temp, 0, 512);
                             Positioncounter += 512;

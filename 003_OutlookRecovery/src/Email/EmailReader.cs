@@ -60,7 +60,7 @@ namespace OutlookRecovery.Email
                 msg.DataSource.OpenObject(stream, "_Stream");
                 stream.Flush();
                 stream.Close();
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(stream);
+                Constants.ReleaseComObject(stream);
             }
             catch (Exception ex)
             {
@@ -90,7 +90,7 @@ namespace OutlookRecovery.Email
                     }
                     string attachFileNameDetails = attachFileName + " (" + attachStreamSize + " bytes)";
                     filesNameList.Add(attachFileNameDetails);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(attachStream);
+                    Constants.ReleaseComObject(attachStream);
                 }
             }
             catch { }
@@ -275,7 +275,7 @@ namespace OutlookRecovery.Email
                 msg.GetStream().SaveToFile(fileName, SaveOptionsEnum.adSaveCreateOverWrite);
                 // The message is released after saving, so this object cannot be used for further
                 // calls.
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(msg);
+                Constants.ReleaseComObject(msg);
             }
             catch (Exception ex)
             {
@@ -308,8 +308,8 @@ namespace OutlookRecovery.Email
                 if (msg != null)
                 {
                     msg.Attachments.DeleteAll();
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(msg.Attachments);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(msg);
+                    Constants.ReleaseComObject(msg.Attachments);
+                    Constants.ReleaseComObject(msg);
                 }
                 if (reader != null)
                 {
@@ -332,7 +332,7 @@ namespace OutlookRecovery.Email
         {
             try
             {
-                MessageStream msgStream = (MessageStream)msg.GetStream();
+                ADODB.Stream msgStream = msg.GetStream();
                 // GetStream is called again just for its size; the buffer is sized to the whole
                 // message.
                 byte[] data = new byte[msg.GetStream().Size];
@@ -370,7 +370,7 @@ namespace OutlookRecovery.Email
                 fileName = fileName.Replace(ext, "");
                 fileName += ext2;
                 body.GetDecodedContentStream().SaveToFile(fileName, SaveOptionsEnum.adSaveCreateOverWrite);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(body);
+                Constants.ReleaseComObject(body);
                 body = null;
                 return fileName;
             }
@@ -394,15 +394,15 @@ namespace OutlookRecovery.Email
                 // "<index>.tmp".
                 if (attachName != "" && attachName.Trim('.', ' ').Length > 0)
                 {
-                    fileName = Path.GetTempPath() + "\\" + attachName;
+                    fileName = Path.Combine(Path.GetTempPath(), attachName);
                 }
                 else
                 {
-                    fileName = Path.GetTempPath() + "\\" + index + ".tmp";
+                    fileName = Path.Combine(Path.GetTempPath(), index + ".tmp");
                 }
                 // An existing file of the same name in the temp folder is overwritten.
                 body.GetDecodedContentStream().SaveToFile(fileName, SaveOptionsEnum.adSaveCreateOverWrite);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(body);
+                Constants.ReleaseComObject(body);
                 body = null;
                 return fileName;
             }

@@ -126,6 +126,7 @@ namespace OutlookRecovery.GUI
                 // reader's blocks are then not cleared.
                 _vramRecordsList.Add(index, vramRecord);
 
+                _reader.Position = vramRecord.StartOffset;
                 _reader.Write(buffer, 0, buffer.Length);
                 _reader.Flush();
 
@@ -246,6 +247,7 @@ namespace OutlookRecovery.GUI
 
                 _vramRecordsList.Add(index, vramRecord);
 
+                _reader.Position = vramRecord.StartOffset;
                 _reader.Write(buffer, 0, buffer.Length);
                 _reader.Flush();
 

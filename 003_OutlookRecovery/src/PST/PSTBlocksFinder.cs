@@ -28,8 +28,9 @@ namespace OutlookRecovery.PST
         private PSTReader pstObj;
         private ReadTypes readType;
         private FileReader reader;
-        //Where the PST starts: 0 in a file, its header's place on a disk
+        //Where the PST starts: 0 in a file, its header's place on a disk; and where it ends on a disk
         private long fileStart = 0;
+        private long fileEnd = 0;
 
         public PSTBlocksFinder(PSTReader pstObj, ReadTypes readType) : this(pstObj, readType, PSTReader.Reader)
         {
@@ -51,7 +52,10 @@ namespace OutlookRecovery.PST
             FindBlocks(position);
         }
 
-        /// <summary>Looks at the 512 bytes in buffer, which are the disk's sector; a PST header there starts a file.</summary>
+        /// <summary>
+        /// Looks at the 512 bytes in buffer, which are the disk's sector: a PST header there starts
+        /// a file, and isPSTFileFound tells that the scan has reached the end that header gives.
+        /// </summary>
         public void ReadDiskPSTBlocks(long sector)
         {
             long position = sector * PageSize;
@@ -60,20 +64,22 @@ namespace OutlookRecovery.PST
                 fileStart = position;
                 ReadHeader(position);
             }
-            if (!isPSTFileFound)
+            if (position >= fileEnd)
                 return;
             FindPages(position);
             FindBlocks(position);
+            if (position + PageSize >= fileEnd)
+                isPSTFileFound = true;
         }
 
-        //The format (wVer) and the encoding (bCryptMethod) of the file
+        //The format (wVer), the size (ibFileEof) and the encoding (bCryptMethod) of the file
         private void ReadHeader(long position)
         {
             if (buffer[0] != '!' || buffer[1] != 'B' || buffer[2] != 'D' || buffer[3] != 'N')
                 return;
-            isPSTFileFound = true;
             ushort version = BitConverter.ToUInt16(buffer, 10);
             PSTReader.PstType = version >= 23 ? PSTType.SixtyFour : PSTType.ThirtyTwo;
+            fileEnd = position + (PSTReader.PstType == PSTType.SixtyFour ? BitConverter.ToInt64(buffer, 0xB8) : BitConverter.ToUInt32(buffer, 0xA8));
             byte[] crypt = ReadAt(position + (PSTReader.PstType == PSTType.SixtyFour ? 0x201 : 0x1CD), 1);
             if (crypt != null)
                 PSTReader.EncryptionType = crypt[0] <= 2 ? (EncryptionType)crypt[0] : EncryptionType.None;

@@ -20,7 +20,7 @@ namespace OutlookRecovery.RTFConversion
             {
                 fixed (Byte* buffer = input)
                 {
-                    m_inputString = new string((sbyte *) buffer, 0, input.Length);
+                    m_inputString = new string((sbyte*)buffer, 0, input.Length, System.Text.Encoding.GetEncoding(1252));
 
                 }
             }
@@ -76,7 +76,7 @@ namespace OutlookRecovery.RTFConversion
             {
                 fixed (Byte* buffer = data)
                 {
-                    compData = new string((sbyte *) buffer, 0, data.Length);
+                    compData = new string((sbyte*)buffer, 0, data.Length, System.Text.Encoding.GetEncoding(1252));
                 }
             }
             return compData;

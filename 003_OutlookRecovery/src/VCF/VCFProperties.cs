@@ -663,9 +663,9 @@ namespace OutlookRecovery.VCF
                 if (this.NameEmail.Count > 0)
                 {
                     vcfData += VCF_PARAMETER_EMAIL + VCF_PARAMETER_VALUE_SPLITTER;
-                    // The literal "( Default Email )" marker is cut out wherever it appears.
+                    // The literal " ( Default Email ) " marker is cut out wherever it appears.
                     // Nothing else around it is trimmed.
-                    vcfData += this.NameEmail[0].Replace("( Default Email )", "") + VCF_PARAMETER_NEW_LINE;
+                    vcfData += this.NameEmail[0].Replace(" ( Default Email ) ", "") + VCF_PARAMETER_NEW_LINE;
                 }
 
                 if (this.NameEmail.Count > 1)
@@ -675,7 +675,7 @@ namespace OutlookRecovery.VCF
                     for (int i = 1; i < this.NameEmail.Count; i++)
                     {
                         vcfData += VCF_PARAMTETER_OTHER_EMAIL + VCF_PARAMETER_VALUE_SPLITTER;
-                        vcfData += this.NameEmail[i].Replace("( Default Email )", "") + VCF_PARAMETER_NEW_LINE;
+                        vcfData += this.NameEmail[i].Replace(" ( Default Email ) ", "") + VCF_PARAMETER_NEW_LINE;
                     }
                 }
 

@@ -242,10 +242,10 @@ namespace OutlookRecovery.VCF
                 }
                 else if (splittedText[0] == DefaultEmail)
                 {
-                    // The preferred address goes into the e-mail list with a "(Default Email)"
-                    // suffix, and also becomes the unsuffixed summary address used in the list
+                    // The preferred address goes into the e-mail list with the " ( Default Email ) "
+                    // suffix that the address book reader gives it, and also becomes the unsuffixed summary address used in the list
                     // row.
-                    abPropertiesObj.NameEmail.Add(splittedText[1].ToString() + " (Default Email)");
+                    abPropertiesObj.NameEmail.Add(splittedText[1].ToString() + " ( Default Email ) ");
                     abPropertiesObj.SummaryEmail = splittedText[1];
                 }
                 else if (splittedText[0] == REV)

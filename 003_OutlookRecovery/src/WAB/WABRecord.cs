@@ -252,11 +252,11 @@ namespace OutlookRecovery.WAB
             {
                 fixed (byte* ptr = input)
                 {
-                    inputString = new string((sbyte*)ptr, 0, input.Length);
+                    inputString = new string((sbyte*)ptr, 0, input.Length, System.Text.Encoding.GetEncoding(1252));
                 }
             }
 
-            index = inputString.IndexOf(patternString, 0);
+            index = inputString.IndexOf(patternString, 0, StringComparison.Ordinal);
 
             if (index > 0)
             {
@@ -265,7 +265,7 @@ namespace OutlookRecovery.WAB
 
             while (index != -1 && (index + 4) < inputString.Length)
             {
-                index = inputString.IndexOf(patternString, index + 4);
+                index = inputString.IndexOf(patternString, index + 4, StringComparison.Ordinal);
 
                 if (index > 0)
                 {
