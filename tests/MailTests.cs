@@ -86,6 +86,7 @@ namespace Tests
             Directory.CreateDirectory(Images.Dir);
             mail.SaveEmailFile(saved);
             AssertSampleMail(new EmailReader(File.ReadAllBytes(saved)));
+            mail.DisposeEmailObject();
         }
 
         [Fact]

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using OutlookRecovery;
 using OutlookRecovery.Saving;
 using OutlookRecovery.Saving_Forms;
-using OutlookRecovery.OEM_GUI;
 
 
 namespace OutlookRecovery
@@ -144,11 +143,12 @@ namespace OutlookRecovery
             {
                 for (int index = 0; index < emailIDs.Count; index++)
                 {
-                    // Only the first address in the list is tagged as the default. For example,
-                    // ["p", "q"] shows "p ( Default Email ) " and then "q".
+                    // Only the first address in the list is the default; the readers have tagged it
+                    // " ( Default Email ) " already. For example, ["p ( Default Email ) ", "q"]
+                    // shows both as they are.
                     if (index == 0)
                     {
-                        string temp = emailIDs[0] + " ( Default Email ) ";
+                        string temp = emailIDs[0];
                         lvNameEmailAddresses.Items.Add(temp);
                     }
                     else
