@@ -138,7 +138,7 @@ namespace Tests
         /// The sample disk, with the PST and the DBX also written past its partitions, where no file
         /// owns them; the disk's partitions each hold them as files too.
         /// </summary>
-        static void ScanDisk()
+        public static void ScanDisk()
         {
             string disk = Path.Combine(Images.Dir, "scan.img");
             if (File.Exists(disk))

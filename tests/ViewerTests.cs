@@ -66,5 +66,29 @@ namespace Tests
                 controller._CloseFileHandles();
             }
         }
+        [Fact]
+        public void ShowsWhatARawScanFound()
+        {
+            MailTests.ScanDisk();
+            ParentFormController controller = new ParentFormController("PHYSICALDRIVE0", "", "", true);
+            ManualFilesController wizard = new ManualFilesController(0, null, null);
+            controller._StartScan("PHYSICALDRIVE0", "", "localhost", true, wizard);
+            controller._StopAdvanceScan(wizard);
+            Assert.Equal(new[] { ".pst", ".pst", ".pst", ".dbx", ".dbx", ".dbx", ".dbx" }, controller._FilesList.Select(f => f.extension));
+            Assert.Equal(100, wizard.GetAdvanceScanProgress());
+
+            using (Form1 viewer = new frmEmails(controller, null, CultureInfo.InvariantCulture))
+            {
+                viewer.Show();
+                viewer.ShowFile(viewer.lvFiles.Items[2]);
+                CustomTreeNode root = (CustomTreeNode)viewer.tvFolders.Nodes[0];
+                viewer.ShowFolder((CustomTreeNode)root.Nodes[0]);
+                viewer.ucEmails.lvDBX.Items[1].Selected = true;
+                Assert.Contains("Subject: Second mail", viewer.ucEmails.tbxHeader.Text);
+                viewer.ShowFile(viewer.lvFiles.Items[6]);
+                Assert.Equal(2, viewer.ucEmails.lvDBX.Items.Count);
+                Assert.Contains("Subject: First", viewer.ucEmails.tbxHeader.Text);
+            }
+        }
     }
 }
