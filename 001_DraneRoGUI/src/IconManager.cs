@@ -1,9 +1,7 @@
 using System;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
-using DraneRo.Log;
 using System.Windows.Forms;
-using DraneRo.General;
 using System.Collections;
 using System.Drawing;
 

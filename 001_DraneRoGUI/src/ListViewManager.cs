@@ -44,12 +44,13 @@ namespace DraneRo.GUI
                 System.Resources.ResourceManager cresources = new System.Resources.ResourceManager("GEmailRecovery.GUI.ListViewManagerResources.resxListViewManager", typeof(cntrlDrivesTree).Assembly);
                 // Column names come as one comma-separated string. Quote characters are stripped
                 // first, so a quoted name cannot keep its quotes in the header.
-                string strColumns = cresources.GetString("driveColumnNames", objfBR._cultureInfo).Replace("\"", "");
+                string strColumns = cresources.GetString("diskColumnNames", objfBR._cultureInfo).Replace("\"", "");
                 string[] arrColumns = strColumns.Split(',');
                 string[] _mDriveColumnNames = arrColumns;
                 // Widths are matched to names by position. The resource list may hold at most
-                // eight names, or indexing widths throws and the empty catch leaves no columns.
-                int[] widths = { 130, 100, 120, 100, 100, 90, 90, 100 };
+                // nine names (LoadDisks fills nine), or indexing widths throws and the empty catch
+                // leaves no columns.
+                int[] widths = { 130, 100, 120, 100, 100, 90, 90, 100, 100 };
                 //Clear columns
                 this._LvDisks.Columns.Clear();
                 //If not already in required mode
@@ -87,9 +88,9 @@ namespace DraneRo.GUI
             try
             {
                 System.Resources.ResourceManager cresources = new System.Resources.ResourceManager("GEmailRecovery.GUI.ListViewManagerResources.resxListViewManager", typeof(cntrlDrivesTree).Assembly);
-                // This method reads the "diskColumnNames" resource, while AddDiskColumns reads
-                // "driveColumnNames".
-                string strColumns = cresources.GetString("diskColumnNames", objfBR._cultureInfo).Replace("\"", "");
+                // This method reads the "driveColumnNames" resource, while AddDiskColumns reads
+                // "diskColumnNames".
+                string strColumns = cresources.GetString("driveColumnNames", objfBR._cultureInfo).Replace("\"", "");
                 string[] arrColumns = strColumns.Split(',');
                 string[] _mDiskColumnNames = arrColumns;
                 // Here there are only seven widths. A resource list longer than seven names throws
@@ -112,8 +113,7 @@ namespace DraneRo.GUI
                     }
                     this._LvDisks.Columns.AddRange(ch);
                     this._LvDisks.Refresh();
-                    // This method also sets ViewMode to Disks, the same value AddDiskColumns sets.
-                    ViewMode = Mode.Disks;
+                    ViewMode = Mode.Partitions;
                 }
             }
             catch (Exception)

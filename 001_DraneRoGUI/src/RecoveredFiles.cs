@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using DraneRo;
-using DraneRo.Recovery.FileSystems;
+using Recovery.FileSystems;
 #endregion Using DiretiveS
 
 namespace DraneRo.GUI

@@ -6,7 +6,7 @@ using System.Threading;
 using System.Collections;
 
 using DraneRo;
-using DraneRo.Recovery.FileSystems;
+using Recovery.FileSystems;
 
 using DraneRo.GUI;
 

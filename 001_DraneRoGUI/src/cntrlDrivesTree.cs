@@ -492,10 +492,18 @@ namespace DraneRo.GUI
             {
                 // Any failure from here on is swallowed by the catch below. The labels then keep
                 // whatever was written before the failure.
-                driveInfo = new DriveInfo(ltrDrive);
+                // Off Windows no drive letter names a partition: its table entry is used below.
+                try
+                {
+                    driveInfo = new DriveInfo(ltrDrive);
+                }
+                catch (ArgumentException)
+                {
+                    RaiseError = true;
+                }
                 lblDriveName.Text = ltrDrive;
 
-                if (driveInfo.IsReady == true)
+                if (driveInfo != null && driveInfo.IsReady == true)
                 {
                     try
                     {
@@ -513,8 +521,9 @@ namespace DraneRo.GUI
                     lblUsedSpace.Text = frmBrowser.GetDrivePrefixFormatSize(SpaceUsed);
                 }
                 // This runs even when the drive is not ready. In that case it draws the TotalSpace
-                // and SpaceUsed values left over from the previous call.
-                Draw3dPieChart(SpaceUsed, TotalSpace);
+                // and SpaceUsed values left over from the previous call, if any.
+                if (TotalSpace > 0)
+                    Draw3dPieChart(SpaceUsed, TotalSpace);
 
                 // The partition details come from the selected_part_name and strPhysicalDrive
                 // fields, not from DriveText. Callers must set those fields before calling this
@@ -526,9 +535,11 @@ namespace DraneRo.GUI
                 lblParent.Text = strPhysicalDrive;
                 lblFsystem.Text = tmplogDri.FileSystem;
                 // When the label read through DriveInfo failed, the label stored in the partition
-                // table is shown instead.
+                // table is shown instead; and its size, when no drive letter named the partition.
                 if (RaiseError)
                     lblVolumeLabel.Text = tmplogDri.VolumeLabel;
+                if (driveInfo == null)
+                    lblTotalSpace.Text = frmBrowser.GetDrivePrefixFormatSize(Partition.LBA2PartitionSize(tmplogDri.SectorCount));
                 lblType.Text = "Fixed";
             }
             catch
@@ -627,7 +638,7 @@ namespace DraneRo.GUI
             {
                 this._selected_disk_name = SelNode.Name;
                 objBrowser.DiskName = this._selected_disk_name;
-                objBrowser.PartitionName = this.selected_part_name;
+                objBrowser.PartitionName = SelNode.Nodes.Count > 0 ? SelNode.Nodes[0].Name : "";
                 objBrowser._ObjLvm.AddDriveColumns(objBrowser);
                 objBrowser.LoadDrives(this._selected_disk_name);
                 frmBrowser.read_disk_flag = true;

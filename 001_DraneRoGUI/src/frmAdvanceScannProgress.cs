@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
 using Recovery;
-using DraneRo.Business.Stream.OutlookView;
-using DraneRo.Office.Outlook;
 
 using Recovery.Partitions;
 using Recovery.PhysicalMedia;

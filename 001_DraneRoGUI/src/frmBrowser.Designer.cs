@@ -505,7 +505,7 @@ namespace DraneRo.GUI
             // 
             // imgListSmall
             // 
-            this.imgListSmall.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imgListSmall.ImageStream")));
+            this.imgListSmall.Images.AddStrip(new System.Drawing.Bitmap(16 * 18, 16));
             this.imgListSmall.TransparentColor = System.Drawing.Color.Transparent;
             this.imgListSmall.Images.SetKeyName(0, "BitLocked.png");
             this.imgListSmall.Images.SetKeyName(1, "Computer.png");
@@ -525,6 +525,8 @@ namespace DraneRo.GUI
             this.imgListSmall.Images.SetKeyName(15, "pst.png");
             this.imgListSmall.Images.SetKeyName(16, "eml.png");
             this.imgListSmall.Images.SetKeyName(17, "dbx.png");
+            foreach (string key in new[] { "Fixed1.png", "IPhysical.png", "RPhysical.png", "SPhysical.png", "RFixed0.png", "RFixed1.png", "RFixed2.png", "SFixed0.png", "SFixed1.png", "SFixed2.png", "Error" })
+                this.imgListSmall.Images.Add(key, new System.Drawing.Bitmap(16, 16));
             // 
             // txtMain
             // 

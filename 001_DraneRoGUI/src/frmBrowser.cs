@@ -841,17 +841,21 @@ namespace DraneRo.GUI
 
         /// <summary>
         /// A click on an empty area leaves the current selection and command state as they are. A
-        /// click on an item switches back to normal scan mode and records that item's name, which
-        /// is the drive letter, as the partition.
+        /// click on a partition switches back to normal scan mode and records that item's name,
+        /// which is the drive letter, as the partition; a click on a disk (the list shows disks)
+        /// selects that disk for a whole-disk scan.
         /// </summary>
         private void lvDirectories_MouseClick(object sender, MouseEventArgs e)
         {
             ListViewItem _ObjLvi = lvDirectories.GetItemAt(e.X, e.Y);
             if (_ObjLvi != null)
             {
-                read_disk_flag = false;
+                read_disk_flag = ListViewManager.ViewMode == ListViewManager.Mode.Disks;
                 UpdateCommands(true);
-                PartitionName = _ObjLvi.Name;
+                if (read_disk_flag)
+                    DiskName = _ObjLvi.Name;
+                else
+                    PartitionName = _ObjLvi.Name;
 
             }
 

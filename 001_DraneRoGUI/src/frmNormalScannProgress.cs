@@ -6,16 +6,12 @@ using System.Drawing;
 using System.Diagnostics;
 
 using Recovery;
-using Recovery.RAM;
-using Recovery.Core;
-using Recovery.Compressor;
 using Recovery.DriveCypher;
 using Recovery.FileSystems;
 using Recovery.Partitions;
 using Recovery.PhysicalMedia;
 using OutlookRecovery;
 
-using vtrecdos64;
 
 namespace DraneRo.GUI
 {

@@ -866,7 +866,7 @@ namespace DraneRo.GUI
 
             this.lblStaticScanMode.Text = _rm.GetString("scanModeText1", frmMain._cultureInfo);
             this.lblStartSector.Text = _rm.GetString("startSectorText1", frmMain._cultureInfo) + drive.StartSector.ToString();
-            this.lblSectorCount.Text = _rm.GetString("numberOfSectorsText1", frmMain._cultureInfo) + drive.SectorCount + " (" + PhysicalMedia.PhysicalDrive.CalculatePrefixFormatSize(BytesInPart, 1024d) + ")";
+            this.lblSectorCount.Text = _rm.GetString("numberOfSectorsText1", frmMain._cultureInfo) + drive.SectorCount + " (" + Recovery.PhysicalMedia.PhysicalDrive.CalculatePrefixFormatSize(BytesInPart, 1024d) + ")";
             this.lblStaticTimeElapsed.Text = _rm.GetString("lblStaticTimeElapsed.Text", frmMain._cultureInfo);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Recovery.PhysicalMedia;
+using DraneRo.GUI;
 
 namespace GEmailRecovery.GUI
 {
