@@ -100,7 +100,7 @@ namespace DraneRo.GUI
 
 
         /// <summary>
-        /// True only if a scan was cancelled. Nothing shown here sets it, so it stays false.
+        /// True only if the scan failed, so that nothing was found.
         /// </summary>
         public bool Canceled
         {
@@ -846,8 +846,12 @@ namespace DraneRo.GUI
                 bln_raw_scan = false;
                 // The file system is put into non-RAM mode with file-scan as the algorithm before
                 // any scanning begins.
-                obj_fs.SetRAMMode(false, "");
-                this.obj_fs.FileSystemScanAlgo = Recovery.FileSystems.FileSystem.ScanTypes.FileScan;
+                // A disk with no supported file system has none; its raw scan needs none.
+                if (obj_fs != null)
+                {
+                    obj_fs.SetRAMMode(false, "");
+                    this.obj_fs.FileSystemScanAlgo = Recovery.FileSystems.FileSystem.ScanTypes.FileScan;
+                }
                 System.Resources.ResourceManager objResManager = new 
                     System.Resources.ResourceManager(
                     "GEmailRecovery.GUI.frmScanProgressResources.resxfrmScannProgress"
@@ -863,6 +867,7 @@ namespace DraneRo.GUI
                 if (frmBrowser.IsDebug) { }
 				// On any failure the dialog is allowed to close, so the user is not left with a
 				// form that cannot be dismissed.
+				bln_canceled = true;
 				blnClose = true;
 				Close();
 			}
@@ -897,9 +902,10 @@ namespace DraneRo.GUI
                         string strStopBtnText = objResManager.GetString("scanStoppedByUserText", frmMain._cultureInfo);
 						lblCurrentSector.Text = strStopBtnText;
 
-                        // A Yes moves straight on to the files scan with what has been found so
-                        // far. The paused signature thread is not resumed here.
-                        AdvanceFilesScanStarter();
+                        // A Yes ends the signature scan at the next sector; its thread goes on
+                        // to the files scan with what has been found so far.
+                        frmMain._ObjCntrler._ObjSPC.StopSearch();
+                        thrAdvanceScan.Resume();
                     }
                     else
                     {

@@ -788,8 +788,8 @@ namespace DraneRo.GUI
         /// </summary>
         public bool Canceled 
         { 
-            // This property reports bln_canceled, which nothing in this form sets, so callers
-            // always see its initial false.
+            // Set when the user stops the file-system stage, or the scan fails, so nothing is
+            // found.
             get { return bln_canceled; } 
         }
         
@@ -911,6 +911,8 @@ namespace DraneRo.GUI
                 {
                     ResourceManager _rm = new ResourceManager("GEmailRecovery.GUI.frmScanProgressResources.resxfrmScannProgress", typeof(frmBrowser).Assembly);
                     lblStaticScanMode.Text = _rm.GetString("scanBySignatures", frmMain._cultureInfo);
+                    // The stage moves on at once, so that the next tick does not start it again.
+                    _ProgType = ProgressType.Advance;
                     thrAdvanceScan = new Thread(StartAdvance);
                     thrAdvanceScan.Start();
                 }
@@ -1104,9 +1106,10 @@ namespace DraneRo.GUI
                         String statusText = _rm.GetString("scanStoppedByUserText", frmMain._cultureInfo);
                         lblCurrentSector.Text = statusText;
 
-                        // Exract data from signatures files found
-                        if (!_blnReadDisk)
-                            AdvanceFilesScanStarter();
+                        // The signature scan ends at the next sector, and its thread goes on to
+                        // extract what it found so far
+                        frmMain._ObjCntrler._ObjSPC.StopSearch();
+                        thrAdvanceScan.Resume();
                     }
                     else 
                     {
@@ -1164,6 +1167,7 @@ namespace DraneRo.GUI
 
                         // Stopping the file-system stage closes the form directly. No extraction
                         // or signature stage follows it.
+                        bln_canceled = true;
                         this.blnClose = true;
                     }
                     else
@@ -1381,6 +1385,7 @@ namespace DraneRo.GUI
                 _ScanFinishedType = ScanFinishedType.NormalFinished;
                 if (status == 0)
                 {
+                    obj_fs.PostConfigureScan();
                     this.CreateTree();
                     this.ExtractDataFromNormalScanFiles();
                 }
@@ -1390,6 +1395,7 @@ namespace DraneRo.GUI
                 if (frmBrowser.IsDebug)
                 {
                 }
+                bln_canceled = true;
                 blnClose = true;
                 Close();
             }

@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using DraneRo.GUI;
+using OutlookRecovery.GUI;
+using Recovery.Partitions;
+
+namespace Tests
+{
+    public class ScanTests
+    {
+        //Starts a scan as the main window's Scan command does, and reads the files the viewer then shows
+        static string[] ScanAndView(frmBrowser main)
+        {
+            string[] shown = null;
+            Timer viewerWatch = new Timer { Interval = 200 };
+            viewerWatch.Tick += (s, e) =>
+            {
+                frmEmails viewer = Application.OpenForms.OfType<frmEmails>().FirstOrDefault(f => f.Visible);
+                if (viewer == null)
+                    return;
+                shown = viewer.lvFiles.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                viewer.Close();
+            };
+            viewerWatch.Start();
+            typeof(frmBrowser).GetMethod("StartEmailFindScan", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
+            viewerWatch.Stop();
+            return shown;
+        }
+
+        //FAT32 (with a deleted mail, its first letter lost as FAT loses it), NTFS and ext4
+        [Theory]
+        [InlineData(2048, "xeleted.eml")]
+        [InlineData(71680, null)]
+        [InlineData(90112, null)]
+        public void ScansAPartitionForMailFiles(long start, string deletedMail)
+        {
+            MailTests.ScanDisk();
+            using (frmBrowser main = new frmBrowser())
+            {
+                main.Show();
+                main.DiskName = "PHYSICALDRIVE0";
+                main.PartitionName = new Partition("PHYSICALDRIVE0", true, 0, 0).Partitions.Values.Cast<Partition.LogicalDrive>().Single(d => d.StartSector == start).DriveLetter;
+                frmBrowser.read_disk_flag = false;
+                string[] shown = ScanAndView(main);
+                Assert.Equal(new[] { "sample.dbx", "sample.eml", "sample.pst", "sample.vcf", "sample.wab" }.Concat(new[] { deletedMail }.Where(f => f != null)).OrderBy(f => f),
+                    shown.Where(f => !f.StartsWith("Lost")).OrderBy(f => f));
+                //The raw scan of the partition finds the DBX (and the PST where it is stored whole) again, as data
+                Assert.Contains(shown, f => f.StartsWith("Lost") && f.EndsWith(".dbx"));
+            }
+        }
+
+        [Fact]
+        public void ScansAWholeDisk()
+        {
+            MailTests.ScanDisk();
+            using (frmBrowser main = new frmBrowser())
+            {
+                main.Show();
+                //A click on the disk node selects it
+                cntrlDrivesTree drives = (cntrlDrivesTree)typeof(frmBrowser).GetField("_ObjDT", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+                typeof(cntrlDrivesTree).GetMethod("tvDrives_NodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(drives,
+                    new object[] { null, new TreeNodeMouseClickEventArgs(drives.tvDrives.Nodes[0].Nodes[0], MouseButtons.Left, 1, 0, 0) });
+                string[] shown = ScanAndView(main);
+                //In FAT32, NTFS and past the partitions (ext4 stores the PST with holes); the DBX in ext4 too
+                Assert.Equal(3, shown.Count(f => f.EndsWith(".pst")));
+                Assert.Equal(4, shown.Count(f => f.EndsWith(".dbx")));
+            }
+        }
+    }
+}
