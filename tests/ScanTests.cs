@@ -11,13 +11,23 @@ namespace Tests
 {
     public class ScanTests
     {
+        static string message;
+
         //Starts a scan as the main window's Scan command does, and reads the files the viewer then shows
+        //(or the message shown instead)
         static string[] ScanAndView(frmBrowser main)
         {
             string[] shown = null;
+            message = null;
             Timer viewerWatch = new Timer { Interval = 200 };
             viewerWatch.Tick += (s, e) =>
             {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                if (box != null)
+                {
+                    message = box.Text;
+                    box.Close();
+                }
                 frmEmails viewer = Application.OpenForms.OfType<frmEmails>().FirstOrDefault(f => f.Visible);
                 if (viewer == null)
                     return;
@@ -67,6 +77,25 @@ namespace Tests
                 //In FAT32, NTFS and past the partitions (ext4 stores the PST with holes); the DBX in ext4 too
                 Assert.Equal(3, shown.Count(f => f.EndsWith(".pst")));
                 Assert.Equal(4, shown.Count(f => f.EndsWith(".dbx")));
+            }
+        }
+        //ext2, ext3, JFS and ReiserFS volumes that hold no mail files
+        [Theory]
+        [InlineData(2048)]
+        [InlineData(34816)]
+        [InlineData(102400)]
+        [InlineData(143360)]
+        public void ScansALinuxPartitionWithoutMailFiles(long start)
+        {
+            Images.UseDisks(Images.Linux);
+            using (frmBrowser main = new frmBrowser())
+            {
+                main.Show();
+                main.DiskName = "PHYSICALDRIVE0";
+                main.PartitionName = new Partition("PHYSICALDRIVE0", true, 0, 0).Partitions.Values.Cast<Partition.LogicalDrive>().Single(d => d.StartSector == start).DriveLetter;
+                frmBrowser.read_disk_flag = false;
+                Assert.Null(ScanAndView(main));
+                Assert.Equal("No files", message);
             }
         }
     }

@@ -820,7 +820,9 @@ namespace DraneRo.GUI
 			_ProgType = ProgressType.Advance;
 			frmMain._ObjCntrler._StartScan(_DiskName, _PartitionName, "", _blnReadDisk,wizard);
 			// The scan call has returned by this point, so the bar is forced to full whatever the
-			// last polled value was.
+			// last polled value was. The controls are set on the window's own thread (Mono's are
+			// not safe across threads).
+			Invoke((MethodInvoker)delegate {
 			progAdvScan.Value = 100;
 			tbAdvScan.Text = "100 %";
 			System.Resources.ResourceManager objResManager = new
@@ -829,9 +831,9 @@ namespace DraneRo.GUI
 				, typeof(frmBrowser).Assembly);
 			string strStopFileScan = objResManager.GetString("btnStopAdvanceFiles.Text", frmMain._cultureInfo);
 			btnStop.Text = strStopFileScan;
-			// Chains on to the files scan from this worker thread, which then ends while the new
-			// thread runs.
+			// Chains on to the files scan, which runs on a new thread.
 			AdvanceFilesScanStarter();
+			});
 		}
 		private void StartAdvanceScan()
 		{

@@ -1222,11 +1222,13 @@ namespace DraneRo.GUI
         /// </summary>
         private void CreateTree()
         {
+            Invoke((MethodInvoker)delegate {
             progNormalScan.Value = 0;
 
             ResourceManager _rm = new ResourceManager("GEmailRecovery.GUI.frmScanProgressResources.resxfrmScannProgress", typeof(frmBrowser).Assembly);
             String treeCreatorText = _rm.GetString("extractFileRecords", frmMain._cultureInfo);
             lblTitle.Text = treeCreatorText;
+            });
 
             // The stage is switched before PopulateTree, so ticks during tree building use the
             // advanced files view. ExtractDataFromNormalScanFiles switches it back to
@@ -1278,6 +1280,8 @@ namespace DraneRo.GUI
             _ProgType = ProgressType.Advance;
             frmMain._ObjCntrler._StartScan( _DiskName, this._PartitionName,"", _blnReadDisk, wizard);
 
+            // The controls are set on the window's own thread (Mono's are not safe across threads)
+            Invoke((MethodInvoker)delegate {
             progAdvanceScan.Value = 100;
             tbAdvanceScanProg.Text = "100 %";
 
@@ -1300,6 +1304,7 @@ namespace DraneRo.GUI
             // Signature scanning is followed directly by extraction of the files it found, on a
             // new thread.
             AdvanceFilesScanStarter();
+            });
         }
 
 
@@ -1387,7 +1392,8 @@ namespace DraneRo.GUI
                 {
                     obj_fs.PostConfigureScan();
                     this.CreateTree();
-                    this.ExtractDataFromNormalScanFiles();
+                    // On the window's own thread: it sets the controls
+                    this.Invoke((MethodInvoker)this.ExtractDataFromNormalScanFiles);
                 }
             }
             catch (Exception)

@@ -108,7 +108,7 @@ namespace DralaNo.Ext
         {
             try
             {
-                lblTitle.Text = lblStatus.Text = "Allocating indexes to missing entries...";
+                OnGuiThread(lblTitle, () => lblTitle.Text = lblStatus.Text = "Allocating indexes to missing entries...");
                 AdjustForTreeStructure();
 
                 if (bln_network_recovery)

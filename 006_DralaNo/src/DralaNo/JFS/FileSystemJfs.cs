@@ -97,7 +97,7 @@ namespace DralaNo.JFS
         {
             try
             {
-                lblTitle.Text = lblStatus.Text = "Allocating indexes to missing entries...";
+                OnGuiThread(lblTitle, () => lblTitle.Text = lblStatus.Text = "Allocating indexes to missing entries...");
                 AdjustForTreeStructure();
                 if (bln_network_recovery)
                     objSReader.CancelCommunication();

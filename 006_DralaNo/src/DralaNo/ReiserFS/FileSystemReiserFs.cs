@@ -183,7 +183,7 @@ namespace DralaNo.ReiserFS
         {
             try
             {
-                lblTitle.Text = lblStatus.Text = "Allocating indexes to missing entries...";
+                OnGuiThread(lblTitle, () => lblTitle.Text = lblStatus.Text = "Allocating indexes to missing entries...");
                 AdjustForTreeStructure();
 
                 if (bln_network_recovery)

@@ -683,13 +683,13 @@ namespace Recovery.FileSystems
         }
         public override void PostConfigureScan()
         {
-            lblTitle.Text = lblStatus.Text = "Scanning Remaining Clusters";
+            OnGuiThread(lblTitle, () => lblTitle.Text = lblStatus.Text = "Scanning Remaining Clusters");
             ScanRemainingClusters();
 
-            lblTitle.Text = lblStatus.Text = "Moving from unknown cluster space to known spcace";
+            OnGuiThread(lblTitle, () => lblTitle.Text = lblStatus.Text = "Moving from unknown cluster space to known spcace");
             MoveDirEntries();
 
-            lblTitle.Text = lblStatus.Text = "Allocatin indexes to missing entries...";
+            OnGuiThread(lblTitle, () => lblTitle.Text = lblStatus.Text = "Allocatin indexes to missing entries...");
             AdjustForTreeStructure();
             if (bln_network_recovery) objSReader.CancelCommunication();
         }

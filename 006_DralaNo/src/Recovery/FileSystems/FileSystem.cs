@@ -397,10 +397,19 @@ namespace Recovery.FileSystems
 		/// <summary>Shows the scan's sector and percent on the controls ScanDrive was given.</summary>
 		protected void UpdateProgressGUI()
 		{
-			if (lblCurrentSector != null)
-				lblCurrentSector.Text = CurrentSectorNumber.ToString();
-			if (lblPercent != null)
-				lblPercent.Text = crnt_percent + "%";
+			OnGuiThread(lblCurrentSector, () => lblCurrentSector.Text = CurrentSectorNumber.ToString());
+			OnGuiThread(lblPercent, () => lblPercent.Text = crnt_percent + "%");
+		}
+
+		//Scans run on worker threads: a control is updated on the thread that owns it
+		protected static void OnGuiThread(Control control, MethodInvoker update)
+		{
+			if (control == null)
+				return;
+			if (control.InvokeRequired)
+				control.BeginInvoke(update);
+			else
+				update();
 		}
 
 		public uint CalculateBytesPerSector(int bytes)

@@ -782,11 +782,11 @@ namespace Recovery.FileSystems
 		#region final call to do after scanning
 		public override void PostConfigureScan()
 		{
-			lblTitle.Text = lblStatus.Text = "Moving from unknown cluster space to known spcace";
+			OnGuiThread(lblTitle, () => lblTitle.Text = lblStatus.Text = "Moving from unknown cluster space to known spcace");
 			this.CopyFromUnknownToDirEntries();
-			lblTitle.Text = lblStatus.Text = "Extracting From Secondry MFTs";
+			OnGuiThread(lblTitle, () => lblTitle.Text = lblStatus.Text = "Extracting From Secondry MFTs");
 			this.ExtractSizeFromBorkenMFTs();
-			lblTitle.Text = lblStatus.Text = "Allocating indexes to missing entries...";
+			OnGuiThread(lblTitle, () => lblTitle.Text = lblStatus.Text = "Allocating indexes to missing entries...");
 			AdjustForTreeStructure();
 
 			if(this.position_writer != null)
@@ -832,8 +832,8 @@ namespace Recovery.FileSystems
 
 				if(record_num%1000 == 0)
 				{
-					this.pbStatus.Value = (int)((float)((float)record_num/(float)size_idlist) * 100);
-					this.lblPercent.Text = this.pbStatus.Value.ToString() + " %";
+					OnGuiThread(this.pbStatus, () => this.pbStatus.Value = (int)((float)((float)record_num/(float)size_idlist) * 100));
+					OnGuiThread(this.lblPercent, () => this.lblPercent.Text = this.pbStatus.Value.ToString() + " %");
 				}
 				record_num++;
 			}
@@ -1028,8 +1028,8 @@ namespace Recovery.FileSystems
 				if(SequencedChainForOneBaseMFT.Count > 0)
 					SequencedBaseExtMFTsChain.Add(baseentryid, SequencedChainForOneBaseMFT);
 
-				this.pbStatus.Value = (int)((float)((float)crnt_percent/(float)size) * 100);
-				this.lblPercent.Text = this.pbStatus.Value.ToString() + " %";
+				OnGuiThread(this.pbStatus, () => this.pbStatus.Value = (int)((float)((float)crnt_percent/(float)size) * 100));
+				OnGuiThread(this.lblPercent, () => this.lblPercent.Text = this.pbStatus.Value.ToString() + " %");
 				crnt_percent++;
 			}
 			return 0;
