@@ -133,8 +133,8 @@ namespace Recovery.DriveImage
             do
             {
                 // A null buffer means the whole chunk could not be read, so it is copied again one
-                // sector at a time.
-                Read = objReader.ReadSector(i, (uint)BufferSize);
+                // sector at a time. The last chunk ends at the end of the disk.
+                Read = objReader.ReadSector(i, (uint)Math.Min(BufferSize, TotalSectors - i));
                 if (Read == null)
                 {
                     int v = CloneBadSectorArea(i, lbBadSectors);
@@ -252,6 +252,9 @@ namespace Recovery.DriveImage
         /// </summary>
         private ArrayList GetWindowsDriveLetter(string PhysicalDrive)
         {
+            // WMI is Windows's: elsewhere no drive letter names a volume
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return new ArrayList();
             System.Management.ManagementObjectSearcher objMOS =
             new System.Management.ManagementObjectSearcher(@"SELECT * FROM Win32_LogicalDiskToPartition");
 
