@@ -117,5 +117,30 @@ namespace Tests
             Assert.Equal(ImageBytes(Images.Sample, 71680L * 512, 512), block.Take(512));
             Assert.Equal(ImageBytes(Images.Sample, 1000 + 71680L * 512, 600), part.ReadBuffer(1000, 600, ref err));
         }
+        [Fact]
+        public void TheDriveTreeControlListsAndSelectsDisksAndPartitions()
+        {
+            Images.UseDisks(Images.Sample, Images.Gpt);
+            using (StorageMediaAccess.DriveTreeControl tree = new StorageMediaAccess.DriveTreeControl())
+            {
+                System.Windows.Forms.TreeView view = tree.Controls.OfType<System.Windows.Forms.TreeView>().Single();
+                System.Windows.Forms.TreeNode computer = view.Nodes[0];
+                Assert.Equal(2, computer.Nodes.Count);
+                Assert.Equal(new[] { "SAMPLEFAT (PART000:) [FAT32, 34 MB]", "SAMPLENTFS (PART001:) [NTFS, 8 MB]", "SAMPLEEXT (PART002:) [EXT4, 8 MB]" },
+                    computer.Nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text));
+                Assert.Equal(6, computer.Nodes[1].Nodes.Count);
+                Assert.Equal("PHYSICALDRIVE0", tree.DiskName);
+                Assert.Equal("PART000:", tree.PartitionName);
+
+                System.Reflection.MethodInfo click = typeof(StorageMediaAccess.DriveTreeControl).GetMethod("tvDrives_NodeMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                click.Invoke(tree, new object[] { null, new System.Windows.Forms.TreeNodeMouseClickEventArgs(computer.Nodes[1].Nodes[2], System.Windows.Forms.MouseButtons.Left, 1, 0, 0) });
+                Assert.Equal("PHYSICALDRIVE1", tree.DiskName);
+                Assert.Equal(computer.Nodes[1].Nodes[2].Name, tree.PartitionName);
+                Assert.False(tree.ReadDisk);
+                click.Invoke(tree, new object[] { null, new System.Windows.Forms.TreeNodeMouseClickEventArgs(computer.Nodes[0], System.Windows.Forms.MouseButtons.Left, 1, 0, 0) });
+                Assert.Equal("PHYSICALDRIVE0", tree.DiskName);
+                Assert.True(tree.ReadDisk);
+            }
+        }
     }
 }

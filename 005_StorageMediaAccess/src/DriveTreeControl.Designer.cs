@@ -36,7 +36,7 @@ namespace StorageMediaAccess
             // 
             // imglDrives
             // 
-            this.imglDrives.ImageStream = ((System.Windows.Forms.ImageListStreamer) (resources.GetObject("imglDrives.ImageStream")));
+            this.imglDrives.Images.AddStrip(new System.Drawing.Bitmap(16 * 3, 16));
             this.imglDrives.TransparentColor = System.Drawing.Color.Transparent;
             this.imglDrives.Images.SetKeyName(0, "Computer.png");
             this.imglDrives.Images.SetKeyName(1, "Fixed.png");

@@ -783,8 +783,9 @@ namespace Recovery.Partitions
 
 			//Create All Physical Disks Entries
 			CreatePTableEntries();
+			//Off Windows no drive letter names a partition: the partition table gives them
 			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-				return PartitionError.PartitionsFound;
+				return LoadLogicalDrives();
 			foreach (ManagementObject mo in mos.Get())
 			{
 				try
