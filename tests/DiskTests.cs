@@ -142,5 +142,22 @@ namespace Tests
                 Assert.True(tree.ReadDisk);
             }
         }
+        [Fact]
+        public void APartitionIsWrittenBackIntoACleanedTable()
+        {
+            string disk = Path.Combine(Images.Dir, "table.img");
+            File.Copy(Images.Sample, disk, true);
+            Images.UseDisks(disk);
+            Partition.LogicalDrive ntfs = List("PHYSICALDRIVE0")[1];
+            new Partition("PHYSICALDRIVE0", true, 0, 0).CleanPartitionTable();
+            Images.UseDisks(disk);
+            Assert.Equal(Partition.PartitionError.PartitionsNotFound, new Partition("PHYSICALDRIVE0", true, 0, 0).ErrorStatus);
+
+            new Partition("PHYSICALDRIVE0", true, 0, 0).AddEntryInPartitionTable(ntfs);
+            Images.UseDisks(disk);
+            Partition.LogicalDrive found = List("PHYSICALDRIVE0").Single();
+            Assert.Equal(new[] { 71680L, 16384L }, new[] { found.StartSector, found.SectorCount });
+            Assert.Equal("NTFS", found.FileSystem);
+        }
     }
 }

@@ -2593,10 +2593,10 @@ namespace Recovery.Partitions
 			ushort t16 = 0;
 			PhysicalDrive.DriveInfo phy_disk = PhysicalDrive.GetPhysicalDrive(strPhysicalDrive);
 
-			rem = (int)drive.StartSector / (int)phy_disk.SecPerTrack / (int)phy_disk.Heads;
+			rem = (int)(drive.StartSector / phy_disk.SecPerTrack / phy_disk.Heads);
 			start_cyl = (ushort)rem;
 
-			rem = (int)drive.StartSector % (int)phy_disk.SecPerTrack + 1;
+			rem = (int)(drive.StartSector % phy_disk.SecPerTrack) + 1;
 			start_sec = (byte)rem;
 
 			//High bits of the cylinder go to the upper bits of the sector byte
@@ -2606,15 +2606,16 @@ namespace Recovery.Partitions
 
 			start_cyl_low = (byte)start_cyl;
 
-			rem = (int)drive.StartSector / (int)phy_disk.SecPerTrack % (int)phy_disk.Heads;
+			rem = (int)(drive.StartSector / phy_disk.SecPerTrack % phy_disk.Heads);
 			start_head = (byte)rem;
 
-			int end_lba = (int)(drive.SectorCount + drive.StartSector);
+			//The last sector of the partition
+			long end_lba = drive.SectorCount + drive.StartSector - 1;
 
-			rem = end_lba / (int)phy_disk.SecPerTrack / (int)phy_disk.Heads;
+			rem = (int)(end_lba / phy_disk.SecPerTrack / phy_disk.Heads);
 			end_cyl = (ushort)rem;
 
-			rem = end_lba % (int)phy_disk.SecPerTrack + 1;
+			rem = (int)(end_lba % phy_disk.SecPerTrack) + 1;
 			end_sec = (byte)rem;
 
 			t16 = (ushort)(end_cyl & 0x300);
@@ -2623,11 +2624,11 @@ namespace Recovery.Partitions
 
 			end_cyl_low = (byte)end_cyl;
 
-			rem = end_lba / (int)phy_disk.SecPerTrack % (int)phy_disk.Heads;
+			rem = (int)(end_lba / phy_disk.SecPerTrack % phy_disk.Heads);
 			end_head = (byte)rem;
 
 			rel_sector = drive.StartSector;
-			total_sectors = drive.SectorCount + 1;
+			total_sectors = drive.SectorCount;
 
 			boot_ind = 0;
 			sys_type = 7;
