@@ -159,5 +159,39 @@ namespace Tests
             Assert.Equal(new[] { 71680L, 16384L }, new[] { found.StartSector, found.SectorCount });
             Assert.Equal("NTFS", found.FileSystem);
         }
+        [Fact]
+        public void FindsTheVolumesOfAWipedTableAndResumesFromTheSavedSearch()
+        {
+            string disk = Path.Combine(Images.Dir, "lost.img");
+            File.Copy(Images.Sample, disk, true);
+            Images.UseDisks(disk);
+            new Partition("PHYSICALDRIVE0", true, 0, 0).CleanPartitionTable();
+            Images.UseDisks(disk);
+            string saved = Path.Combine(System.Windows.Forms.Application.StartupPath, "temp", "spart(" + PhysicalDrive.GetPhysicalDriveSerial("PHYSICALDRIVE0") + ").dat");
+            File.Delete(saved);
+            foreach (string name in new[] { "FAT32", "NTFS", "EXT4" })
+                if (!Recovery.FileSystems.FileSystem.SupportedFileSystems.Contains(name))
+                    Recovery.FileSystems.FileSystem.SupportedFileSystems.Add(name);
+
+            Partition search = new Partition("PHYSICALDRIVE0", false, 0, 108544);
+            System.Windows.Forms.ListView list = new System.Windows.Forms.ListView();
+            search.AdvanceScan(ref list, new System.Windows.Forms.Label(), new System.Windows.Forms.Label(), new System.Windows.Forms.Label(),
+                new System.Windows.Forms.Label(), new System.Windows.Forms.Label(), new System.Windows.Forms.PictureBox());
+            search.DestroyTempFileHandle();
+            Func<Partition, long[]> starts = p => p.Partitions.Values.Cast<Partition.LogicalDrive>().Select(d => d.StartSector).OrderBy(x => x).ToArray();
+            Assert.Equal(new long[] { 2048, 71680, 90112 }, starts(search));
+            Assert.Equal(3, list.Items.Count);
+
+            //The search saved goes on from its file, and loads back from it
+            Images.UseDisks(disk);
+            Partition resumed = new Partition("PHYSICALDRIVE0", false, 0, 108544);
+            System.Windows.Forms.ListView again = new System.Windows.Forms.ListView();
+            Assert.Equal(1u, resumed.ResumeScanFromTempFile(ref again));
+            Assert.Equal(new long[] { 2048, 71680, 90112 }, starts(resumed));
+            Images.UseDisks(disk);
+            Partition loaded = new Partition("PHYSICALDRIVE0", false, 0, 108544);
+            loaded.LoadPartitionsFromFile(saved);
+            Assert.Equal(new long[] { 2048, 71680, 90112 }, starts(loaded));
+        }
     }
 }

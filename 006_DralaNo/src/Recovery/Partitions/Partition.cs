@@ -1143,7 +1143,7 @@ namespace Recovery.Partitions
 
 			string PhyDriveSerial = PhysicalDrive.GetPhysicalDriveSerial(strPhysicalDrive);
 			//Open the file for reading
-			StreamReader tmpreader = new StreamReader(System.Windows.Forms.Application.StartupPath + "\\temp\\spart(" + PhyDriveSerial +").cur");
+			StreamReader tmpreader = new StreamReader(Path.Combine(System.Windows.Forms.Application.StartupPath, "temp", "spart(" + PhyDriveSerial + ").cur"));
 			long StartSector = 0;
 			//validate the file with physical drive
 			while(tmpreader.Peek() != -1)
@@ -1161,7 +1161,7 @@ namespace Recovery.Partitions
 
 			string PhyDriveSerial = PhysicalDrive.GetPhysicalDriveSerial(strPhysicalDrive);
 
-			string tempfile = System.Windows.Forms.Application.StartupPath + "\\temp\\spart(" + PhyDriveSerial +").dat";
+			string tempfile = Path.Combine(System.Windows.Forms.Application.StartupPath, "temp", "spart(" + PhyDriveSerial + ").dat");
 
 			//Verify whether the file is there
 			//and has the same disk manufacturer and serial
@@ -1220,9 +1220,10 @@ namespace Recovery.Partitions
 				//Get the physical disk header line
 				string PhyDriveSerial = PhysicalDrive.GetPhysicalDriveSerial(strPhysicalDrive);
 
-				string tempfile = System.Windows.Forms.Application.StartupPath + "\\temp\\spart(" + PhyDriveSerial +").dat";
+				string tempfile = Path.Combine(System.Windows.Forms.Application.StartupPath, "temp", "spart(" + PhyDriveSerial + ").dat");
 
 				//Append data instead of overwriting it..
+				Directory.CreateDirectory(Path.GetDirectoryName(tempfile));
 				bool fileexist = File.Exists(tempfile);
 
 				//Partitions
@@ -1232,7 +1233,7 @@ namespace Recovery.Partitions
 					tempscandata.WriteLine(PhysicalDrive.GetDiskFileHeader(strPhysicalDrive));
 
 				//Start Sector
-				string tempCurSectorFile = System.Windows.Forms.Application.StartupPath + "\\temp\\spart(" + PhyDriveSerial +").cur";
+				string tempCurSectorFile = Path.Combine(System.Windows.Forms.Application.StartupPath, "temp", "spart(" + PhyDriveSerial + ").cur");
 
 				tempcursector = new StreamWriter(tempCurSectorFile);
 			}
