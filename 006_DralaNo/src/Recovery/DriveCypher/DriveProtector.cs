@@ -300,18 +300,17 @@ namespace Recovery.DriveCypher
             InvokeMethodOptions opt = new InvokeMethodOptions();
             ManagementBaseObject inparam = VolManObject.GetMethodParameters("GetExternalKeyFileName");
 
-            byte[] keyid = GetKeyProtectors(type);
+            string[] keyid = GetKeyProtectors(type);
             string fn = "";
-            // The protector ID bytes are sent as an ASCII string. If GetKeyProtectors returned
-            // null, GetString throws.
-            string keyidstring = System.Text.Encoding.ASCII.GetString(keyid);
+            // The first protector's ID is sent. If GetKeyProtectors returned null, this throws.
+            string keyidstring = keyid[0];
             inparam["VolumeKeyProtectorID"] = keyidstring;
 
             ManagementBaseObject res = VolManObject.InvokeMethod("GetExternalKeyFileName", inparam, null);
             // FileName is read before ReturnValue is checked, so a missing FileName throws instead
             // of returning "".
             fn = res["FileName"].ToString();
-            int resultcode = (int)res["ReturnValue"];
+            uint resultcode = (uint)res["ReturnValue"];
 
             if (resultcode == 0)
                 return fn;
@@ -322,15 +321,15 @@ namespace Recovery.DriveCypher
         /// Returns the VolumeKeyProtectorID output for the given type, or null when ReturnValue is
         /// nonzero.
         /// </summary>
-        public byte[] GetKeyProtectors(KeyProtectorTypes type)
+        public string[] GetKeyProtectors(KeyProtectorTypes type)
         {
             InvokeMethodOptions opt = new InvokeMethodOptions();
             ManagementBaseObject inparam = VolManObject.GetMethodParameters("GetKeyProtectors");
             inparam["KeyProtectorType"] = (int)type;
 
             ManagementBaseObject res = VolManObject.InvokeMethod("GetKeyProtectors", inparam, null);
-            byte[] result = (byte[])res["VolumeKeyProtectorID"];
-            int resultcode = (int)res["ReturnValue"];
+            string[] result = (string[])res["VolumeKeyProtectorID"];
+            uint resultcode = (uint)res["ReturnValue"];
 
             if (resultcode == 0)
                 return result;
