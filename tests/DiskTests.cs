@@ -182,6 +182,14 @@ namespace Tests
             Assert.Equal(new long[] { 2048, 71680, 90112 }, starts(search));
             Assert.Equal(3, list.Items.Count);
 
+            Images.UseDisks(disk);
+            Partition deep = new Partition("PHYSICALDRIVE0", false, 0, 108544);
+            deep.DeepScan(ref list, new System.Windows.Forms.Label(), new System.Windows.Forms.Label(), new System.Windows.Forms.Label(),
+                new System.Windows.Forms.Label(), new System.Windows.Forms.PictureBox());
+            deep.DestroyTempFileHandle();
+            //The deep scan looks for FAT and NTFS boot sectors
+            Assert.Equal(new long[] { 2048, 71680 }, starts(deep));
+
             //The search saved goes on from its file, and loads back from it
             Images.UseDisks(disk);
             Partition resumed = new Partition("PHYSICALDRIVE0", false, 0, 108544);
