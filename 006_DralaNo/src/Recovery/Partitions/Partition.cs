@@ -2746,6 +2746,9 @@ namespace Recovery.Partitions
 
 		public void RefreshExplorer()
 		{
+			//Explorer is Windows's shell: elsewhere there is none to restart
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+				return;
 			KillExplorer();
 			StartExplorer();
 		}
