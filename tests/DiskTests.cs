@@ -132,12 +132,11 @@ namespace Tests
                 Assert.Equal("PHYSICALDRIVE0", tree.DiskName);
                 Assert.Equal("PART000:", tree.PartitionName);
 
-                System.Reflection.MethodInfo click = typeof(StorageMediaAccess.DriveTreeControl).GetMethod("tvDrives_NodeMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                click.Invoke(tree, new object[] { null, new System.Windows.Forms.TreeNodeMouseClickEventArgs(computer.Nodes[1].Nodes[2], System.Windows.Forms.MouseButtons.Left, 1, 0, 0) });
+                MainWindowTests.Call(tree, "tvDrives_NodeMouseClick", null, new System.Windows.Forms.TreeNodeMouseClickEventArgs(computer.Nodes[1].Nodes[2], System.Windows.Forms.MouseButtons.Left, 1, 0, 0));
                 Assert.Equal("PHYSICALDRIVE1", tree.DiskName);
                 Assert.Equal(computer.Nodes[1].Nodes[2].Name, tree.PartitionName);
                 Assert.False(tree.ReadDisk);
-                click.Invoke(tree, new object[] { null, new System.Windows.Forms.TreeNodeMouseClickEventArgs(computer.Nodes[0], System.Windows.Forms.MouseButtons.Left, 1, 0, 0) });
+                MainWindowTests.Call(tree, "tvDrives_NodeMouseClick", null, new System.Windows.Forms.TreeNodeMouseClickEventArgs(computer.Nodes[0], System.Windows.Forms.MouseButtons.Left, 1, 0, 0));
                 Assert.Equal("PHYSICALDRIVE0", tree.DiskName);
                 Assert.True(tree.ReadDisk);
             }

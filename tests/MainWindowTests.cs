@@ -9,12 +9,12 @@ namespace Tests
 {
     public class MainWindowTests
     {
-        static T Field<T>(object owner, string name)
+        internal static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        static void Call(object owner, string name, params object[] arguments)
+        internal static void Call(object owner, string name, params object[] arguments)
         {
             owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, arguments);
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using DraneRo.GUI;
@@ -35,7 +34,7 @@ namespace Tests
                 viewer.Close();
             };
             viewerWatch.Start();
-            typeof(frmBrowser).GetMethod("StartEmailFindScan", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
+            MainWindowTests.Call(main, "StartEmailFindScan");
             viewerWatch.Stop();
             return shown;
         }
@@ -70,9 +69,8 @@ namespace Tests
             {
                 main.Show();
                 //A click on the disk node selects it
-                cntrlDrivesTree drives = (cntrlDrivesTree)typeof(frmBrowser).GetField("_ObjDT", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
-                typeof(cntrlDrivesTree).GetMethod("tvDrives_NodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(drives,
-                    new object[] { null, new TreeNodeMouseClickEventArgs(drives.tvDrives.Nodes[0].Nodes[0], MouseButtons.Left, 1, 0, 0) });
+                cntrlDrivesTree drives = MainWindowTests.Field<cntrlDrivesTree>(main, "_ObjDT");
+                MainWindowTests.Call(drives, "tvDrives_NodeMouseClick", null, new TreeNodeMouseClickEventArgs(drives.tvDrives.Nodes[0].Nodes[0], MouseButtons.Left, 1, 0, 0));
                 string[] shown = ScanAndView(main);
                 //In FAT32, NTFS and past the partitions (ext4 stores the PST with holes); the DBX in ext4 too
                 Assert.Equal(3, shown.Count(f => f.EndsWith(".pst")));

@@ -42,6 +42,8 @@ namespace OutlookRecovery
         private ManualFilesController _wizard;
         private PSTReader _pst;
         private string _fileType;
+        //The rows of an address book or a card (WABReader and VCFReader make them)
+        private static readonly string[] ContactColumns = { "Name", "E-mail", "Business phone", "Home phone", "Created" };
 
         public Form1() : this(new ParentFormController("", "", "", false), null, CultureInfo.CurrentUICulture)
         {
@@ -203,9 +205,9 @@ namespace OutlookRecovery
                 ucEmails._EMLEmailsLoading(_controller._GetEmailFromEmailFile(row.Name));
             }
             else if (_fileType == ".wab")
-                ShowContacts(new[] { "Name", "E-mail", "Business phone", "Home phone", "Created" }, _controller._GetWABItemsFromFile(row.Name).ToArray(), true);
+                ShowContacts(ContactColumns, _controller._GetWABItemsFromFile(row.Name).ToArray(), true);
             else if (_fileType == ".vcf")
-                ShowContacts(new[] { "Name", "E-mail", "Business phone", "Home phone", "Created" }, new[] { _controller._GetVCFItemFromFile(row.Name) }, true);
+                ShowContacts(ContactColumns, new[] { _controller._GetVCFItemFromFile(row.Name) }, true);
             Cursor = Cursors.Default;
         }
 
