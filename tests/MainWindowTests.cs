@@ -9,9 +9,16 @@ namespace Tests
 {
     public class MainWindowTests
     {
+        //A private field of the object or of a base type (default when none has it)
         internal static T Field<T>(object owner, string name)
         {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            for (System.Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+                if (field != null)
+                    return (T)field.GetValue(owner);
+            }
+            return default(T);
         }
 
         internal static void Call(object owner, string name, params object[] arguments)

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using OutlookRecovery.GUI;
 using OutlookRecovery.PST;
+using OutlookRecovery.Saving_Forms;
 
 namespace OutlookRecovery
 {
@@ -14,7 +15,8 @@ namespace OutlookRecovery
     /// The viewer of Outlook files: the files found or opened (checkboxes mark them), a PST's
     /// folder tree, and what is selected: mails (ucntrlEmails), appointments (ucntrlAppointments),
     /// contacts and tasks as rows, and an address book's or a card's contacts with the contact
-    /// panel that VCFGUIController fills.
+    /// panel that VCFGUIController fills. Save opens the saving forms for the open address book or
+    /// the marked files.
     /// </summary>
     public class Form1 : Form
     {
@@ -42,23 +44,23 @@ namespace OutlookRecovery
         private ManualFilesController _wizard;
         private PSTReader _pst;
         private string _fileType;
+        private CultureInfo _cultureInfo;
+        private MenuStrip menu = new MenuStrip();
         //The rows of an address book or a card (WABReader and VCFReader make them)
         private static readonly string[] ContactColumns = { "Name", "E-mail", "Business phone", "Home phone", "Created" };
 
         public Form1() : this(new ParentFormController("", "", "", false), null, CultureInfo.CurrentUICulture)
         {
-            MenuStrip menu = new MenuStrip();
             ToolStripMenuItem file = new ToolStripMenuItem("&File");
             file.DropDownItems.Add("&Open...", null, (s, e) => OpenFiles());
             file.DropDownItems.Add("E&xit", null, (s, e) => Close());
-            menu.Items.Add(file);
-            Controls.Add(menu);
-            MainMenuStrip = menu;
+            menu.Items.Insert(0, file);
         }
 
         public Form1(ParentFormController controller, ImageList fileIcons, CultureInfo cultureInfo)
         {
             _controller = controller;
+            _cultureInfo = cultureInfo;
             Text = "Outlook files";
             Size = new Size(1000, 700);
             if (fileIcons == null)
@@ -109,6 +111,26 @@ namespace OutlookRecovery
             tmrOpen.Tick += (s, e) => OpenProgress();
             ShowContent(null);
             ShowFiles();
+
+            ToolStripMenuItem save = new ToolStripMenuItem("&Save");
+            save.DropDownItems.Add("&Address book as VCF files...", null, (s, e) => { if (_fileType == ".wab") new WABSavingWizard(_controller._WabObj, _cultureInfo).ShowDialog(this); });
+            save.DropDownItems.Add("Marked &WAB files as VCF files...", null, (s, e) => SaveMarked(".wab", marked => new WABRecoverAll(ref _controller, _cultureInfo, marked)));
+            save.DropDownItems.Add("Marked &VCF files...", null, (s, e) => SaveMarked(".vcf", marked => new VCFRecoverAll(ref _controller, _cultureInfo, marked)));
+            save.DropDownItems.Add("Marked &EML files...", null, (s, e) => SaveMarked(".eml", marked => new EMLRecoverAll(ref _controller, _cultureInfo, marked)));
+            menu.Items.Add(save);
+            Controls.Add(menu);
+            MainMenuStrip = menu;
+        }
+
+        /// <summary>Opens a saving form for the marked files of a type (their indexes in the file list).</summary>
+        private void SaveMarked(string type, Func<List<string>, Form> savingForm)
+        {
+            List<string> marked = new List<string>();
+            foreach (ListViewItem row in lvFiles.CheckedItems)
+                if (((string)row.Tag).ToLower() == type)
+                    marked.Add(row.Name);
+            if (marked.Count > 0)
+                savingForm(marked).ShowDialog(this);
         }
 
         //A caption and a box for each detail of a contact, then its e-mails, children and conferencing addresses

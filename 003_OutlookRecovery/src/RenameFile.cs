@@ -18,9 +18,9 @@ namespace OutlookRecovery
             for (int i = 0; i >= 0; i++)
             {
                 string temp = fName + " - " + count + ext;
-                if (!File.Exists(dir + @"\" + temp))
+                if (!File.Exists(Path.Combine(dir, temp)))
                 {
-                    return dir + @"\" + temp;
+                    return Path.Combine(dir, temp);
                 }
                 count++;
             }

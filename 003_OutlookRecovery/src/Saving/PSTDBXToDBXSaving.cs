@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
-using vtsaftrc32;
 
 namespace OutlookRecovery.Saving
     {
@@ -25,8 +24,9 @@ namespace OutlookRecovery.Saving
                 System.Type folderNamespaceType =
                     System.Type.GetTypeFromCLSID(new Guid(CLSID_FolderNamespace));
 
-                folderNamespace =
-                    (FolderNamespace)Activator.CreateInstance(folderNamespaceType);
+                // Off Windows the store is the stand-in of stubs/OutlookExpressStore.cs.
+                folderNamespace = Environment.OSVersion.Platform == PlatformID.Win32NT ?
+                    (FolderNamespace)Activator.CreateInstance(folderNamespaceType) : new OutlookExpressStore();
 
                 folderNamespace.Initialize(0, 0);
 
@@ -130,12 +130,10 @@ namespace OutlookRecovery.Saving
                 folderStore.CreateStream(0, 0, out msgStream, out revisionNumber);
 
                 int sizeWritten;
-                // The length passed is one more than the array holds, so one byte past the end of
-                // data is counted.
-                msgStream.Write(data, data.Length + 1, out sizeWritten);
+                msgStream.Write(data, data.Length, out sizeWritten);
                 folderStore.CommitStream(0, 0, 0, msgStream, revisionNumber, null);
 
-                Marshal.ReleaseComObject(msgStream);
+                Constants.ReleaseComObject(msgStream);
                 }
             catch (Exception ex)
                 {
@@ -158,7 +156,7 @@ namespace OutlookRecovery.Saving
                 msgStream.Write(data, emailString.Length + 1, out sizeWritten);
                 folderStore.CommitStream(0, 0, 0, msgStream, revisionNumber, null);
 
-                Marshal.ReleaseComObject(msgStream);
+                Constants.ReleaseComObject(msgStream);
                 }
             catch (Exception ex)
                 {

@@ -68,7 +68,7 @@ namespace OutlookRecovery.Saving
                 {
                     string returnFilePath = System.Windows.Forms.Application.StartupPath;
 
-                    returnFilePath += @"\Outlook";
+                    returnFilePath = System.IO.Path.Combine(returnFilePath, "Outlook");
 
                     // Process.Start can return null, so WaitForExit is called only on a real
                     // process. The retry below must come after the import has finished.
@@ -104,7 +104,7 @@ namespace OutlookRecovery.Saving
             // The forced collection then clears any runtime wrappers that are still pending.
             outlookApplication.Quit();
 
-            Marshal.ReleaseComObject(outlookApplication);
+            Constants.ReleaseComObject(outlookApplication);
 
             GC.Collect();
             GC.WaitForPendingFinalizers();
@@ -419,14 +419,14 @@ namespace OutlookRecovery.Saving
             // item after this call.
             pstMailItem.Move(emailFolder);
 
-            Marshal.ReleaseComObject(pstMailItem);
+            Constants.ReleaseComObject(pstMailItem);
         }
 
         public void CreateContactItem(ContactItem contactItem)
         {
             contactItem.Move(emailFolder);
 
-            Marshal.ReleaseComObject(contactItem);
+            Constants.ReleaseComObject(contactItem);
         }
 
         public void CreateAppointmentItem(AppointmentItem appointmentItem)
@@ -437,11 +437,11 @@ namespace OutlookRecovery.Saving
             {
                 appointmentItem.Move(emailFolder);
 
-                Marshal.ReleaseComObject(appointmentItem);
+                Constants.ReleaseComObject(appointmentItem);
             }
             catch (Exception exp)
             {
-                Marshal.ReleaseComObject(appointmentItem);
+                Constants.ReleaseComObject(appointmentItem);
             }
         }
 
@@ -449,14 +449,14 @@ namespace OutlookRecovery.Saving
         {
             noteItem.Move(emailFolder);
 
-            Marshal.ReleaseComObject(noteItem);
+            Constants.ReleaseComObject(noteItem);
         }
 
         public void CreateTaskItem(TaskItem taskItem)
         {
             taskItem.Move(emailFolder);
 
-            Marshal.ReleaseComObject(taskItem);
+            Constants.ReleaseComObject(taskItem);
         }
 
         /// <summary>
@@ -504,7 +504,7 @@ namespace OutlookRecovery.Saving
                 pstMailItem.Move(emailFolder);
 
 
-                Marshal.ReleaseComObject(pstMailItem);
+                Constants.ReleaseComObject(pstMailItem);
 
                 TemporaryFiles temporaryFile = new TemporaryFiles();
                 temporaryFile.DeleteTemporaryFile(filesToDelete);

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using OutlookRecovery.BinaryWriter;
 using Microsoft.Win32;
 using System.Security.Permissions;
 using System.Security.Principal;

@@ -387,13 +387,14 @@ namespace OutlookRecovery.Saving_Forms
 
         private void radioButton2_CheckedChanged(object sender, EventArgs e)
         {
-            // This handler is wired to rb3, and CheckedChanged also fires when rb3 is unchecked.
-            savingOptions = EMLSavingOptions.EmlToDbx;
+            if (rb3.Checked)
+                savingOptions = EMLSavingOptions.EmlToDbx;
         }
 
         private void radioButton3_CheckedChanged(object sender, EventArgs e)
         {
-            savingOptions = EMLSavingOptions.EmlToNewPst;
+            if (rb1.Checked)
+                savingOptions = EMLSavingOptions.EmlToNewPst;
         }
 
         private void radioButton4_CheckedChanged(object sender, EventArgs e)

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Globalization;
 using System.Reflection;
 using OutlookRecovery;
-using OutlookRecovery.PAB;
 using OutlookRecovery.Saving;
 
 namespace OutlookRecovery.Saving_Forms
