@@ -151,19 +151,20 @@ namespace Tests
             Assert.Equal(1000, Directory.GetFiles(output).Length);
         }
 
-        //Marked address books and cards, each saved by its form; the file not marked is not saved
+        //Marked address books and cards, each saved by its form into one folder: the card of a name
+        //already saved gets a numbered name; the file not marked is not saved
         [Fact]
         public void SavesTheMarkedAddressBooksAndCardsAsVcfFiles()
         {
-            string books = Folder("books"), cards = Folder("cards");
+            string dir = Folder("cards");
             using (Form1 viewer = Viewer(new[] { Path.Combine(Images.MailSamples, "sample.wab"), MailTests.Sample("sample.vcf"), MailTests.Sample("sample.eml") }, ".wab", ".vcf"))
             {
-                Save(viewer, "Marked &WAB", books);
-                Save(viewer, "Marked &VCF", cards);
+                Save(viewer, "Marked &WAB", dir);
+                Save(viewer, "Marked &VCF", dir);
             }
-            Assert.Equal(new[] { "Erin Example.vcf", "Frank Other.vcf" }, Directory.GetFiles(books).Select(Path.GetFileName).OrderBy(f => f));
-            Assert.Equal(new[] { "erin@example.com ( Default Email ) ", "erin@home.example" }, ReadVcf(Path.Combine(books, "Erin Example.vcf")).NameEmail);
-            VCFProperties card = ReadVcf(Directory.GetFiles(cards).Single());
+            Assert.Equal(new[] { "Erin Example - 0.vcf", "Erin Example.vcf", "Frank Other.vcf" }, Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(f => f));
+            Assert.Equal(new[] { "erin@example.com ( Default Email ) ", "erin@home.example" }, ReadVcf(Path.Combine(dir, "Erin Example.vcf")).NameEmail);
+            VCFProperties card = ReadVcf(Path.Combine(dir, "Erin Example - 0.vcf"));
             Assert.Equal("Erin Example", card.NameDisplayName);
             Assert.Equal("Example Ltd", card.BusinessCompany);
             Assert.Equal("+1 555 0199", card.HomePhone);
