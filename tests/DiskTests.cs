@@ -164,6 +164,12 @@ namespace Tests
             string disk = Path.Combine(Images.Dir, "lost.img");
             File.Copy(Images.Sample, disk, true);
             Images.UseDisks(disk);
+            //The standard scan lists what the partition table holds
+            System.Windows.Forms.ListView table = new System.Windows.Forms.ListView();
+            new Partition("PHYSICALDRIVE0", false, 0, 108544).StandardScan(ref table, new System.Windows.Forms.Label(), new System.Windows.Forms.Label(),
+                new System.Windows.Forms.Label(), new System.Windows.Forms.Label(), new System.Windows.Forms.PictureBox());
+            Assert.Equal(3, table.Items.Count);
+            Images.UseDisks(disk);
             new Partition("PHYSICALDRIVE0", true, 0, 0).CleanPartitionTable();
             Images.UseDisks(disk);
             string saved = Path.Combine(System.Windows.Forms.Application.StartupPath, "temp", "spart(" + PhysicalDrive.GetPhysicalDriveSerial("PHYSICALDRIVE0") + ").dat");
