@@ -13,7 +13,8 @@ namespace Tests
     public class PstTests
     {
         static readonly DateTime Sent = new DateTime(2024, 3, 5, 10, 30, 0, DateTimeKind.Utc);
-        static readonly byte[] AttachmentBytes = Enumerable.Range(0, 300).Select(i => (byte)(i * 7)).ToArray();
+        //Its first bytes look like a heap-on-node's header, as data may by chance
+        static readonly byte[] AttachmentBytes = new byte[] { 0, 0, 0xEC, 0xBC }.Concat(Enumerable.Range(4, 296).Select(i => (byte)(i * 7))).ToArray();
         //HTML kept in RTF (as mail programs store it), compressed
         const string Rtf = "{\\rtf1\\ansi\\ansicpg1252\\fromhtml1 \\deff0{\\fonttbl{\\f0\\fswiss Arial;}}{\\colortbl\\red0\\green0\\blue0\r\n\\par \\pard\\plain" +
             "{\\*\\htmltag19 <html>}{\\*\\htmltag50 <body>}{\\*\\htmltag64 <p>}Compressed RTF body{\\*\\htmltag72 </p>}{\\*\\htmltag58 </body>}{\\*\\htmltag27 </html>}}";
@@ -47,13 +48,18 @@ namespace Tests
             for (int i = 0; i < folders.Length; i++)
                 pst.Node(0x8022 + i * 0x20, pst.Block(PstWriter.PropertyContext(str(folders[i], 0x3001))), 0, 0x122);
 
-            long attachment = pst.Block(PstWriter.PropertyContext(str("notes.txt", 0x3707), str("notes.txt", 0x3704), PstWriter.Bin(0x3701, AttachmentBytes)));
+            //The first mail's strings are stored with their terminator. Its attachment keeps its data in
+            //a sub-node of its own, 0x811F, which the recipients' sub-nodes (listed first) use too.
+            Func<string, ushort, PstWriter.Prop> ended = (s, id) => pst.Str(id, s + "\0");
+            long recipients = pst.SubNodes(new long[] { 0x811F, pst.Block(new byte[52]) });
+            long data = pst.SubNodes(new long[] { 0x811F, pst.Block(AttachmentBytes) });
+            long attachment = pst.Block(PstWriter.PropertyContext(ended("notes.txt", 0x3707), ended("notes.txt", 0x3704), PstWriter.Ext(0x3701, 0x102, 0x811F)));
             long table = pst.Block(PstWriter.AttachmentTable(0x8025));
             pst.Node(0x200024, pst.Block(PstWriter.PropertyContext(
-                str("IPM.Note", 0x1A), str("First mail", 0x37), str("First mail", 0x70), str("Alice Sender", 0x0C1A),
-                str("alice@example.com", 0x65), str("Bob Receiver", 0x0E04), str("bob@example.com", 0x76), str("Carol Copy", 0x0E03),
-                str("Dave Blind", 0x0E02), PstWriter.Time(0x0E06, Sent), PstWriter.Int(0x0E08, 1234), str("Hello Bob,\r\nthe text body.", 0x1000))),
-                pst.SubNodes(new long[] { 0x671, table }, new long[] { 0x8025, attachment }), 0x8022);
+                str("IPM.Note", 0x1A), ended("First mail", 0x37), ended("First mail", 0x70), ended("Alice Sender", 0x0C1A),
+                ended("alice@example.com", 0x65), ended("Bob Receiver", 0x0E04), ended("bob@example.com", 0x76), ended("Carol Copy", 0x0E03),
+                ended("Dave Blind", 0x0E02), PstWriter.Time(0x0E06, Sent), PstWriter.Int(0x0E08, 1234), str("Hello Bob,\r\nthe text body.", 0x1000))),
+                pst.SubNodes(new long[] { 0x671, table }, new long[] { 0x692, pst.Block(new byte[52]), recipients }, new long[] { 0x8025, attachment, data }), 0x8022);
             long html = pst.Block(System.Text.Encoding.ASCII.GetBytes("<html><body><p>HTML body</p></body></html>"));
             long rtf = pst.Block(PstWriter.CompressRtf(Rtf));
             pst.Node(0x200044, pst.Block(PstWriter.PropertyContext(

@@ -174,7 +174,7 @@ namespace Tests
             return bid;
         }
 
-        /// <summary>A sub-node block (SLBLOCK): each sub-node and its data block.</summary>
+        /// <summary>A sub-node block (SLBLOCK): each sub-node, its data block and, if given, its own sub-node block.</summary>
         public long SubNodes(params long[][] entries)
         {
             MemoryStream block = new MemoryStream();
@@ -184,7 +184,7 @@ namespace Tests
             if (Unicode)
                 block.Write(new byte[4], 0, 4);
             foreach (long[] entry in entries.OrderBy(e => e[0]))
-                foreach (long value in new[] { entry[0], entry[1], 0L })
+                foreach (long value in new[] { entry[0], entry[1], entry.Length > 2 ? entry[2] : 0L })
                     block.Write(Unicode ? BitConverter.GetBytes(value) : BitConverter.GetBytes((uint)value), 0, Unicode ? 8 : 4);
             return Block(block.ToArray(), true);
         }

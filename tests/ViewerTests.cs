@@ -36,7 +36,8 @@ namespace Tests
                 CustomTreeNode root = (CustomTreeNode)viewer.tvFolders.Nodes[0];
                 viewer.ShowFolder((CustomTreeNode)root.Nodes[0]);
                 viewer.ucEmails.lvDBX.Items[0].Selected = true;
-                Assert.Contains("Subject: First mail", viewer.ucEmails.tbxHeader.Text);
+                Assert.StartsWith("From: Alice Sender <alice@example.com>\r\nTo: Bob Receiver <bob@example.com>\r\nCc: Carol Copy\r\nSubject: First mail\r\nSent: ",
+                    viewer.ucEmails.tbxHeader.Text);
                 CustomAttachmentItem attachment = (CustomAttachmentItem)viewer.ucEmails.lvAttachments.Items[0];
                 Assert.Equal("notes.txt (300 bytes)", attachment.Text);
                 Assert.Equal(300, new FileInfo(controller._LoadPSTAttachment(attachment)).Length);

@@ -600,6 +600,7 @@ namespace OutlookRecovery
                                                 SortedDictionary<int, _BC_LeafTableEntries> bcTable = tables.Get_BC_ItemsList();
 
                                                 EmailAttachments attachObj = new EmailAttachments(this, bcTable);
+                                                attachObj.localDescIdentifier = descItem.subItemIdentifier;
                                                 attachments.Add(attachObj);
                                             }
                                         }
@@ -659,6 +660,7 @@ namespace OutlookRecovery
                                                 SortedDictionary<int, _BC_LeafTableEntries> bcTable = tables.Get_BC_ItemsList();
 
                                                 EmailAttachments attachObj = new EmailAttachments(this, bcTable);
+                                                attachObj.localDescIdentifier = _32_localdescItem.subItemIdentifier;
                                                 attachments.Add(attachObj);
                                             }
                                         }

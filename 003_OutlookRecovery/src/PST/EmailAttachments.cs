@@ -11,6 +11,8 @@ namespace OutlookRecovery.PST
     {
         private SortedDictionary<int, _BC_LeafTableEntries> tableItems;
         private EmailItemsReader emailItem;
+        //The attachment's own sub-node block, where its externally kept values are listed
+        public long localDescIdentifier;
 
         public EmailAttachments(EmailItemsReader emailItem, SortedDictionary<int, _BC_LeafTableEntries> tableItems)
         {
@@ -37,7 +39,7 @@ namespace OutlookRecovery.PST
                         if (PSTReader.PstType == PSTType.SixtyFour)
                         {
                             _64Bit_LocalDescriptorItem item = new _64Bit_LocalDescriptorItem();
-                            if (emailItem.msgObj.PstObj.FindLocalDescriptorItem(entry.itemEntryValue, out item))
+                            if (emailItem.msgObj.PstObj.FindLocalDescriptorItem(entry.itemEntryValue, out item, localDescIdentifier))
                             {
                                 // An offset identifier of 0 is treated as having no data block.
                                 if (item.offsetItemIdentifier != 0)
@@ -50,7 +52,7 @@ namespace OutlookRecovery.PST
                         else if (PSTReader.PstType == PSTType.ThirtyTwo)
                         {
                             _32Bit_LocalDescriptorItem item = new _32Bit_LocalDescriptorItem();
-                            if (emailItem.msgObj.PstObj.FindLocalDescriptorItem(entry.itemEntryValue, out item))
+                            if (emailItem.msgObj.PstObj.FindLocalDescriptorItem(entry.itemEntryValue, out item, localDescIdentifier))
                             {
                                 if (item.offsetItemIdentifier != 0)
                                 {
@@ -89,7 +91,7 @@ namespace OutlookRecovery.PST
                         if (PSTReader.PstType == PSTType.SixtyFour)
                         {
                             _64Bit_LocalDescriptorItem item = new _64Bit_LocalDescriptorItem();
-                            if (emailItem.msgObj.PstObj.FindLocalDescriptorItem(entry.itemEntryValue, out item))
+                            if (emailItem.msgObj.PstObj.FindLocalDescriptorItem(entry.itemEntryValue, out item, localDescIdentifier))
                             {
                                 if (item.offsetItemIdentifier != 0)
                                 {
@@ -101,7 +103,7 @@ namespace OutlookRecovery.PST
                         else if (PSTReader.PstType == PSTType.ThirtyTwo)
                         {
                             _32Bit_LocalDescriptorItem item = new _32Bit_LocalDescriptorItem();
-                            if (emailItem.msgObj.PstObj.FindLocalDescriptorItem(entry.itemEntryValue, out item))
+                            if (emailItem.msgObj.PstObj.FindLocalDescriptorItem(entry.itemEntryValue, out item, localDescIdentifier))
                             {
                                 if (item.offsetItemIdentifier != 0)
                                 {

@@ -142,13 +142,15 @@ namespace OutlookRecovery.PST
                     new LocalDescriptorsReader(pstObj, data, bid);
                 return;
             }
+            //Data may look like a heap-on-node by chance: such a block is kept as data too (the
+            //table readers take the table, the data readers the data)
             EncryptionType encoding;
             if (IsHeapOnNode(data, bid, out encoding))
             {
                 if (!pstObj.PstTableBlocks.ContainsKey(bid))
                     pstObj.PstTableBlocks.Add(bid, new PSTTableBlocks { startOffset = blockStart, dataSize = dataSize, encType = encoding });
             }
-            else if (!pstObj.PstOtherBlocks.ContainsKey(bid))
+            if (!pstObj.PstOtherBlocks.ContainsKey(bid))
                 pstObj.PstOtherBlocks.Add(bid, new PSTOtherBlocks { startOffset = blockStart, dataSize = dataSize });
         }
 

@@ -291,13 +291,16 @@ namespace OutlookRecovery.PST
         /// </summary>
         /// <param name="index">Index of the local descriptor item</param>
         /// <param name="localDescItem">32 bit local descriptor item object to be filled</param>
+        /// <param name="table">the item's own descriptor table (its sub-node block), searched first</param>
         /// <returns>true if Local Descriptor item found</returns>
-        public bool FindLocalDescriptorItem(int index, out _32Bit_LocalDescriptorItem localDescItem)
+        public bool FindLocalDescriptorItem(int index, out _32Bit_LocalDescriptorItem localDescItem, long table = 0)
         {
-            // Descriptor tables are searched in ascending offset order and the first table holding
-            // the index wins. On no match, localDescItem may be left at its default value rather
-            // than the fresh instance.
+            // The item's own table is searched first: sub-node identifiers are local to a node, so
+            // another node's table may hold the same index. Then the other tables in ascending
+            // offset order, where the first table holding the index wins. On no match,
+            // localDescItem may be left at its default value rather than the fresh instance.
             List<long> offsets = new List<long>(pstLocalDescriptors.Keys);
+            if (offsets.Remove(table)) offsets.Insert(0, table);
 
             localDescItem = new _32Bit_LocalDescriptorItem();
 
@@ -325,11 +328,13 @@ namespace OutlookRecovery.PST
         /// </summary>
         /// <param name="index">Index of the local descriptor item</param>
         /// <param name="localDescItem">64 bit local descriptor item object to be filled</param>
+        /// <param name="table">the item's own descriptor table (its sub-node block), searched first</param>
         /// <returns>true if Local Descriptor item found</returns>
-        public bool FindLocalDescriptorItem(int index, out _64Bit_LocalDescriptorItem localDescItem)
+        public bool FindLocalDescriptorItem(int index, out _64Bit_LocalDescriptorItem localDescItem, long table = 0)
         {
             // Same search order and miss behaviour as the 32-bit overload.
             List<long> offsets = new List<long>(pstLocalDescriptors.Keys);
+            if (offsets.Remove(table)) offsets.Insert(0, table);
 
             localDescItem = new _64Bit_LocalDescriptorItem();
 

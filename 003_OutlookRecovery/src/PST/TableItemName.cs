@@ -22,14 +22,14 @@ namespace OutlookRecovery.PST
                     return null;
                 }
                 // Type 0x1F is decoded as UTF-16 little-endian; 0x1E and 0x102 are decoded byte by
-                // byte as ASCII.
+                // byte as ASCII. A string stored with its terminating null loses it.
                 if (valueType == unicode)
                 {
-                    return System.Text.Encoding.Unicode.GetString(array);
+                    return System.Text.Encoding.Unicode.GetString(array).TrimEnd('\0');
                 }
                 else if (valueType == binaryType || valueType == stringType)
                 {
-                    return System.Text.Encoding.ASCII.GetString(array);
+                    return System.Text.Encoding.ASCII.GetString(array).TrimEnd('\0');
                 }
                 else
                 {
