@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Xunit;
 using DraneRo.GUI;
 using OutlookRecovery.GUI;
-using Recovery.Partitions;
 
 namespace Tests
 {
@@ -39,6 +38,14 @@ namespace Tests
             return shown;
         }
 
+        //A click on the partition's row in the list that the window shows at start (the first disk's partitions)
+        static void PickPartition(frmBrowser main, long start)
+        {
+            ListView list = MainWindowTests.Field<ListView>(main, "lvDirectories");
+            System.Drawing.Rectangle row = list.Items.Cast<ListViewItem>().Single(i => i.SubItems[4].Text == start.ToString()).Bounds;
+            MainWindowTests.Call(main, "lvDirectories_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, row.X + 2, row.Y + 2, 0));
+        }
+
         //FAT32 (with a deleted mail, its first letter lost as FAT loses it), NTFS and ext4
         [Theory]
         [InlineData(2048, "xeleted.eml")]
@@ -50,9 +57,7 @@ namespace Tests
             using (frmBrowser main = new frmBrowser())
             {
                 main.Show();
-                main.DiskName = "PHYSICALDRIVE0";
-                main.PartitionName = new Partition("PHYSICALDRIVE0", true, 0, 0).Partitions.Values.Cast<Partition.LogicalDrive>().Single(d => d.StartSector == start).DriveLetter;
-                frmBrowser.read_disk_flag = false;
+                PickPartition(main, start);
                 string[] shown = ScanAndView(main);
                 Assert.Equal(new[] { "sample.dbx", "sample.eml", "sample.pst", "sample.vcf", "sample.wab" }.Concat(new[] { deletedMail }.Where(f => f != null)).OrderBy(f => f),
                     shown.Where(f => !f.StartsWith("Lost")).OrderBy(f => f));
@@ -89,9 +94,7 @@ namespace Tests
             using (frmBrowser main = new frmBrowser())
             {
                 main.Show();
-                main.DiskName = "PHYSICALDRIVE0";
-                main.PartitionName = new Partition("PHYSICALDRIVE0", true, 0, 0).Partitions.Values.Cast<Partition.LogicalDrive>().Single(d => d.StartSector == start).DriveLetter;
-                frmBrowser.read_disk_flag = false;
+                PickPartition(main, start);
                 Assert.Null(ScanAndView(main));
                 Assert.Equal("No files", message);
             }

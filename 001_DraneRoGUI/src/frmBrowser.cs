@@ -258,9 +258,11 @@ namespace DraneRo.GUI
         public void LoadDrives(string physical_disk)
         {
             // An empty or null argument means "use the first default disk". The load handler and
-            // ReloadDrives both rely on this by passing string.Empty.
+            // ReloadDrives both rely on this by passing string.Empty. A partition picked in the
+            // list is on the disk listed.
             if (physical_disk == null || physical_disk == System.String.Empty)
                 physical_disk = Recovery.PhysicalMedia.PhysicalDrive.GetFirstDefaultDisk();
+            DiskName = physical_disk;
 
             try
             {
