@@ -188,6 +188,12 @@ namespace Tests
                     File.WriteAllText(Path.Combine(dir, "readme.txt"), "Sample text on the disk.\n");
                     File.WriteAllText(Path.Combine(dir, "deleted.txt"), "This file was deleted.\n");
                     write(Path.Combine("Mail", "big.bin"), 300000);
+                    //A run of zeros amid the data, which mke2fs -d stores as a hole
+                    using (FileStream big = File.OpenWrite(Path.Combine(dir, "Mail", "big.bin")))
+                    {
+                        big.Position = 100000;
+                        big.Write(new byte[100000], 0, 100000);
+                    }
                     write(Path.Combine("Mail", "long.bin"), 800000);
                     write("a.bin", 20000);
                     write("b.bin", 5000);

@@ -10,6 +10,7 @@ namespace Tests
     public class ScanTests
     {
         static string message;
+        static string[] pstFolders;
 
         //Starts a scan as the main window's Scan command does, and reads the files the viewer then shows
         //(or the message shown instead)
@@ -17,6 +18,7 @@ namespace Tests
         {
             string[] shown = null;
             message = null;
+            pstFolders = null;
             Timer viewerWatch = new Timer { Interval = 200 };
             viewerWatch.Tick += (s, e) =>
             {
@@ -30,6 +32,13 @@ namespace Tests
                 if (viewer == null)
                     return;
                 shown = viewer.lvFiles.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                //The PST found as a file, shown: its folders
+                ListViewItem pst = viewer.lvFiles.Items.Cast<ListViewItem>().FirstOrDefault(i => i.Text == "sample.pst");
+                if (pst != null)
+                {
+                    viewer.ShowFile(pst);
+                    pstFolders = viewer.tvFolders.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+                }
                 viewer.Close();
             };
             viewerWatch.Start();
@@ -61,6 +70,7 @@ namespace Tests
                 string[] shown = ScanAndView(main);
                 Assert.Equal(new[] { "sample.dbx", "sample.eml", "sample.pst", "sample.vcf", "sample.wab" }.Concat(new[] { deletedMail }.Where(f => f != null)).OrderBy(f => f),
                     shown.Where(f => !f.StartsWith("Lost")).OrderBy(f => f));
+                Assert.Equal(new[] { "Inbox  (2 )", "Contacts  (1 )", "Calendar  (1 )", "Tasks  (1 )", "Lost Emails  (1 )" }, pstFolders);
                 //The raw scan of the partition finds the DBX (and the PST where it is stored whole) again, as data
                 Assert.Contains(shown, f => f.StartsWith("Lost") && f.EndsWith(".dbx"));
             }

@@ -235,7 +235,15 @@ namespace DralaNo.Ext
             if (ExtPblock(objExtent) > (long)CombineHiAndLow(ObjExt4SuperBlock.s_blocks_count_hi, ObjExt4SuperBlock.s_blocks_count_lo)) return currentSize;
             if (ExtPblock(objExtent) != 0)
             {
-
+                // The extent's data starts at its file block (ee_block): the blocks before it that
+                // no extent holds are a hole, which reads as zeros.
+                for (long hole = Math.Min((long)objExtent.ee_block * Size, CurrentRecoveryFileSize) - currentSize; hole > 0; hole -= Size)
+                {
+                    int count = (int)Math.Min(hole, Size);
+                    outfile.Write(ZeroArray, 0, count);
+                    currentSize += count;
+                    CurrentFileDataRecover += count;
+                }
                 CopyExt4Block((uint)((Size / 512) * ExtPblock(objExtent)), outfile, objExtent, ref currentSize);
             }
             return currentSize;
