@@ -76,6 +76,23 @@ namespace Tests
             }
         }
 
+        //A partition node of the second disk clicked in the tree, then the first disk's FAT32 row in the list
+        [Fact]
+        public void ScansThePartitionPickedInTheListOnTheListsDisk()
+        {
+            MailTests.ScanDisk();
+            Images.UseDisks(Environment.GetEnvironmentVariable("RECOVERY_DISKS"), Images.Linux);
+            using (frmBrowser main = new frmBrowser())
+            {
+                main.Show();
+                cntrlDrivesTree drives = MainWindowTests.Field<cntrlDrivesTree>(main, "_ObjDT");
+                MainWindowTests.Call(drives, "tvDrives_NodeMouseClick", null, new TreeNodeMouseClickEventArgs(drives.tvDrives.Nodes[0].Nodes[1].Nodes[0], MouseButtons.Left, 1, 0, 0));
+                PickPartition(main, 2048);
+                //The signature stage reads the same partition: the DBX found again as data
+                Assert.Contains(ScanAndView(main), f => f.StartsWith("Lost") && f.EndsWith(".dbx"));
+            }
+        }
+
         [Fact]
         public void ScansAWholeDisk()
         {

@@ -303,7 +303,7 @@ namespace DraneRo.GUI
                     SortedList partition_table = (SortedList)Recovery.Partitions.Partition.MasterPartitionTable[key];
                     Recovery.Partitions.Partition.LogicalDrive _ObjTreeNodeTag;
                     _ObjTreeNodeTag = new Recovery.Partitions.Partition.LogicalDrive();
-                    ListViewGroup physicalDrive = new ListViewGroup(_frm_title);
+                    ListViewGroup physicalDrive = new ListViewGroup(key, _frm_title);
                     lvDirectories.Groups.Add(physicalDrive);
                     long ulSectorSize = Recovery.PhysicalMedia.PhysicalDrive.bytes_per_sector;
 
@@ -844,7 +844,7 @@ namespace DraneRo.GUI
         /// <summary>
         /// A click on an empty area leaves the current selection and command state as they are. A
         /// click on a partition switches back to normal scan mode and records that item's name,
-        /// which is the drive letter, as the partition; a click on a disk (the list shows disks)
+        /// which is the drive letter, as the partition, on the disk its group lists; a click on a disk (the list shows disks)
         /// selects that disk for a whole-disk scan.
         /// </summary>
         private void lvDirectories_MouseClick(object sender, MouseEventArgs e)
@@ -857,7 +857,10 @@ namespace DraneRo.GUI
                 if (read_disk_flag)
                     DiskName = _ObjLvi.Name;
                 else
+                {
+                    DiskName = _ObjLvi.Group.Name;
                     PartitionName = _ObjLvi.Name;
+                }
 
             }
 
