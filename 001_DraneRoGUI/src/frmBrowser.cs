@@ -258,11 +258,9 @@ namespace DraneRo.GUI
         public void LoadDrives(string physical_disk)
         {
             // An empty or null argument means "use the first default disk". The load handler and
-            // ReloadDrives both rely on this by passing string.Empty. A partition picked in the
-            // list is on the disk listed.
+            // ReloadDrives both rely on this by passing string.Empty.
             if (physical_disk == null || physical_disk == System.String.Empty)
                 physical_disk = Recovery.PhysicalMedia.PhysicalDrive.GetFirstDefaultDisk();
-            DiskName = physical_disk;
 
             try
             {
@@ -844,8 +842,8 @@ namespace DraneRo.GUI
         /// <summary>
         /// A click on an empty area leaves the current selection and command state as they are. A
         /// click on a partition switches back to normal scan mode and records that item's name,
-        /// which is the drive letter, as the partition, on the disk its group lists; a click on a disk (the list shows disks)
-        /// selects that disk for a whole-disk scan.
+        /// which is the drive letter, as the partition, on the disk its group lists; a click on a
+        /// disk (the list shows disks) selects that disk for a whole-disk scan.
         /// </summary>
         private void lvDirectories_MouseClick(object sender, MouseEventArgs e)
         {
