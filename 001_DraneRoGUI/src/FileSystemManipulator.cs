@@ -78,13 +78,14 @@ namespace DraneRo.GUI
             }
             catch (Exception)
             {
+                obj_fs = null;
                 if (frmBrowser.IsDebug)
                 {
                 }
             }
             // Returns the field, not a local, so the result depends on how far the try block got.
             // A valid type other than FAT or NTFS gets the plain FileSystem made above. An
-            // exception before the reset below leaves whatever an earlier call stored.
+            // exception leaves it null.
             return obj_fs;
         }
 
