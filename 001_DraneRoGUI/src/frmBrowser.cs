@@ -651,12 +651,8 @@ namespace DraneRo.GUI
             {
                 e.Cancel = false;
 
-                string myProc = Process.GetCurrentProcess().ProcessName;
-
-                // The kill goes to the first process with this name, which is not necessarily this
-                // one if several copies are running.
-                Process[] myProcesses = Process.GetProcessesByName(myProc);
-                myProcesses[0].Kill();
+                // The kill goes to this process only, even if several copies are running.
+                Process.GetCurrentProcess().Kill();
 
             }
         }
