@@ -167,6 +167,7 @@ namespace DraneRo.GUI
 			// elapsed time.
 			this._ProgType = ProgressType.Advance;
 			this.bln_use_vram = false;
+			this.drive = Partition.GetLogicalDrive(DriveName, physicaldrive);
 			if (DriveName == "")
 				DriveName = "NO NAME";
 
@@ -344,7 +345,7 @@ namespace DraneRo.GUI
                 if (this._ProgType == ProgressType.Normal)
                 {
                     // The scan thread is suspended while the user answers the prompt; it resumes
-                    // only if the answer is No.
+                    // on No, and on Yes it is resumed and aborted.
                     thrNormalScan.Suspend();
                     swatch.Stop();
                     tmr_progress.Start();
@@ -357,6 +358,8 @@ namespace DraneRo.GUI
                         btnStop.Text = "Stop Files Scan";
                         lblCurrentSector.Text = "Scan Stopped by user";
                         blnClose = true;
+                        thrNormalScan.Resume();
+                        thrNormalScan.Abort();
                     }
                     else
                     {
@@ -368,8 +371,8 @@ namespace DraneRo.GUI
                 }
                 else if (this._ProgType == ProgressType.NormalFilesScan)
                 {
-                    // Suspends the files-scan thread while the prompt is open; it resumes only if
-                    // the answer is No.
+                    // Suspends the files-scan thread while the prompt is open; it resumes on No,
+                    // and on Yes after the files scan is told to stop.
                     thrNormalFilesScan.Suspend();
                     swatch.Stop();
                     tmr_progress.Start();
@@ -380,6 +383,7 @@ namespace DraneRo.GUI
                     {
                         this.lblCurrentSector.Text = "Files Scan Stopped by user";
                         this.wizard.StopFilesScan();						
+                        thrNormalFilesScan.Resume();
                         // The partial list is handed to the main form's controller before closing,
                         // so the caller gets the files scanned up to the stop.
                         this.frmMain._ObjCntrler._FilesList = wizard.filesList;
