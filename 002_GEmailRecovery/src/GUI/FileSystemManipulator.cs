@@ -119,6 +119,7 @@ namespace GEmailRecovery.GUI
             }
             catch (Exception )
             {
+                obj_fs = null;
                 if (frmBrowser.IsDebug)
                 {
                 }
