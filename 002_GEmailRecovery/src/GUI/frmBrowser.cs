@@ -766,9 +766,7 @@ namespace GEmailRecovery.GUI
             else
             {
                 e.Cancel = false;
-                string current_process = Process.GetCurrentProcess().ProcessName;
-                Process[] processes = Process.GetProcessesByName(current_process);
-                processes[0].Kill();
+                Process.GetCurrentProcess().Kill();
             }
         }
 
