@@ -198,11 +198,10 @@ namespace OutlookRecovery.BinaryReader
                     int bytesread = 0;
                     byte[] t = new byte[len];
                     t = fileReader.ReadBuffer((uint)len, ref bytesread);
-                    // Bounded by data.Length, not len, so a longer array than the returned buffer
-                    // ends in an exception that is swallowed.
-                    for (int i = 0; i < data.Length; ++i)
+                    // Bounded by len and by the returned buffer; characters are stored from offset.
+                    for (int i = 0; i < len && i < t.Length; ++i)
                     {
-                        data[i] = Convert.ToChar(t[i]);
+                        data[offset + i] = Convert.ToChar(t[i]);
                     }
 
                 }
