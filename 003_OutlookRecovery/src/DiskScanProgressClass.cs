@@ -108,8 +108,8 @@ namespace OutlookRecovery
                 // Remaining time is elapsed time per scanned sector multiplied by the sectors
                 // left. For example, 100 s over 1,000 of 5,000 sectors gives 0.1 × 4,000 = 400 s.
                 // timeSpan is refreshed only by GetTimeTaken, so read that first. When
-                // currentSector is 0 the division gives NaN or Infinity.
-                long remTimeSecs = (long)(timeSpan.TotalSeconds / currentSector * (totalSectorsCount - currentSector));
+                // currentSector is 0 no estimate is made and the remaining time is zero.
+                long remTimeSecs = currentSector > 0 ? (long)(timeSpan.TotalSeconds / currentSector * (totalSectorsCount - currentSector)) : 0;
                 remTimeSpan = TimeSpan.FromSeconds(remTimeSecs);
                 // The test looks only at the seconds part, so a whole number of minutes such as
                 // 00:05:00 comes back as an empty string. Hours above 23 are also dropped from the
