@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using System.IO;
 using CDO;
 using ADODB;
@@ -259,12 +260,12 @@ namespace OutlookRecovery.Email
         }
 
         /// <summary>
-        /// Builds a header such as "Date: Tue, 5 Mar 2024 14:07:09\r\n"; TimeOfDay prints as
+        /// Builds a header such as "Date: Tue, 5 Mar 2024 14:07:09 +0100\r\n"; TimeOfDay prints as
         /// hh:mm:ss, and the day is not zero-padded.
         /// </summary>
         public string GetDateValue()
         {
-            string dateValue = "Date: " + this.dateField.ToString("ddd") + ", " +this.dateField.Date.Day + " " + dateField.ToString("MMM") + " " + this.dateField.Year + " " + this.dateField.TimeOfDay + "\r\n";
+            string dateValue = "Date: " + this.dateField.ToString("ddd", CultureInfo.InvariantCulture) + ", " +this.dateField.Date.Day + " " + dateField.ToString("MMM", CultureInfo.InvariantCulture) + " " + this.dateField.Year + " " + this.dateField.TimeOfDay + " " + this.dateField.ToString("zzz", CultureInfo.InvariantCulture).Replace(":", "") + "\r\n";
             return dateValue;
         }
 
