@@ -12,7 +12,7 @@ namespace OutlookRecovery.Email
         public static string GetTextFormat(string text)
         {
             if (!string.IsNullOrEmpty(text))
-                text = text.Replace("\r\n", "<br>");
+                text = System.Net.WebUtility.HtmlEncode(text).Replace("\r\n", "<br>");
 
             return text;
         }
