@@ -303,8 +303,9 @@ namespace OutlookRecovery
         }
 
         /// <summary>
-        /// Shared reader for the plain and RTF bodies. textBody selects a raw ASCII decode with NUL
-        /// characters removed in place of the typed conversion. Returns null when the entry is
+        /// Shared reader for the plain and RTF bodies. textBody removes NUL characters from the
+        /// decoded text; for 32-bit file data it also selects a raw ASCII decode in place of the
+        /// typed conversion. Returns null when the entry is
         /// absent or unreadable.
         /// </summary>
         private string GetEmailBody(int identifier, bool textBody)
@@ -346,9 +347,9 @@ namespace OutlookRecovery
 
                         if (textBody)
                         {
-                            // Bytes are decoded as ASCII, so non-ASCII bytes become '?'. Stripping
-                            // "\0" also removes the zero high bytes of two-byte characters.
-                            string data = Encoding.ASCII.GetString(bcLeaf.tableData);
+                            // Bytes are decoded by the entry's data type, then any "\0" is
+                            // stripped.
+                            string data = TableItemName.GetTableItemName(bcLeaf.tableData, bcLeaf.itemDataType);
                             data = data.Replace("\0", "");
                             return data;
                         }
