@@ -314,6 +314,11 @@ namespace OutlookRecovery.GUI
         {
             try
             {
+                if (_reader != null)
+                {
+                    _reader.Close();
+                    _reader = null;
+                }
                 if (File.Exists(_fileName))
                 {
                     File.Delete(_fileName);
