@@ -147,14 +147,16 @@ namespace OutlookRecovery.GUI
 
             VramRecord vramRecord = new VramRecord();
 
-            // If index is not in the list, vramRecord keeps both lines at 0.
+            // The record gets the line range of the lines written below.
             _vramRecordsList.TryGetValue(index,out vramRecord);
+            vramRecord.StartLine = _lineCount;
             //rewrite the record again
             //write the table blocks
             List<long> blockId = new  List<long>(pstObj.PstTableBlocks.Keys);
             List<string> lineList = new List<string>();
             string headerLine = "T" + Constants.del + blockId.Count;
             lineList.Add(headerLine);
+            _lineCount += blockId.Count + 1;
             for (int i = 0; i < blockId.Count; i++)
             {
                 // Same batch size as _recordCount.
@@ -170,6 +172,7 @@ namespace OutlookRecovery.GUI
             blockId = new List<long>(pstObj.PstOtherBlocks.Keys);
             headerLine = "O" + Constants.del + blockId.Count;
             lineList.Add(headerLine);
+            _lineCount += blockId.Count + 1;
             for (int i = 0; i < blockId.Count; i++)
             {
                 if (lineList.Count > 1000)
@@ -185,6 +188,7 @@ namespace OutlookRecovery.GUI
             blockId = new List<long>(pstObj.PstArrayBlocks.Keys);
             headerLine = "A" + Constants.del + blockId.Count;
             lineList.Add(headerLine);
+            _lineCount += blockId.Count + 1;
             for (int i = 0; i < blockId.Count; i++)
             {
                 if (lineList.Count > 1000)
@@ -196,6 +200,7 @@ namespace OutlookRecovery.GUI
             }
             _writer.WriteLine(string.Join(Environment.NewLine, lineList));
 
+            vramRecord.EndLine = _lineCount;
             _vramRecordsList.Add(_vramRecordsList.Count, vramRecord);
 
             pstObj.PstTableBlocks = null;
