@@ -125,8 +125,15 @@ namespace OutlookRecovery.GUI
             // the detail fields as they were.
             if (lvAppointment.Items.Count > 0)
             {
-                CustomListItem listItem = (CustomListItem)lvAppointment.Items[0];
-                _UpdatePSTAppointmentGUI(listItem._Appointment);
+                try
+                {
+                    CustomListItem listItem = (CustomListItem)lvAppointment.Items[0];
+                    _UpdatePSTAppointmentGUI(listItem._Appointment);
+                }
+                catch (Exception ex)
+                {
+                    Constants.ShowExceptionMessage(ex);
+                }
             }
         }
 
