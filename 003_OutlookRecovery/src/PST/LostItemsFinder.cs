@@ -111,8 +111,8 @@ namespace OutlookRecovery.PST
         // Converts a table block to a _64Bit_OffsetItem structure
         private void ConvertToOffsetItem(PSTTableBlocks tableBlock, ref _64Bit_OffsetItem offsetItem, Int64 identifier)
         {
-            // Same narrowing as the 32-bit overload, even for large files.
-            offsetItem.dataOffset = (int)tableBlock.startOffset;
+            // Keeps the full 64-bit offset; identifier and size are narrowed as in the 32-bit overload.
+            offsetItem.dataOffset = tableBlock.startOffset;
             offsetItem.identifier = (int)identifier;
             offsetItem.size = (Int16)tableBlock.dataSize;
         }
