@@ -126,7 +126,7 @@ namespace OutlookRecovery.PST
         {
             get
             {
-                string BusinessAddressCity = GetStringValue(0x8045);
+                string BusinessAddressCity = GetStringValue(0x8046);
                 return BusinessAddressCity;
             }
         }
