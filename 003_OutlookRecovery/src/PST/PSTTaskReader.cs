@@ -443,7 +443,7 @@ namespace OutlookRecovery.PST
                             if (item.tableData.Length == 8)
                             {
                                 DateTime dTime = StaticPST.GetPSTDateTimeValue(item.tableData);
-                                return dTime.ToString("ddd") + ", " + dTime.Date;
+                                return dTime.ToString("ddd") + ", " + dTime;
                             }
                         }
                     }
