@@ -30,8 +30,8 @@ namespace OutlookRecovery.PST
         /// </summary>
         public CustomTreeNode BuildTree()
             {
-            // When neither descriptor table is loaded, no folder tree is built and _rootNode stays
-            // null, so the ExpandAll call below would throw.
+            // When neither descriptor table is loaded, no folder tree is built and an empty root
+            // node is made below instead.
             if (PstObj._64Bit_DescriptorItems != null || PstObj._32Bit_DescriptorItems != null)
                 {
                 folderIdentifiersList = new List<long>();
@@ -56,6 +56,9 @@ namespace OutlookRecovery.PST
                     Build32BitLostTreeItems(_rootNode);
                     }
                 }
+
+            if (_rootNode == null)
+                _rootNode = new CustomTreeNode("", null, PSTItemType.None);
 
             LostItemsFinder lostItemsFinderObj = new LostItemsFinder();
             lostItemsFinderObj.PSTTableItemCounting(PstObj);
@@ -380,7 +383,7 @@ namespace OutlookRecovery.PST
             {
             List<long> identifiers = new List<long>();
 
-            if (PSTReader.PstType == PSTType.ThirtyTwo)
+            if (PSTReader.PstType == PSTType.ThirtyTwo && PstObj._32Bit_DescriptorItems != null)
                 {
                 // The keys are copied to a list before the loop so that lookups can be done by
                 // index.
@@ -409,7 +412,7 @@ namespace OutlookRecovery.PST
                         }
                     }
                 }
-            else if (PSTReader.PstType == PSTType.SixtyFour)
+            else if (PSTReader.PstType == PSTType.SixtyFour && PstObj._64Bit_DescriptorItems != null)
                 {
                 List<long> keysList = new List<long>(PstObj._64Bit_DescriptorItems.Keys);
 
