@@ -523,8 +523,8 @@ namespace OutlookRecovery.PST
                                     type = item.valuesArrayEntryOffset >> 4;
                                 }
 
-                                int givenPosition = dataStart + outerLoop * itemLength;
-                                item.tableData = arrayObj.ReadBytes(4, givenPosition);
+                                int givenPosition = dataStart + outerLoop * itemLength + item.valuesArrayEntryOffset;
+                                item.tableData = arrayObj.ReadBytes(item.valuesArrayEntrySize, givenPosition);
                                 int FileLength = 0;
                                 if (PSTReader.PstType == PSTType.SixtyFour)
                                 {
@@ -535,7 +535,7 @@ namespace OutlookRecovery.PST
                                     FileLength = _32offsetItem.size;
                                 }
 
-                                if(item.tableData!=null)
+                                if(item.tableData!=null && item.tableData.Length >= 4)
                                     startPoint = BitConverter.ToInt32(item.tableData, 0);
 
                                 if (startPoint > arrayObj.array.Length)
