@@ -5,7 +5,7 @@ using OutlookRecovery;
 namespace OutlookRecovery.PST
 {
     /// <summary>
-    /// Pack = 1 layout with two 500-byte arrays, so the record is 1010 bytes, unlike the 8585 node.
+    /// Pack = 1 layout with a 500-byte array and a 2-byte type indicator, so the record is 512 bytes.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct _32Bit_8686_IndexNode
@@ -19,7 +19,7 @@ namespace OutlookRecovery.PST
         /// <summary>
         /// T5 in case of PST for Outlook 2003
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 500)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
         private byte[] typeIndicator;
 
         /// <summary>
