@@ -190,15 +190,19 @@ namespace OutlookRecovery.RTFConversion
                                                 // Consumes characters through the second double
                                                 // quote after the keyword, blanking each one, so the
                                                 // quoted link target is erased along with it. The
-                                                // loop has no bound check, so a missing closing
-                                                // quote runs off the end of the array.
-                                                for (int i = 0; i < 2; )
+                                                // loop stops at the end of the array, and index is
+                                                // kept on the last character.
+                                                for (int i = 0; i < 2 && index < _rtf.Length; )
                                                 {
                                                     if (_rtf[index] == '"')
                                                     {
                                                         i++;
                                                     }
                                                     _rtf[index++] = '~';
+                                                }
+                                                if (index >= _rtf.Length)
+                                                {
+                                                    index = _rtf.Length - 1;
                                                 }
 
 
