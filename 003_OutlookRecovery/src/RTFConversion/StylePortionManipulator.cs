@@ -40,10 +40,10 @@ namespace OutlookRecovery.RTFConversion
                 // save last style end index
                 _styleEnd = StyleEndIndex(styleEnd_list[styleEnd_list.Count - 1]);
 
-                for (int iterator = 0; iterator < styleStart_list.Count; iterator++)
+                for (int iterator = 0; iterator < styleStart_list.Count && iterator < styleEnd_list.Count; iterator++)
                 {
-                    // This indexes the end list by the start list's count, so it relies on there
-                    // being at least as many "</style" matches as "<style" matches.
+                    // This indexes the end list by the same position as the start list, so only
+                    // positions present in both lists are paired.
                     int styleEndIndex = StyleEndIndex(styleEnd_list[iterator]);
 
 
