@@ -478,11 +478,11 @@ namespace OutlookRecovery.Saving
 
                 pstMailItem.HTMLBody = eml.HTMLBodyField;
 
-                // When there is no HTML body, the plain text is used as HTML with CRLF turned into
+                // When there is no HTML body, the plain text is encoded as HTML with CRLF turned into
                 // <br>, so line breaks survive. A null TextBodyField throws here.
                 if (string.IsNullOrEmpty(eml.HTMLBodyField))
                 {
-                    eml.TextBodyField = eml.TextBodyField.Replace("\r\n", "<br>");
+                    eml.TextBodyField = System.Net.WebUtility.HtmlEncode(eml.TextBodyField).Replace("\r\n", "<br>");
                     pstMailItem.HTMLBody = eml.TextBodyField;
                 }
 
