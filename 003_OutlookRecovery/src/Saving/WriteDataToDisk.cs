@@ -63,22 +63,26 @@ namespace OutlookRecovery.Saving
             }
             catch (NotSupportedException)
             {
-                string filePath = System.IO.Path.GetFullPath(fileName);
-                string FileNameWithExt = System.IO.Path.GetFileName(fileName);
-                // GetFullPath already contains the file name, so this appends "new Record.vcf" to
-                // the full path and retries. The retry recurses with no limit if it fails again.
+                string filePath = fileName.Substring(0, fileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
+                // Saves once more as "new Record.vcf" in the same directory; a second failure is
+                // not retried.
                 fileName = filePath + "new Record" + ".vcf";
-                SaveFile(fileName, data);
+                tw = new StreamWriter(File.Open(fileName, FileMode.Create, FileAccess.ReadWrite));
+                tw.Write(data);
+                tw.Flush();
+                tw.Close();
 
             }
             catch (DirectoryNotFoundException)
             {
-                string filePath = System.IO.Path.GetFullPath(fileName);
-                string FileNameWithExt = System.IO.Path.GetFileName(fileName);
-                // Retries after stripping slashes from the file-name part, appended to the full
-                // path.
-                fileName = filePath + FileNameWithExt.Replace("/", "").Replace("\\", "");
-                SaveFile(fileName, data);
+                string filePath = System.IO.Path.GetDirectoryName(fileName);
+                // Creates the missing directory and saves once more; a second failure is not
+                // retried.
+                Directory.CreateDirectory(filePath);
+                tw = new StreamWriter(File.Open(fileName, FileMode.Create, FileAccess.ReadWrite));
+                tw.Write(data);
+                tw.Flush();
+                tw.Close();
                 
             }
         }
