@@ -521,17 +521,20 @@ namespace OutlookRecovery.Saving_Forms
                typeof(PSTSavingWizard).Assembly);
               
                 string closeText = res_man.GetString("closeButtonText", this._cultureInfo);
-                if (!f)
+                this.BeginInvoke((MethodInvoker)delegate
                 {
-                    btnStart.Enabled = true;
-                    btnStop.Text = closeText;
-                }
-                else
-                { 
-                    animStatus.Visible = false;
-                    btnStop.Text = closeText;
-                    _stopTimer = true;
-                }
+                    if (!f)
+                    {
+                        btnStart.Enabled = true;
+                        btnStop.Text = closeText;
+                    }
+                    else
+                    { 
+                        animStatus.Visible = false;
+                        btnStop.Text = closeText;
+                        _stopTimer = true;
+                    }
+                });
             }
         }
 
