@@ -169,9 +169,16 @@ namespace OutlookRecovery.Saving_Forms
 
                 for (int fileCounter = 0; fileCounter < _selectedFiles.Count; fileCounter++)
                 {
-                    // Load errors are shown inside InitializeFile and not rethrown, so the loop
-                    // still reads a record and counts this file.
-                    InitializeFile(_selectedFiles[fileCounter]);
+                    // Load errors are shown inside InitializeFile and then rethrown, so the loop
+                    // skips this file without reading, saving or counting it.
+                    try
+                    {
+                        InitializeFile(_selectedFiles[fileCounter]);
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
 
                     // The record is read from the controller's state loaded by InitializeFile, so
                     // these two calls must stay in this order.
@@ -185,9 +192,12 @@ namespace OutlookRecovery.Saving_Forms
             }
             // Once every file has been handled, the button switches to Close.
             string btnStopText = resManager.GetString("closeButtonText", _cultureInfo);
-            btnStop.Text = btnStopText;
+            this.Invoke((MethodInvoker)delegate
+            {
+                btnStop.Text = btnStopText;
 
-            animStatus.Visible = false;
+                animStatus.Visible = false;
+            });
 
             _stopTimer = true;
         }
@@ -207,6 +217,7 @@ namespace OutlookRecovery.Saving_Forms
             catch (Exception ex)
             {
                 Constants.ShowExceptionMessage(ex);
+                throw;
             }
         }
 
