@@ -28,6 +28,7 @@ namespace OutlookRecovery.Saving_Forms
         private System.Windows.Forms.Timer tmr_progress;
         private string path;
         private int _filesSavedCounter = 0;
+        private bool _fileLoaded = false;
         private bool _stopTimer = false;
         private Thread thrSaving;
         private CultureInfo _cultureInfo; // variable for multi language
@@ -187,11 +188,15 @@ namespace OutlookRecovery.Saving_Forms
                     // Must run before saveWizard is built, because the record count and the saving
                     // both read _controller._WabObj, which this call reloads.
                     this.InitializeFile(this._selectedFiles[index]);
+                    if (!this._fileLoaded)
+                    {
+                        continue;
+                    }
                     // A new saver is made for each file, so the progress bar restarts at each file
                     // instead of covering the whole list.
                     saveWizard = new SaveOutlookFiles(path, (_controller._WabObj.GetRecordsCount()));
                     saveWizard.WABToVCFSaving(_controller._WabObj);
-                    // Counts the file even when InitializeFile caught an error and showed it.
+                    // Counts only files that InitializeFile loaded without error.
                     this._filesSavedCounter++;
                 }
             }
@@ -201,10 +206,10 @@ namespace OutlookRecovery.Saving_Forms
                 new System.Resources.ResourceManager
                 ("OutlookRecovery.GUI.SavingFormsGlobalResources.resxSavingFormGlobal", typeof(WABSavingWizard).Assembly);
             string btnStopText = currentResxFile.GetString("closeButtonText", _cultureInfo);
-            this.btnStop.Text = btnStopText;
+            this.Invoke((MethodInvoker)delegate { this.btnStop.Text = btnStopText; });
 
 #endregion
-            animStatus.Visible = false;
+            this.Invoke((MethodInvoker)delegate { animStatus.Visible = false; });
             this._stopTimer = true;
         }
 
@@ -274,8 +279,10 @@ namespace OutlookRecovery.Saving_Forms
             {
                 // Handles of the previous file are closed before the next one is opened. Any
                 // failure is shown and swallowed, so the loop goes on with the next file.
+                this._fileLoaded = false;
                 this._controller._CloseFileHandles();
                 this._controller._GetWABItemsFromFile(index);
+                this._fileLoaded = true;
             }
             catch (Exception exp)
             {
