@@ -141,8 +141,11 @@ namespace OutlookRecovery.Saving_Forms
                   typeof(OutlookRecovery.Saving_Forms.WABSavingWizard).Assembly);
             // Putting back the close text makes the next btnStop click close the form.
             string buttonText = resDirManager.GetString("closeButtonText", _cultureInfo);
-            btnStop.Text = buttonText;
-            animStatus.Visible = false;
+            this.Invoke((MethodInvoker)delegate
+            {
+                btnStop.Text = buttonText;
+                animStatus.Visible = false;
+            });
 
             _stopTimer = true;
                    
