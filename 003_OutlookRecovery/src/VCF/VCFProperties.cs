@@ -575,8 +575,18 @@ namespace OutlookRecovery.VCF
                 }
                 if (System.String.IsNullOrEmpty(this.othersNotes) == false)
                 {
-                    vcfData += VCF_PARAMETER_NOTES + VCF_PARAMETER_VALUE_SPLITTER;
-                    vcfData += this.OthersNotes + VCF_PARAMETER_NEW_LINE;
+                    string notes = this.OthersNotes;
+                    if (notes.IndexOf('\r') >= 0 || notes.IndexOf('\n') >= 0)
+                    {
+                        // Line breaks are kept inside the one NOTE line by quoted-printable encoding.
+                        vcfData += VCF_PARAMETER_NOTES + ";ENCODING=QUOTED-PRINTABLE" + VCF_PARAMETER_VALUE_SPLITTER;
+                        vcfData += notes.Replace("=", "=3D").Replace("\r", "=0D").Replace("\n", "=0A") + VCF_PARAMETER_NEW_LINE;
+                    }
+                    else
+                    {
+                        vcfData += VCF_PARAMETER_NOTES + VCF_PARAMETER_VALUE_SPLITTER;
+                        vcfData += this.OthersNotes + VCF_PARAMETER_NEW_LINE;
+                    }
                 }
                 if (System.String.IsNullOrEmpty(this.businessPhone) == false)
                 {
@@ -644,14 +654,13 @@ namespace OutlookRecovery.VCF
                     vcfData += this.HomeAddress + VCF_PARAMETER_SEPARATOR + this.HomeCity + VCF_PARAMETER_SEPARATOR + this.HomeProvince + VCF_PARAMETER_SEPARATOR + this.homeZipCode + VCF_PARAMETER_SEPARATOR + this.HomeCountry + VCF_PARAMETER_NEW_LINE;
                 }
 
-                // The birthday text must be readable as a date, because it is parsed rather than
-                // copied.
-                if (System.String.IsNullOrEmpty(this.PersonaBirthDay) == false)
+                // The birthday text is parsed rather than copied; text not readable as a date
+                // leaves the BDAY line out.
+                // DateTime.TryParse reads the text using the current culture.
+                DateTime dtPBirthDay;
+                if (System.String.IsNullOrEmpty(this.PersonaBirthDay) == false && DateTime.TryParse(this.PersonaBirthDay, out dtPBirthDay))
                 {
                     vcfData += VCF_PARAMETER_BIRTHDAY + VCF_PARAMETER_VALUE_SPLITTER;
-                    // DateTime.Parse reads the text using the current culture. Text it cannot read
-                    // throws, and the catch below then ends the output at this point.
-                    DateTime dtPBirthDay = DateTime.Parse(this.PersonaBirthDay);
                     // The date is written with no separators, and the month and day are padded to
                     // two digits. For example, 7 March 1985 gives "BDAY:19850307". The int Year
                     // joins the strings as text, not as a sum.
