@@ -231,11 +231,12 @@ namespace OutlookRecovery.VCF
                     // An empty birthday value is skipped, leaving the birthday unset.
                     if (splittedText[1] != "")
                     {
-                        // BDAY is read as a bare digit run such as 19800315; the " ####-##-##"
-                        // format turns it into " 1980-03-15", which Convert.ToDateTime then
-                        // parses. A value with dashes or letters makes Convert.ToInt64 throw here,
-                        // and nothing in this branch catches it.
-                        string y = string.Format("{0: ####-##-##}", Convert.ToInt64(splittedText[1]));
+                        // BDAY given as a bare digit run such as 19800315 goes through the
+                        // " ####-##-##" format to become " 1980-03-15", which Convert.ToDateTime
+                        // then parses. Any other value is passed to Convert.ToDateTime as written,
+                        // and nothing in this branch catches a failure there.
+                        long digits;
+                        string y = long.TryParse(splittedText[1], out digits) ? string.Format("{0: ####-##-##}", digits) : splittedText[1];
                         DateTime dateObject = Convert.ToDateTime(y);
                         abPropertiesObj.PersonaBirthDay = dateObject.ToString();
                     }
@@ -282,8 +283,8 @@ namespace OutlookRecovery.VCF
         }
 
         /// <summary>
-        /// Fields are taken in order as last, first, middle and title. More than four fields set
-        /// nothing, and an empty value splits to one empty field, not zero.
+        /// Fields are taken in order as last, first, middle and title. Fields beyond the fourth
+        /// are ignored, and an empty value splits to one empty field, not zero.
         /// </summary>
         private void SetNameValues(string[] list)
         {
@@ -302,7 +303,7 @@ namespace OutlookRecovery.VCF
                 abPropertiesObj.NameFirstName = list[1];
                 abPropertiesObj.NameMiddleName = list[2];
             }
-            else if (list.Length == 4)
+            else if (list.Length >= 4)
             {
                 abPropertiesObj.NameLastName = list[0];
                 abPropertiesObj.NameFirstName = list[1];
