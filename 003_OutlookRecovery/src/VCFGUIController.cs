@@ -180,10 +180,9 @@ namespace OutlookRecovery
                 {
                     // Each address is split on "/" with empty parts dropped, and the second and
                     // third parts become the two columns. For example, "a/b/c" and "a//b/c" both
-                    // give "b" and "c". An address with fewer than three parts throws
-                    // IndexOutOfRangeException.
+                    // give "b" and "c". A column whose part is missing is left empty.
                     tempStr = conferencingAddresses[index].Split(new string[] { @"/" }, StringSplitOptions.RemoveEmptyEntries);
-                    lvNetMeeting.Items.Add(new ListViewItem(new string[] { tempStr[1], tempStr[2] }));
+                    lvNetMeeting.Items.Add(new ListViewItem(new string[] { tempStr.Length > 1 ? tempStr[1] : String.Empty, tempStr.Length > 2 ? tempStr[2] : String.Empty }));
                 }
             }
         }
