@@ -48,6 +48,7 @@ namespace OutlookRecovery.WAB
             }
             catch (Exception ex) 
             {
+                vcfRecords = new List<VCFProperties>();
                 MessageBox.Show(ex.StackTrace);
             }
         }
