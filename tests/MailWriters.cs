@@ -62,7 +62,7 @@ namespace Tests
                 {
                     Text(0x3001001F, contact.DisplayName), Text(0x3A06001F, contact.FirstName), Text(0x3A11001F, contact.LastName),
                     Text(0x3003001F, contact.Emails[0]), Text(0x3A08001F, contact.BusinessPhone), Text(0x3A09001F, contact.HomePhone),
-                    List(0x3A56101F, contact.Emails), Time(0x30080040, contact.Created)
+                    List(0x3A56101F, contact.Emails), Time(0x30070040, contact.Created)
                 };
                 BinaryWriter record = new BinaryWriter(file);
                 record.Write(2);
