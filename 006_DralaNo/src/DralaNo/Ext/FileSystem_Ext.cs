@@ -383,18 +383,18 @@ namespace DralaNo.Ext
 
         protected int GetInode(ulong inode, ref byte[] bufferFolder)
         {
-            // A -1 from InodeToLba becomes uint.MaxValue after the cast, which the next check
-            // catches.
-            _inodeNum = (uint)InodeToLba((uint)inode);
-            if (_inodeNum == uint.MaxValue)
+            // InodeToLba returns -1 for an out-of-range group, which the next check catches.
+            long inodeLba = InodeToLba((uint)inode);
+            _inodeNum = (uint)inodeLba;
+            if (inodeLba == -1)
                 return -1;
 
             // An inode smaller than a sector is read as one whole sector. Get_Index then picks its
             // slot inside that sector.
             if (InodeSize < 512)
-                bufferFolder = objSReader.ReadSector((long)_inodeNum, 1);
+                bufferFolder = objSReader.ReadSector(inodeLba, 1);
             else
-                bufferFolder = objSReader.ReadSector((long)_inodeNum, (uint)(InodeSize / 512));
+                bufferFolder = objSReader.ReadSector(inodeLba, (uint)(InodeSize / 512));
             return Get_Index(inode);
         }
 
