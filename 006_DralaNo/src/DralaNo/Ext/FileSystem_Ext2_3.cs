@@ -96,7 +96,7 @@ namespace DralaNo.Ext
         {
             // Size is the block size in bytes, so the sector count is Size / bytes_per_sector. For
             // example, 4096 / 512 gives 8 sectors per cluster.
-            byte[] currentClusterBytes = objSReader.ReadSector((Int64)clusterNumber, (System.UInt32)((long)Size / Recovery.PhysicalMedia.PhysicalDrive.bytes_per_sector));
+            byte[] currentClusterBytes = objSReader.ReadSector((Int64)clusterNumber * ((long)Size / Recovery.PhysicalMedia.PhysicalDrive.bytes_per_sector), (System.UInt32)((long)Size / Recovery.PhysicalMedia.PhysicalDrive.bytes_per_sector));
 
             return currentClusterBytes;
         }
@@ -318,9 +318,9 @@ namespace DralaNo.Ext
         {
             shouldReturn = false;
             Sindirect sindobj = new Sindirect(secondIndexbuf);
-            // The number 1024 put in sindblock here later limits the triple indirect loop to 1024
-            // entries. For 4 KiB blocks that equals Size / 4, so every entry is visited.
-            sindblock = 1024;
+            // The value Size / 4 put in sindblock here later limits the triple indirect loop to
+            // the pointer count of one block, so every entry is visited.
+            sindblock = (ushort)(Size / 4);
             for (ushort i = 0; i < secondIndexbuf.Length / 4; i++)
             {
                 try
@@ -492,11 +492,14 @@ namespace DralaNo.Ext
             if (intab.BlockPointers[12] != 0)
             {
                 // For 4 KiB blocks, Size / 4 = 1024 pointers per indirect block. The helper then
-                // sets sindblock to 1024 regardless of this value.
+                // sets sindblock to the same value.
                 sindblock = (ushort)(Size / 4);
                 secondIndexbuf = objSReader.ReadSector(Size / 512 * intab.BlockPointers[12], Size / 512);
-                WriteBlockDataExtracted(outfile, ref sindblock, ref secondIndexbuf, out shouldReturn);
-                if (shouldReturn) return;
+                if (secondIndexbuf != null)
+                {
+                    WriteBlockDataExtracted(outfile, ref sindblock, ref secondIndexbuf, out shouldReturn);
+                    if (shouldReturn) return;
+                }
             }
             
             //Doubly Indirect blocks containing array of Singly indirect block pointers i.e.
@@ -525,26 +528,23 @@ namespace DralaNo.Ext
                 // indirect block was seen. In that case this loop does nothing.
                 for (uint k = 0; k < sindblock; k++)
                 {
-                    // A zero triple indirect entry covers (Size/4)^3 blocks, and each is written
-                    // as zeros until the file size is reached. The code then still goes on to read
-                    // the block at address 0.
+                    // A zero triple indirect entry covers (Size/4)^2 blocks, and each is written
+                    // as zeros until the file size is reached. The entry is then skipped.
                     if (triObj.Add[k] == 0)
                     {
                         for (int l = 0; l < (Size / 4); l++)
                         {
                             for (int p = 0; p < (Size / 4); p++)
                             {
-                                for (int q = 0; q < (Size / 4); q++)
+                                _isSparse = true;
+                                CopyExt2Block(0, outfile, ref _fileSize);
+                                if (_isComplete)
                                 {
-                                    _isSparse = true;
-                                    CopyExt2Block(0, outfile, ref _fileSize);
-                                    if (_isComplete)
-                                    {
-                                        return;
-                                    }
+                                    return;
                                 }
                             }
                         }
+                        continue;
                     }
 
                     doublyIndirectbuf = objSReader.ReadSector(Size / 512 * triObj.Add[k], Size / 512);
