@@ -118,7 +118,7 @@ namespace DralaNo.FindPartition
                                             removeLabelFound = true;
                                             break;
                                         }
-                                        if (IsLeaf(TempRootbuf, TempSupperBlock.s_blocksize) == 0)
+                                        if (k + TempSupperBlock.s_blocksize <= Validated_Buffer.Length && IsLeaf(TempRootbuf, TempSupperBlock.s_blocksize) == 0)
                                         {
                                             rootfound = ValidateStartSector(TempSupperBlock, np, p + k / 512, tempRootSector);
                                             if (!rootfound)
