@@ -112,7 +112,6 @@ namespace DralaNo.FindPartition
             DriveSize = driveSize;
             DriveNumber = driveNumber;
             PList = partitionList;
-            PList = new SortedList();
         }
     }
 }
