@@ -535,7 +535,7 @@ namespace DralaNo.JFS
                 }
                 catch (Exception)
                 {
-                    return;
+                    continue;
                 }
             }
         }
@@ -1016,7 +1016,7 @@ namespace DralaNo.JFS
                 if ((byteLength - writtenOffset >= _objJsfSuperblock.bsize) && (fileLength - currentLength) >= _objJsfSuperblock.bsize && (fileLength - currentLength) >= 800 * 512 && writtenOffset + 100 * _objJsfSuperblock.bsize <= byteLength)
                 {
                     long readAddress = (JfsValidator.addressXAD(x) * _objJsfSuperblock.bsize + writtenOffset);
-                    readSector = ReadSector(readAddress / 512, 800);
+                    readSector = ReadSector(readAddress / 512, (uint)(100 * _objJsfSuperblock.bsize / 512));
                     saveFile.Write(readSector, 0, readSector.Length);
                     currentLength += readSector.Length;
                     writtenOffset += readSector.Length;
@@ -1030,7 +1030,7 @@ namespace DralaNo.JFS
                         if ((byteLength - writtenOffset >= _objJsfSuperblock.bsize) && (fileLength - currentLength) >= _objJsfSuperblock.bsize)
                         {
                             long readAddress = (JfsValidator.addressXAD(x) * _objJsfSuperblock.bsize + writtenOffset);
-                            readSector = ReadSector(readAddress / 512, 8);
+                            readSector = ReadSector(readAddress / 512, (uint)(_objJsfSuperblock.bsize / 512));
                             saveFile.Write(readSector, 0, readSector.Length);
                             currentLength += readSector.Length;
                             writtenOffset += readSector.Length;
@@ -1040,7 +1040,7 @@ namespace DralaNo.JFS
                         {
                             int remain = (int)(fileLength - currentLength);
                             long readAddress = (JfsValidator.addressXAD(x) * _objJsfSuperblock.bsize + writtenOffset);
-                            readSector = ReadSector(readAddress / 512, 8);
+                            readSector = ReadSector(readAddress / 512, (uint)(_objJsfSuperblock.bsize / 512));
                             var buf = new byte[remain];
                             Buffer.BlockCopy(readSector, 0, buf, 0, remain);
                             saveFile.Write(buf, 0, buf.Length);
