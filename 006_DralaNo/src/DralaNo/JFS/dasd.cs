@@ -38,8 +38,8 @@ namespace DralaNo.JFS
 
         /// <summary>
         /// Compares every field, with the reserved array compared byte by byte. A
-        /// default-constructed struct has a null rsrvd2, so comparing one fails once the scalar
-        /// fields match.
+        /// default-constructed struct has a null rsrvd2, which equals only another null rsrvd2
+        /// once the scalar fields match.
         /// </summary>
         public static bool operator ==(dasd dasd1, dasd dasd2)
         {
@@ -54,6 +54,8 @@ namespace DralaNo.JFS
                 return false;
             else
             {
+                if (dasd1.rsrvd2 == null || dasd2.rsrvd2 == null)
+                    return dasd1.rsrvd2 == dasd2.rsrvd2;
                 for (int iLoop = 0; iLoop < 3; iLoop++)
                 {
                     if (dasd1.rsrvd2[iLoop] != dasd2.rsrvd2[iLoop])
