@@ -165,8 +165,11 @@ namespace DralaNo.ReiserFS
                             data = data + bl.ToString() + "?";
                         }
 
-                        var dd = (BlockList)tempList[x];
-                        data += dd.ToString();
+                        if (x >= 0)
+                        {
+                            var dd = (BlockList)tempList[x];
+                            data += dd.ToString();
+                        }
                         writer.WriteLine(data);
                     }
 
@@ -327,7 +330,7 @@ namespace DralaNo.ReiserFS
                 cpukey.k_objectid = (uint)file.InodeNumber;
                 cpukey.k_offset = 1;
                 cpukey.k_type = -1;
-                _currentCallBack = CallBack.PerformListDirCallback;
+                _currentCallBack = CallBack.PerformGetFileDirect;
             }
 
             long oldBlkNum = 0;
@@ -605,10 +608,12 @@ namespace DralaNo.ReiserFS
                         }
                         catch (AccessViolationException)
                         {
+                            i += 512;
                             continue;
                         }
                         catch
                         {
+                            i += 512;
                             continue;
                         }
                         crnt_percent = (int)(((float)j / (float)partitonLength) * 100);
