@@ -1137,8 +1137,9 @@ namespace Recovery.FileSystems
 				LogDrive.BiosParam			= BiosParam;
 				Partition.UpdateLogicalDrive(LogDrive , this.ah, this.PhysicalDriveName);
 				this.ConfigureForRecovery();
+				return 0;
 			}
-			return 0;
+			return -1;
 		}
 		private int SetBootParamsFromMirrMFT(long StartSector)
 		{
@@ -1159,10 +1160,11 @@ namespace Recovery.FileSystems
 				BiosParam.blnValid			= true;
 				Partition.UpdateLogicalDrive(LogDrive , this.ah, this.PhysicalDriveName);
 
-				this.GetMFTFileDataRuns((uint)this.MirrMFTSector);
+				this.MFTFileDataRuns		= this.GetMFTFileDataRuns((uint)this.MirrMFTSector);
 				file_size					= this.CalculateSizeFromDataRuns(this.MFTFileDataRuns);
+				return 0;
 			}
-			return 0;
+			return -1;
 		}
 		private int EncryptEntry(long SectorNumber)
 		{
@@ -2566,6 +2568,7 @@ namespace Recovery.FileSystems
 
 						byte[] mftentry					= objSReader.ReadSector(RelativeStartSector, 2);
 						byte[] datarun					= this.GetClusterChain(mftentry, ref FileSize, ref nibbles, false);
+						break;
 					}
 					pb						+= (int)pAttribHeader->RecordLength;
 
