@@ -61,9 +61,14 @@ namespace Recovery.ReadDisk
                 }
             }
 
-            // Receive returns the bytes available at that moment, which may be fewer than the
-            // buffer holds.
-            int bytesReceived = CommSock.Receive(buffer);
+            // Receive is called until the buffer holds the whole reply or the socket is closed.
+            int bytesReceived = 0;
+            while (bytesReceived < NumberOfBytes)
+            {
+                int n = CommSock.Receive(buffer, bytesReceived, (int)NumberOfBytes - bytesReceived, SocketFlags.None);
+                if (n <= 0) break;
+                bytesReceived += n;
+            }
 
             ERROR_STATUS = ErrorType.ReadSuccess;
             ERROR_STATUS = ErrorType.ReadSuccess;
@@ -93,7 +98,13 @@ namespace Recovery.ReadDisk
             CommSock.Send(arrBytes);
 
             // The caller's buffer decides how many bytes are taken from the socket in this call.
-            CommSock.Receive(buffer);
+            int received = 0;
+            while (received < buffer.Length)
+            {
+                int n = CommSock.Receive(buffer, received, buffer.Length - received, SocketFlags.None);
+                if (n <= 0) break;
+                received += n;
+            }
             
             ERROR_STATUS = ErrorType.ReadSuccess;
             return 0;
