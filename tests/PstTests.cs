@@ -58,7 +58,7 @@ namespace Tests
             pst.Node(0x200024, pst.Block(PstWriter.PropertyContext(
                 str("IPM.Note", 0x1A), ended("First mail", 0x37), ended("First mail", 0x70), ended("Alice Sender", 0x0C1A),
                 ended("alice@example.com", 0x65), ended("Bob Receiver", 0x0E04), ended("bob@example.com", 0x76), ended("Carol Copy", 0x0E03),
-                ended("Dave Blind", 0x0E02), PstWriter.Time(0x0E06, Sent), PstWriter.Int(0x0E08, 1234), str("Hello Bob,\r\nthe text body.", 0x1000))),
+                ended("Dave Blind", 0x0E02), PstWriter.Time(0x0E06, Sent), PstWriter.Int(0x0E08, 1234), str("Hello Bob,\r\nthe <text> body." + (unicode ? " Grüße" : ""), 0x1000))),
                 pst.SubNodes(new long[] { 0x671, table }, new long[] { 0x692, pst.Block(new byte[52]), recipients }, new long[] { 0x8025, attachment, data }), 0x8022);
             long html = pst.Block(System.Text.Encoding.ASCII.GetBytes("<html><body><p>HTML body</p></body></html>"));
             long rtf = pst.Block(PstWriter.CompressRtf(Rtf));
@@ -68,7 +68,8 @@ namespace Tests
                 pst.SubNodes(new long[] { 0x803F, html }, new long[] { 0x805F, rtf }), 0x8022);
             pst.Node(0x200064, pst.Block(PstWriter.PropertyContext(
                 str("IPM.Contact", 0x1A), str("Erin Example", 0x3001), str("Erin", 0x3A06), str("Example", 0x3A11),
-                str("erin@example.com", 0x804B), str("+1 555 0100", 0x3A08), str("Example Ltd", 0x3A16))), 0, 0x8042);
+                str("erin@example.com", 0x804B), str("+1 555 0100", 0x3A08), str("Example Ltd", 0x3A16),
+                str("1 Main Street", 0x8045), str("Springfield", 0x8046))), 0, 0x8042);
             pst.Node(0x200084, pst.Block(PstWriter.PropertyContext(
                 str("IPM.Appointment", 0x1A), str("Team meeting", 0x70), str("Room 1", 0x8023), PstWriter.Time(0x60, Sent),
                 PstWriter.Time(0x61, Sent.AddHours(1)), PstWriter.Int(0x8019, 2))), 0, 0x8062);
@@ -134,7 +135,7 @@ namespace Tests
             Assert.Equal("Dave Blind", first.GetBCC());
             Assert.Equal(Sent.ToLocalTime().ToString(), first.GetSentTime());
             Assert.Equal(1234, first.GetEmailSize());
-            Assert.Equal("Hello Bob,<br>the text body.", first.GetTextBody());
+            Assert.Equal("Hello Bob,<br>the &lt;text&gt; body." + (unicode ? " Gr&#252;&#223;e" : ""), first.GetTextBody());
             EmailAttachments attachment = first.GetAttachments().Single();
             Assert.Equal("notes.txt", attachment.GetFileName(0x3707));
             Assert.Equal(AttachmentBytes.Length, attachment.GetAttachmentSize());
@@ -158,6 +159,8 @@ namespace Tests
             Assert.Equal("erin@example.com", contact.Email1Address);
             Assert.Equal("+1 555 0100", contact.BusinessTelephoneNumber);
             Assert.Equal("Example Ltd", contact.CompanyName);
+            Assert.Equal("1 Main Street", contact.BusinessAddressStreet);
+            Assert.Equal("Springfield", contact.BusinessAddressCity);
 
             PSTAppointmentReader appointment = new PSTAppointmentReader(Messages(pst, (CustomTreeNode)root.Nodes[2])[0]);
             Assert.Equal("Team meeting", appointment.GetAppointmentSubject);
@@ -169,6 +172,7 @@ namespace Tests
             PSTTaskReader task = new PSTTaskReader(Messages(pst, (CustomTreeNode)root.Nodes[3])[0]);
             Assert.Equal("Write report", task.TaskSubject);
             Assert.Equal("Completed", task.TaskStatusGUI);
+            Assert.EndsWith(Sent.ToLocalTime().ToString(), task.TaskDueDate);
         }
     }
 }

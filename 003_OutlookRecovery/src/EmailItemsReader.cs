@@ -162,8 +162,8 @@ namespace OutlookRecovery
             try
             {
                 int textBody = 0x1000;
-                // The plain body goes through TextBodyFormatting, so every "\r\n" in it becomes
-                // "<br>". A null body stays null.
+                // The plain body goes through TextBodyFormatting, so it is HTML-encoded and every
+                // "\r\n" in it becomes "<br>". A null body stays null.
                 string body = GetEmailBody(textBody, true);
                 return TextBodyFormatting(body);
             }
@@ -686,7 +686,7 @@ namespace OutlookRecovery
         {
             if (html != null)
             {
-                html = html.Replace("\r\n", "<br>");
+                html = System.Net.WebUtility.HtmlEncode(html).Replace("\r\n", "<br>");
             }
             return html;
         }
