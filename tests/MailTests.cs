@@ -134,6 +134,23 @@ namespace Tests
             Assert.Equal("Frank Other", written.NameDisplayName);
             Assert.Equal(new[] { "frank@example.com ( Default Email ) " }, written.NameEmail);
         }
+
+        [Fact]
+        public void ReadsAndWritesCardsOfOtherForms()
+        {
+            //A name of five parts and a dashed birthday, as vCard 3.0 writes them
+            VCFProperties card = ReadVcf(Encoding.UTF8.GetBytes("BEGIN:VCARD\r\nVERSION:3.0\r\nN:Doe;John;Q;Dr.;Jr.\r\nBDAY:1980-03-15\r\nEND:VCARD\r\n"));
+            Assert.Equal(new[] { "Doe", "John", "Q", "Dr." }, new[] { card.NameLastName, card.NameFirstName, card.NameMiddleName, card.NameTitleName });
+            Assert.Equal(new DateTime(1980, 3, 15).ToString(), card.PersonaBirthDay);
+
+            //Notes of two lines stay in the NOTE line; a birthday that is no date is left out, and the card still ends
+            card.OthersNotes = "line 1\r\nline 2";
+            card.PersonaBirthDay = "soon";
+            string data = card.CreateVCFFileData();
+            Assert.Contains("\r\nNOTE;ENCODING=QUOTED-PRINTABLE:line 1=0D=0Aline 2\r\n", data);
+            Assert.DoesNotContain("BDAY", data);
+            Assert.EndsWith("END:VCARD", data);
+        }
         /// <summary>
         /// The sample disk, with the PST and the DBX also written past its partitions, where no file
         /// owns them; the disk's partitions each hold them as files too.
