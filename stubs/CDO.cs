@@ -77,13 +77,13 @@ namespace CDO
             set { Rebuild(mime.TextBody, value, mime.Attachments); }
         }
 
-        /// <summary>The time of the Date header as the message gives it.</summary>
+        /// <summary>The time of the Date header, in this machine's local time.</summary>
         public DateTime SentOn
         {
-            get { return mime.Headers.Contains(HeaderId.Date) ? mime.Date.DateTime : DateTime.MinValue; }
+            get { return mime.Headers.Contains(HeaderId.Date) ? mime.Date.LocalDateTime : DateTime.MinValue; }
         }
 
-        /// <summary>The time the last server that received the message put in its Received header.</summary>
+        /// <summary>The time the last server that received the message put in its Received header, in this machine's local time.</summary>
         public DateTime ReceivedTime
         {
             get
@@ -91,7 +91,7 @@ namespace CDO
                 string received = mime.Headers[HeaderId.Received];
                 DateTimeOffset date;
                 if (received != null && DateUtils.TryParse(received.Substring(received.LastIndexOf(';') + 1), out date))
-                    return date.DateTime;
+                    return date.LocalDateTime;
                 return DateTime.MinValue;
             }
         }

@@ -64,7 +64,7 @@ namespace Tests
             Assert.Equal("\"Carol Copy\" <carol@example.com>", mail.CCField);
             Assert.Equal("\"Dave Blind\" <dave@example.com>", mail.BCCField);
             Assert.Equal("Sample mail", mail.SubjectField);
-            Assert.Equal(new DateTime(2024, 3, 5, 10, 30, 0), mail.SentTimeField);
+            Assert.Equal(new DateTimeOffset(2024, 3, 5, 10, 30, 0, TimeSpan.Zero).LocalDateTime, mail.SentTimeField);
             Assert.Equal("Hello Bob,\nthe text body.", mail.TextBodyField.Replace("\r\n", "\n").TrimEnd());
             Assert.Equal("<html><body><p>Hello Bob, the HTML body.</p></body></html>", mail.HTMLBodyField.TrimEnd());
             Assert.Equal(1, mail.AttachmentsCount());
