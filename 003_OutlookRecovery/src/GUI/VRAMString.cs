@@ -10,7 +10,7 @@ namespace OutlookRecovery.GUI
     /// Spills the block maps of a PSTReader to a temporary text file, one record per SaveRecord
     /// call, and keeps each record's line range so the maps can be dropped from memory.
     /// </summary>
-    public class VRAMString1
+    public class VRAMString
     {
         static string _fileName = null;
         /// <summary>
