@@ -162,10 +162,10 @@ namespace OutlookRecovery
             try
             {
                 int textBody = 0x1000;
-                // The plain body goes through TextBodyFormatting, so it is HTML-encoded and every
+                // The plain body goes through EmailTextBodyParser, so it is HTML-encoded and every
                 // "\r\n" in it becomes "<br>". A null body stays null.
                 string body = GetEmailBody(textBody, true);
-                return TextBodyFormatting(body);
+                return Email.EmailTextBodyParser.GetTextFormat(body);
             }
             catch (Exception exp)
             {
@@ -680,15 +680,6 @@ namespace OutlookRecovery
                 Constants.ShowExceptionMessage(exp);
             }
             return null;
-        }
-
-        private string TextBodyFormatting(string html)
-        {
-            if (html != null)
-            {
-                html = System.Net.WebUtility.HtmlEncode(html).Replace("\r\n", "<br>");
-            }
-            return html;
         }
 
         /// <summary>
