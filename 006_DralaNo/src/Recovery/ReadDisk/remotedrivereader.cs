@@ -61,14 +61,7 @@ namespace Recovery.ReadDisk
                 }
             }
 
-            // Receive is called until the buffer holds the whole reply or the socket is closed.
-            int bytesReceived = 0;
-            while (bytesReceived < NumberOfBytes)
-            {
-                int n = CommSock.Receive(buffer, bytesReceived, (int)NumberOfBytes - bytesReceived, SocketFlags.None);
-                if (n <= 0) break;
-                bytesReceived += n;
-            }
+            ReceiveAll(buffer);
 
             ERROR_STATUS = ErrorType.ReadSuccess;
             ERROR_STATUS = ErrorType.ReadSuccess;
@@ -98,6 +91,17 @@ namespace Recovery.ReadDisk
             CommSock.Send(arrBytes);
 
             // The caller's buffer decides how many bytes are taken from the socket in this call.
+            ReceiveAll(buffer);
+            
+            ERROR_STATUS = ErrorType.ReadSuccess;
+            return 0;
+        }
+
+        /// <summary>
+        /// Receive is called until the buffer holds the whole reply or the socket is closed.
+        /// </summary>
+        private void ReceiveAll(byte[] buffer)
+        {
             int received = 0;
             while (received < buffer.Length)
             {
@@ -105,9 +109,6 @@ namespace Recovery.ReadDisk
                 if (n <= 0) break;
                 received += n;
             }
-            
-            ERROR_STATUS = ErrorType.ReadSuccess;
-            return 0;
         }
 
     }
