@@ -65,6 +65,7 @@ namespace Tests
 
                 //A partition fills the detail pane; one picked in the list is selected for its scan
                 Call(drives, "tvDrives_NodeMouseClick", null, new TreeNodeMouseClickEventArgs(computer.Nodes[0].Nodes[1], MouseButtons.Left, 1, 0, 0));
+                Assert.Equal(computer.Nodes[0].Nodes[1].Name, Field<Label>(drives, "lblDriveName").Text);
                 Assert.Equal("SAMPLENTFS", Field<Label>(drives, "lblVolumeLabel").Text);
                 Assert.Equal("NTFS", Field<Label>(drives, "lblFsystem").Text);
                 Assert.Equal("8 MB", Field<Label>(drives, "lblTotalSpace").Text);

@@ -478,12 +478,12 @@ namespace DraneRo.GUI
             {
                 // Takes the single character just before the first colon. For example, "Data (D:)
                 // [NTFS, 10 GB]" gives "D". Text with no colon, or a colon at position 0, falls
-                // back to "C:".
+                // back to the selected partition's own name (its drive letter, or PARTnnn:).
                 ltrDrive = DriveText.Substring(idx - 1, 1);
             }
             else
             {
-                ltrDrive = "C:";
+                ltrDrive = selected_part_name;
             }
 
             bool RaiseError = false;
