@@ -109,6 +109,50 @@ namespace Tests
                 Assert.Equal(4, shown.Count(f => f.EndsWith(".dbx")));
             }
         }
+        //Stop, answered Yes, in the file-system stage of a large NTFS volume ends that stage's thread
+        [Fact]
+        public void StopEndsTheFileSystemScan()
+        {
+            Images.Run("set -e; cd '" + Images.Dir + "'; rm -f big.img; truncate -s 4G big.img; printf 'label: dos\\n2048,,7\\n' | sfdisk -q big.img; " +
+                "truncate -s $(((8388608 - 2048) * 512)) p; mkntfs -q -F -f -p 2048 -H 255 -S 63 p >/dev/null 2>&1; dd if=p of=big.img bs=1M seek=1 conv=notrunc,sparse status=none; rm p");
+            Images.UseDisks(System.IO.Path.Combine(Images.Dir, "big.img"));
+            System.Threading.Thread scan = null;
+            using (frmBrowser main = new frmBrowser())
+            {
+                main.Show();
+                PickPartition(main, 2048);
+                Timer watch = new Timer { Interval = 200 };
+                watch.Tick += (s, e) =>
+                {
+                    //Yes to the question, and the message that follows closed
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                    Button yes = box == null ? null : box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes");
+                    if (yes != null)
+                        yes.PerformClick();
+                    else if (box != null)
+                        box.Close();
+                    Form progress = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "frmScannProgress" && f.Visible);
+                    if (progress != null && scan == null)
+                    {
+                        scan = MainWindowTests.Field<System.Threading.Thread>(progress, "thrNormalScan");
+                        //Clicked once this tick is over, as the button is
+                        progress.BeginInvoke((MethodInvoker)(() => MainWindowTests.Call(progress, "cmdStop_Click", null, EventArgs.Empty)));
+                    }
+                };
+                watch.Start();
+                MainWindowTests.Call(main, "StartEmailFindScan");
+                watch.Stop();
+            }
+            //The window's thread goes on, as in the program, while the stage's thread ends (aborted, or
+            //where Mono misses the abort, at the end of its scan)
+            for (int i = 0; i < 600 && scan.IsAlive; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.False(scan.IsAlive, scan.ThreadState.ToString());
+        }
+
         //ext2, ext3, JFS and ReiserFS volumes that hold no mail files
         [Theory]
         [InlineData(2048)]

@@ -868,10 +868,10 @@ namespace DraneRo.GUI
 			{
                 if (frmBrowser.IsDebug) { }
 				// On any failure the dialog is allowed to close, so the user is not left with a
-				// form that cannot be dismissed.
+				// form that cannot be dismissed; the next tick, on the window's own thread,
+				// closes it.
 				bln_canceled = true;
 				blnClose = true;
-				Close();
 			}
 		}
 		private void cmdStop_Click(object sender, System.EventArgs e)

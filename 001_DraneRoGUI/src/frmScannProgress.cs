@@ -1166,9 +1166,12 @@ namespace DraneRo.GUI
                         lblCurrentSector.Text = buttonText;
 
                         // Stopping the file-system stage closes the form directly. No extraction
-                        // or signature stage follows it.
+                        // or signature stage follows it: the engine has no stop of its own, so its
+                        // thread is let go and aborted.
                         bln_canceled = true;
                         this.blnClose = true;
+                        thrNormalScan.Resume();
+                        thrNormalScan.Abort();
                     }
                     else
                     {
@@ -1176,7 +1179,6 @@ namespace DraneRo.GUI
                         swatch.Start();
                         tmr_progress.Start();
 
-                        thrNormalScan.Resume();
                     }
                 }
                 else if (_ProgType == ProgressType.NormalFilesScan)
@@ -1358,10 +1360,9 @@ namespace DraneRo.GUI
                 if (frmBrowser.IsDebug)
                 {
                 }
-                // On any failure the flag is set first, so the FormClosing handler lets Close go
-                // through.
+                // On any failure the flag is set, so the FormClosing handler lets the next tick,
+                // on the window's own thread, close the form.
                 blnClose = true;
-                Close();
             }
         }
 
@@ -1384,7 +1385,7 @@ namespace DraneRo.GUI
                 if (bln_raw_scan && ScanMode == str1) lblStaticScanMode.Text += str2;
 
                 // A status of 0 is the only result that continues to tree building and extraction.
-                // Any other value leaves the form open in the NormalFinished state.
+                // Any other value ends the scan as cancelled, and the next tick closes the form.
                 int status = obj_fs.ScanDrive(lblStatus, lblFolders, lblFiles, lblCurrentSector, lblBadSectors, tbNormalScanProg, lblTitle, progNormalScan);
 
                 _ScanFinishedType = ScanFinishedType.NormalFinished;
@@ -1395,15 +1396,20 @@ namespace DraneRo.GUI
                     // On the window's own thread: it sets the controls
                     this.Invoke((MethodInvoker)this.ExtractDataFromNormalScanFiles);
                 }
+                else
+                {
+                    bln_canceled = true;
+                    blnClose = true;
+                }
             }
             catch (Exception)
             {
                 if (frmBrowser.IsDebug)
                 {
                 }
+                // The next tick, on the window's own thread, closes the form.
                 bln_canceled = true;
                 blnClose = true;
-                Close();
             }
         }
 
