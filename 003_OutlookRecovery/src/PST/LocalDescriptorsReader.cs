@@ -38,6 +38,10 @@ namespace OutlookRecovery.PST
                     if (addNewList)
                         if (!pstObj.pstLocalDescriptors.ContainsKey(offsetItemIdentifier))
                             pstObj.pstLocalDescriptors.Add(offsetItemIdentifier, pstLocalDescObj);
+                    // Items that could not be merged join the set registered for this offset
+                    foreach (KeyValuePair<int, _32Bit_LocalDescriptorItem> pair in pstLocalDescObj._32_LocalDescriptors)
+                        if (!pstObj.pstLocalDescriptors[offsetItemIdentifier]._32_LocalDescriptors.ContainsKey(pair.Key))
+                            pstObj.pstLocalDescriptors[offsetItemIdentifier]._32_LocalDescriptors.Add(pair.Key, pair.Value);
                 }
                 else if (PSTReader.PstType == PSTType.SixtyFour)
                 {
@@ -48,6 +52,10 @@ namespace OutlookRecovery.PST
                     if (addNewList)
                         if (!pstObj.pstLocalDescriptors.ContainsKey(offsetItemIdentifier))
                             pstObj.pstLocalDescriptors.Add(offsetItemIdentifier, pstLocalDescObj);
+                    // Items that could not be merged join the set registered for this offset
+                    foreach (KeyValuePair<long, _64Bit_LocalDescriptorItem> pair in pstLocalDescObj._64_LocalDescriptors)
+                        if (!pstObj.pstLocalDescriptors[offsetItemIdentifier]._64_LocalDescriptors.ContainsKey(pair.Key))
+                            pstObj.pstLocalDescriptors[offsetItemIdentifier]._64_LocalDescriptors.Add(pair.Key, pair.Value);
                 }
             }
             catch (Exception ex)
