@@ -42,8 +42,7 @@ namespace OutlookRecovery.Saving
         /// <summary>
         /// Opens the store under the name RenameFile returns. If AddStore throws, it imports the
         /// registry file "Outlook" from the startup folder silently, waits for regedit to exit,
-        /// then tries once more. Any failure here is swallowed, so the instance may have no store
-        /// attached.
+        /// then tries once more. A failure of Outlook or of that second try reaches the caller.
         /// </summary>
         public PSTDBXToPSTSaving(string fileName)
         {
@@ -81,7 +80,7 @@ namespace OutlookRecovery.Saving
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
