@@ -150,10 +150,10 @@ namespace OutlookRecovery.Saving
                 folderStore.CreateStream(0, 0, out msgStream, out revisionNumber);
 
                 int sizeWritten;
-                byte[] data = System.Text.Encoding.ASCII.GetBytes(emailString);
-                // The length is the character count plus one, to cover a trailing terminator. It
-                // equals the byte count only because ASCII gives one byte per character.
-                msgStream.Write(data, emailString.Length + 1, out sizeWritten);
+                // One byte a character through code page 1252, as Constants turns bytes into
+                // strings, so 8-bit text is written back as it was read.
+                byte[] data = System.Text.Encoding.GetEncoding(1252).GetBytes(emailString);
+                msgStream.Write(data, data.Length, out sizeWritten);
                 folderStore.CommitStream(0, 0, 0, msgStream, revisionNumber, null);
 
                 Constants.ReleaseComObject(msgStream);
