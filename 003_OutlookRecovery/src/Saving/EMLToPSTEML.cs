@@ -91,8 +91,8 @@ namespace OutlookRecovery.Saving
 
                 string emailBody = pstEmail.GetHTMLBody();
 
-                // Body fallback order is HTML, then RTF, then plain text. Whichever is chosen is
-                // stored in HTMLBodyField.
+                // Body fallback order is HTML, then RTF made HTML, then plain text. Whichever is
+                // chosen is stored in HTMLBodyField.
                 if (!string.IsNullOrEmpty(emailBody))
                 {
                     emailReader.HTMLBodyField = emailBody;
@@ -101,7 +101,8 @@ namespace OutlookRecovery.Saving
                 if (string.IsNullOrEmpty(emailBody))
                 {
                     emailBody = pstEmail.GetRTFBody();
-                    emailReader.HTMLBodyField = emailBody;
+                    if (!string.IsNullOrEmpty(emailBody))
+                        emailReader.HTMLBodyField = new RTFConversion.SmartRTFToHTML(System.Text.Encoding.GetEncoding(1252).GetBytes(emailBody)).htmlBody;
                 }
 
                 if (string.IsNullOrEmpty(emailBody))
