@@ -885,6 +885,7 @@ namespace Recovery.Partitions
             {
                 try
                 {
+                    drive.Encrypted = 0;
                     drive.DriveLetter = info.Name.Substring(0, 2);
                     drive.StartSector = 0;
                     try
