@@ -34,6 +34,19 @@ namespace Tests
             to = File.ReadAllBytes(copy);
             Assert.Equal(from.Length, to.Length);
             Assert.Equal(from.Skip(0x1BC), to.Skip(0x1BC));
+
+            //A destination that takes no write (on a read-only mount) fails the clone
+            string readOnly = Path.Combine(Images.Dir, "ro");
+            Images.Run("set -e; mkdir -p '" + readOnly + "'; mount -t tmpfs tmpfs '" + readOnly + "'; cp '" + copy + "' '" + readOnly + "'; mount -o remount,ro '" + readOnly + "'");
+            try
+            {
+                Images.UseDisks(source, Path.Combine(readOnly, "clone.img"));
+                Assert.Equal(-1, new DriveClonner("PHYSICALDRIVE0", "PHYSICALDRIVE1", new Label()).CloneDisk(new Label(), new TextBox(), new ProgressBar(), false, 0, new ListBox()));
+            }
+            finally
+            {
+                Images.Run("umount '" + readOnly + "'");
+            }
         }
     }
 }

@@ -89,7 +89,8 @@ namespace Recovery.DriveImage
 
         /// <summary>
         /// Copies sectors from StartSector up to the drive size. Returns 1 when a demo clone is
-        /// refused, -1 when the user stops at a bad sector, and 0 otherwise.
+        /// refused, -1 when the user stops at a bad sector or the destination cannot be written,
+        /// and 0 otherwise.
         /// </summary>
         public int CloneDisk(Label lblTotalSectors, 
                              TextBox CurrentSectors, 
@@ -139,8 +140,8 @@ namespace Recovery.DriveImage
                 {
                     int v = CloneBadSectorArea(i, lbBadSectors);
                     
-                    // -1 means the user cancelled. Otherwise the chunk is finished and the loop
-                    // moves on by a full buffer.
+                    // -1 means the user cancelled or a write failed. Otherwise the chunk is
+                    // finished and the loop moves on by a full buffer.
                     if (v == -1)
                         return -1;
                     else
@@ -149,6 +150,8 @@ namespace Recovery.DriveImage
                 else
                 {
                     int r = objWriter.WriteSector(i, Read);
+                    if (r != 0)
+                        return -1;
 
                     // The progress bar is only updated when i - 1 is a multiple of BufferSize*512.
                     // For example, with a start of 1 this happens at i = 1 and again at i =
@@ -201,7 +204,8 @@ namespace Recovery.DriveImage
 
         /// <summary>
         /// Copies one buffer's worth of sectors one at a time and asks the user at each unreadable
-        /// sector. Returns -1 if the user answers No, or otherwise the number of bad sectors.
+        /// sector. Returns -1 if the user answers No or a sector cannot be written, or otherwise
+        /// the number of bad sectors.
         /// </summary>
         private int CloneBadSectorArea(long StartSector,ListBox lbBadSectors)
         {
@@ -227,6 +231,8 @@ namespace Recovery.DriveImage
                 }
 
                 int a = objWriter.WriteSector(StartSector, Sector);
+                if (a != 0)
+                    return -1;
                 StartSector++;
             }
             
