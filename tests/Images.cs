@@ -197,7 +197,8 @@ namespace Tests
                     write(Path.Combine("Mail", "long.bin"), 800000);
                     write("a.bin", 20000);
                     write("b.bin", 5000);
-                    write("frag.bin", 60000);
+                    //Whole clusters, in each of the volumes
+                    write("frag.bin", 61440);
                     StringBuilder text = new StringBuilder();
                     for (int i = 0; i < 3000; i++)
                         text.Append("Line " + i + " of a text that compresses well.\n");

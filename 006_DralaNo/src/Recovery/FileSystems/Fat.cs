@@ -296,7 +296,7 @@ namespace Recovery.FileSystems
                         blnLastEntry = true;
                         break;
                     }
-                    FileEntry entry = GetFileEntry(pbuffer + offset);
+                    FileEntry entry = GetFileEntry(pbuffer + offset, pbuffer);
                     if (entry.Name == "")
                         continue;
                     entry.ParentId = FoundAt;
@@ -329,7 +329,7 @@ namespace Recovery.FileSystems
         /// Reads the 32-byte directory entry at pbuffer, with its long name when one stands
         /// before it. Dot entries, long-name parts and the volume label give an empty Name.
         /// </summary>
-        unsafe protected FileEntry GetFileEntry(byte* pbuffer)
+        unsafe protected FileEntry GetFileEntry(byte* pbuffer, byte* bufferStart)
         {
             FileEntry entry = new FileEntry();
             entry.Name = "";
@@ -340,7 +340,7 @@ namespace Recovery.FileSystems
 
             entry.Deleted = flag == 0xE5;
             bool Complete = false;
-            string name = GetLongName(pbuffer, ref Complete);
+            string name = GetLongName(pbuffer, bufferStart, ref Complete);
             if (name == "")
             {
                 //8.3 name, with the lower-case flags of byte 12
@@ -542,7 +542,7 @@ namespace Recovery.FileSystems
                             return tdir;
                         }
 
-                        fDirectory = GetFileEntry(pbuffer);
+                        fDirectory = GetFileEntry(pbuffer, pbuffer - offset);
 
                         attrib = fDirectory.Attribute;
 
@@ -594,7 +594,8 @@ namespace Recovery.FileSystems
                     end++;
                     offset = offset + 32;
 
-                    if (attrib == 0) break;
+                    // A first name byte of 0 ends the directory; a plain file may have no attribute
+                    if (*(pbuffer - 32) == 0) break;
 
                     flags = attrib;
 
@@ -785,8 +786,9 @@ namespace Recovery.FileSystems
 
                 do
                 {
-                    ShortFileEntry fDirectory = GetDirectoryEntryName(pbyte);
-                    flags = fDirectory.Attribute;
+                    ShortFileEntry fDirectory = GetDirectoryEntryName(pbyte, pbufPtr);
+                    // A first name byte of 0 ends the directory; a plain file may have no attribute
+                    flags = *pbyte;
                     if (fDirectory.Name != "")
                     {
                         directories.Add(fDirectory);
@@ -834,8 +836,9 @@ namespace Recovery.FileSystems
 
                     do
                     {
-                        FileEntry fFile = GetFileEntry(pbyte);
-                        flags = fFile.Attribute;
+                        FileEntry fFile = GetFileEntry(pbyte, pbufPtr);
+                        // A first name byte of 0 ends the directory; a plain file may have no attribute
+                        flags = *pbyte;
                         if (fFile.Name != "")
                         {
                             MyFileNames.Add(fFile);
@@ -889,9 +892,10 @@ namespace Recovery.FileSystems
 
                     do
                     {
-                        ShortFileEntry fDirectory = GetDirectoryEntryName(pbyte);
+                        ShortFileEntry fDirectory = GetDirectoryEntryName(pbyte, pbufPtr);
 
-                        flags = fDirectory.Attribute;
+                        // A first name byte of 0 ends the directory; a plain file may have no attribute
+                        flags = *pbyte;
 
 
                         if (fDirectory.Deleted)
@@ -995,8 +999,9 @@ namespace Recovery.FileSystems
 
                     do
                     {
-                        FatDirectoryEntry fDirectory = GetDirectoryEntry(pbyte);
-                        flags = fDirectory.Attribute;
+                        FatDirectoryEntry fDirectory = GetDirectoryEntry(pbyte, pbufPtr);
+                        // A first name byte of 0 ends the directory; a plain file may have no attribute
+                        flags = *pbyte;
 
                         if (fDirectory.Name != "")
                         {
@@ -1043,8 +1048,9 @@ namespace Recovery.FileSystems
 
                 do
                 {
-                    FatDirectoryEntry fDirectory = GetDirectoryEntry(pbyte);
-                    flags = fDirectory.Attribute;
+                    FatDirectoryEntry fDirectory = GetDirectoryEntry(pbyte, pbufPtr);
+                    // A first name byte of 0 ends the directory; a plain file may have no attribute
+                    flags = *pbyte;
 
                     if (StartCluster == 0x02)
                         fDirectory.ParentId = 0;
@@ -1121,7 +1127,7 @@ namespace Recovery.FileSystems
         /// </summary>
         /// <param name="pbuffer">Cluster number</param>
         /// <returns>Directory name</returns>
-        unsafe protected ShortFileEntry GetDirectoryEntryName(byte* pbuffer)
+        unsafe protected ShortFileEntry GetDirectoryEntryName(byte* pbuffer, byte* bufferStart)
         {
             byte[] lpFileName = new byte[8];
 
@@ -1164,7 +1170,7 @@ namespace Recovery.FileSystems
 
                 if (attribute == 0x10 || attribute == 0x20)
                 {
-                    string tName = GetLongName(pbuffer, ref Complete);
+                    string tName = GetLongName(pbuffer, bufferStart, ref Complete);
 
                     if (tName != "")
                         FileEntry.Name = tName;
@@ -1294,7 +1300,7 @@ namespace Recovery.FileSystems
         /// </summary>
         /// <param name="pbuffer"></param>
         /// <returns></returns>
-        unsafe protected FatDirectoryEntry GetDirectoryEntry(byte* pbuffer)
+        unsafe protected FatDirectoryEntry GetDirectoryEntry(byte* pbuffer, byte* bufferStart)
         {
             byte[] lpFileName = new byte[8];
 
@@ -1337,7 +1343,7 @@ namespace Recovery.FileSystems
 
                 if (attribute == 0x10)
                 {
-                    string tName = GetLongName(pbuffer, ref Complete);
+                    string tName = GetLongName(pbuffer, bufferStart, ref Complete);
 
                     if (tName != "")
                         FileEntry.Name = tName;
@@ -1391,8 +1397,9 @@ namespace Recovery.FileSystems
         /// and returns as a string
         /// </summary>
         /// <param name="pbuffer">Buffer - containing directory entry</param>
+        /// <param name="bufferStart">Start of that buffer</param>
         /// <returns>String</returns>
-        unsafe protected string GetLongName(byte* pbuffer, ref bool blnCompleteName)
+        unsafe protected string GetLongName(byte* pbuffer, byte* bufferStart, ref bool blnCompleteName)
         {
             byte flags = 0;
             char ch;
@@ -1401,6 +1408,8 @@ namespace Recovery.FileSystems
 
             do
             {
+                // The parts of the long name stand before the entry, in the same buffer
+                if (pbuffer < bufferStart) break;
                 if ((*pbuffer & 0x40) == 0x40)
                     blnCompleteName = true;
 
@@ -1606,7 +1615,8 @@ namespace Recovery.FileSystems
         {
             uint StartCluster = (uint)SCluster;
             int totalClusters = (int)(FileLength / (ulong)BytesPerSector) / (int)BiosParam.intSectorPerCluster; //To determine whether file stored contigous or not
-            totalClusters += 1;
+            if (FileLength % ((ulong)BytesPerSector * BiosParam.intSectorPerCluster) != 0)
+                totalClusters += 1;
 
             try
             {
