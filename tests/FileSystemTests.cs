@@ -160,7 +160,7 @@ namespace Tests
             Assert.Equal("Folder", tree["Mail"].Extension);
             Assert.Equal("Folder", tree["lost+found"].Extension);
             Assert.Equal(new[] { "a.bin", "b.bin", "frag.bin", "readme.txt", "text.txt" }, tree.Keys.Where(k => !k.Contains("/") && k.Contains(".")).OrderBy(k => k));
-            Assert.Equal(800000UL, tree["Mail/long.bin"].Length);
+            Assert.Equal(723000UL, tree["Mail/long.bin"].Length);
             Assert.Equal(Sample("readme.txt"), Restore(fs, tree["readme.txt"]));
             Assert.Equal(Sample("Mail/long.bin"), Restore(fs, tree["Mail/long.bin"]));
 

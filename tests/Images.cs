@@ -194,7 +194,8 @@ namespace Tests
                         big.Position = 100000;
                         big.Write(new byte[100000], 0, 100000);
                     }
-                    write(Path.Combine("Mail", "long.bin"), 800000);
+                    //707 blocks of ext4's 1 KiB: its one extent is copied in steps of 100 blocks
+                    write(Path.Combine("Mail", "long.bin"), 723000);
                     write("a.bin", 20000);
                     write("b.bin", 5000);
                     //Whole clusters, in each of the volumes

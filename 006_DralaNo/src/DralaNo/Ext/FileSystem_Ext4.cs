@@ -244,7 +244,7 @@ namespace DralaNo.Ext
                     currentSize += count;
                     CurrentFileDataRecover += count;
                 }
-                CopyExt4Block((uint)((Size / 512) * ExtPblock(objExtent)), outfile, objExtent, ref currentSize);
+                CopyExt4Block((Size / 512) * ExtPblock(objExtent), outfile, objExtent, ref currentSize);
             }
             return currentSize;
 
@@ -262,7 +262,7 @@ namespace DralaNo.Ext
                 for (int i = 0; i < 4; i++)
                 {
                     ulong j = IdxPblock(dtree.TreeData.Leaf[i]);
-                    byte[] buffer = objSReader.ReadSector((long)(uint)((Size / 512) * j), Size / 512);
+                    byte[] buffer = objSReader.ReadSector((long)((Size / 512) * j), Size / 512);
                     ext4_dtree _dtree = new ext4_dtree(buffer);
 
                     if (_dtree.Header.eh_magic == 0xF30A)
@@ -354,7 +354,7 @@ namespace DralaNo.Ext
         {
             return ((long)hiValue << 32) | lowValue;
         }
-        private void CopyExt4Block (uint blockAddress, Stream saveFile, ext4_extent extent,ref long currentLength)
+        private void CopyExt4Block (long blockAddress, Stream saveFile, ext4_extent extent,ref long currentLength)
         {
             long z = 0;
             int blockCount = extent.ee_len;
@@ -371,7 +371,8 @@ namespace DralaNo.Ext
                         currentLength = currentLength + inodeBuffer.Length;
                         z = z + inodeBuffer.Length;
                         CurrentFileDataRecover += inodeBuffer.Length;
-                        counter = counter + 100;
+                        // The hundredth block is counted by the loop itself
+                        counter = counter + 99;
                     }
                     else
                     {
