@@ -578,18 +578,18 @@ namespace Recovery.FileSystems
 							}
 							if(cnt_total % 1000 == 0 || cnt_indxs % 500 == 0)
 							{
-								this.lblFolders.Text					= cnt_files.ToString() + " Folders";
-								this.lblFiles.Text						= cnt_dirs.ToString() + " Files";
-								this.lblStatus.Text						= "MFTs (" + cnt_total.ToString() + ") " + "INDEXES (" + cnt_indxs.ToString() + ")";
+								OnGuiThread(this.lblFolders, () => this.lblFolders.Text	= cnt_files.ToString() + " Folders");
+								OnGuiThread(this.lblFiles, () => this.lblFiles.Text		= cnt_dirs.ToString() + " Files");
+								OnGuiThread(this.lblStatus, () => this.lblStatus.Text	= "MFTs (" + cnt_total.ToString() + ") " + "INDEXES (" + cnt_indxs.ToString() + ")");
 							}
 						}
 						catch
 						{}
 					}
 					int percent												= (int)( (float)((float)StartSector/(float)max_sector) * 100);
-					this.pbStatus.Value										= percent > 100 ? 100 : percent ;
-					this.lblPercent.Text									= percent.ToString() + "%";
-					this.lblCurrentSector.Text								= StartSector.ToString();
+					OnGuiThread(this.pbStatus, () => this.pbStatus.Value	= percent > 100 ? 100 : percent);
+					OnGuiThread(this.lblPercent, () => this.lblPercent.Text	= percent.ToString() + "%");
+					OnGuiThread(this.lblCurrentSector, () => this.lblCurrentSector.Text = StartSector.ToString());
 				}
 			}while(StartSector < max_sector);
 
@@ -648,7 +648,7 @@ namespace Recovery.FileSystems
 							if(header == "INDX")
 							{
 								cnt_index_entries++;
-								lblStatus.Text	= "INDEX Entry ->" + cnt_index_entries;
+								OnGuiThread(lblStatus, () => lblStatus.Text = "INDEX Entry ->" + cnt_index_entries);
 								
 								IndexHeader* pheader = (IndexHeader *)pb;
 								uint BufferSize = (uint)((*pheader).USNsize - 1);
