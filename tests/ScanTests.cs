@@ -109,14 +109,18 @@ namespace Tests
                 Assert.Equal(4, shown.Count(f => f.EndsWith(".dbx")));
             }
         }
-        //Stop, answered Yes, in the file-system stage of a large NTFS volume ends that stage's thread
-        [Fact]
-        public void StopEndsTheFileSystemScan()
+        //Stop in the file-system stage of a large NTFS volume: Yes ends that stage's thread, No lets it
+        //go on to the end of its scan
+        [Theory]
+        [InlineData("Yes")]
+        [InlineData("No")]
+        public void StopEndsTheFileSystemScan(string answer)
         {
             Images.Run("set -e; cd '" + Images.Dir + "'; rm -f big.img; truncate -s 4G big.img; printf 'label: dos\\n2048,,7\\n' | sfdisk -q big.img; " +
                 "truncate -s $(((8388608 - 2048) * 512)) p; mkntfs -q -F -f -p 2048 -H 255 -S 63 p >/dev/null 2>&1; dd if=p of=big.img bs=1M seek=1 conv=notrunc,sparse status=none; rm p");
             Images.UseDisks(System.IO.Path.Combine(Images.Dir, "big.img"));
             System.Threading.Thread scan = null;
+            DateTime deadline = DateTime.Now.AddMinutes(2);
             using (frmBrowser main = new frmBrowser())
             {
                 main.Show();
@@ -124,14 +128,17 @@ namespace Tests
                 Timer watch = new Timer { Interval = 200 };
                 watch.Tick += (s, e) =>
                 {
-                    //Yes to the question, and the message that follows closed
+                    //The answer to the question, and the messages that follow closed
                     Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
-                    Button yes = box == null ? null : box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes");
-                    if (yes != null)
-                        yes.PerformClick();
+                    Button reply = box == null ? null : box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == answer);
+                    if (reply != null)
+                        reply.PerformClick();
                     else if (box != null)
                         box.Close();
                     Form progress = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "frmScannProgress" && f.Visible);
+                    //A stage's thread that never comes back holds the dialog open: past the deadline it may close
+                    if (progress != null && DateTime.Now > deadline)
+                        progress.GetType().GetField("blnClose", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(progress, true);
                     if (progress != null && scan == null)
                     {
                         scan = MainWindowTests.Field<System.Threading.Thread>(progress, "thrNormalScan");

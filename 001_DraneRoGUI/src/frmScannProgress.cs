@@ -1179,6 +1179,7 @@ namespace DraneRo.GUI
                         swatch.Start();
                         tmr_progress.Start();
 
+                        thrNormalScan.Resume();
                     }
                 }
                 else if (_ProgType == ProgressType.NormalFilesScan)
