@@ -61,12 +61,13 @@ namespace Tests
             return new RawFileReader(fs, entry).ReadNextBlock(ref err);
         }
 
-        /// <summary>The file's bytes from its clusters (GetFileClustersList, GetClusterData); it must be fragmented.</summary>
+        /// <summary>The file's bytes from its clusters (GetFileClustersList, GetClusterData); it must be fragmented, in as many fragments as its list of them holds.</summary>
         static byte[] FromClusters(FileSystem fs, FileSystem.FileEntry entry)
         {
             int fragments = 0;
             ArrayList clusters = fs.GetFileClustersList(entry.StartSector, entry.FileId, ref fragments, 0);
             Assert.True(fragments > 1);
+            Assert.Equal(fragments, fs.GetFileClustersList(entry.StartSector, entry.FileId, ref fragments, 1).Count);
             List<byte> data = new List<byte>();
             foreach (uint cluster in clusters)
                 data.AddRange(fs.GetClusterData(cluster));

@@ -124,7 +124,9 @@ namespace Tests
                         "printf 'label: dos\n2048,69632,c\n71680,32768,6\n104448,8192,1\n112640,32768,7\n' | sfdisk -q fs.img; " +
                         "fat() { truncate -s $(($3*512)) p; mkfs.fat $1 -n $4 -h $2 p >/dev/null; " +
                         "mcopy -i p '" + files + "/readme.txt' '" + files + "/Mail' ::/; mcopy -i p '" + files + "/a.bin' ::/a.bin; " +
-                        "mcopy -i p '" + files + "/b.bin' ::/b.bin; mdel -i p ::/a.bin; mcopy -i p '" + files + "/frag.bin' ::/frag.bin; " +
+                        "mcopy -i p '" + files + "/b.bin' ::/b.bin; mdel -i p ::/a.bin; " +
+                        // FAT32's hint of the next free cluster (FSInfo) is cleared, so that frag.bin takes a.bin's hole there too
+                        "[ $4 != FAT32VOL ] || printf '\\377\\377\\377\\377' | dd of=p bs=1 seek=1004 conv=notrunc status=none; mcopy -i p '" + files + "/frag.bin' ::/frag.bin; " +
                         "mcopy -i p '" + files + "/deleted.txt' ::/deleted.txt; mdel -i p ::/deleted.txt; " +
                         "dd if=p of=fs.img bs=512 seek=$2 conv=notrunc status=none; rm p; }; " +
                         "fat '-F 32 -s 1' 2048 69632 FAT32VOL; fat '-F 16' 71680 32768 FAT16VOL; fat '-F 12' 104448 8192 FAT12VOL; " +

@@ -1515,16 +1515,11 @@ namespace Recovery.FileSystems
 
                 totcluster += 1;
 
-                if (((uint)_fatchain[i - 1] + 1 != (uint)_fatchain[i]) || lastCluster)
+                if ((uint)_fatchain[i - 1] + 1 != (uint)_fatchain[i])
                 {
                     FragmentCount++;
 
                     objData.LogicalClusterNumber = startcluster;
-
-                    if (lastCluster)
-                    {
-                        totcluster += 1;
-                    }
                     objData.ClusterCount = totcluster;
 
 
@@ -1532,6 +1527,13 @@ namespace Recovery.FileSystems
                     totcluster = 0;
                     startcluster = Convert.ToInt32((uint)_fatchain[i]);
 
+                }
+                //The last cluster ends the fragment that it stands in
+                if (lastCluster)
+                {
+                    objData.LogicalClusterNumber = startcluster;
+                    objData.ClusterCount = totcluster + 1;
+                    objFilefragments.Add(objData);
                 }
             }
 
