@@ -121,7 +121,7 @@ namespace DralaNo.Ext
                     if (indexValue != -1) continue;
                     ScannedBlock.Add(ExtPblock(dtree[i]), ExtPblock(dtree[i]));
                 }
-                for (int k = 0; k < dtree[i].ee_len; k++)
+                for (int k = 0; k < Ext4ExtGetActualLen(dtree[i]); k++)
                 {
                     byte[] b = objSReader.ReadSector((Size / 512) * (ExtPblock(dtree[i]) + k), Size / 512);
 
@@ -357,7 +357,7 @@ namespace DralaNo.Ext
         private void CopyExt4Block (long blockAddress, Stream saveFile, ext4_extent extent,ref long currentLength)
         {
             long z = 0;
-            int blockCount = extent.ee_len;
+            int blockCount = Ext4ExtGetActualLen(extent);
             if (CurrentRecoveryFileSize <= currentLength) return;
 
             try
