@@ -37,9 +37,9 @@ namespace OutlookRecovery.Saving
         /// </summary>
         public uint mpPriority;
 
-        public DateTime mpRecievedTime;
+        public System.Runtime.InteropServices.ComTypes.FILETIME mpRecievedTime;
 
-        public DateTime mpSentTime;
+        public System.Runtime.InteropServices.ComTypes.FILETIME mpSentTime;
 
         public string mpSubject;
 
