@@ -175,6 +175,20 @@ namespace Tests
                 ((FileSystem_Ext2_3)fs).CopyFolder(tree["Mail"].FileId, Path.Combine(saved, "Mail"));
                 Assert.Equal(Sample("Mail/long.bin"), File.ReadAllBytes(Path.Combine(saved, "Mail", "long.bin")));
                 Assert.Equal(Sample("Mail/big.bin"), File.ReadAllBytes(Path.Combine(saved, "Mail", "big.bin")));
+
+                //A restore onto a full disk fails
+                string full = Path.Combine(Images.Dir, "full");
+                Images.Run("mkdir -p '" + full + "'; mount -t tmpfs -o size=16k tmpfs '" + full + "'; head -c 16k /dev/zero > '" + full + "/filler' || true");
+                try
+                {
+                    FileStream stream = new FileStream(Path.Combine(full, "readme.txt"), FileMode.Create);
+                    ProgressBar pbar = new ProgressBar();
+                    Assert.Equal(-1, fs.RestoreFile(0, tree["readme.txt"].FileId, tree["readme.txt"].Length, "", ref stream, ref pbar, true));
+                }
+                finally
+                {
+                    Images.Run("umount -l '" + full + "'");
+                }
             }
         }
 

@@ -635,6 +635,9 @@ namespace DralaNo.Ext
             }
             catch
             {
+                // A failed write ends the copy, and RestoreFile then gives -1
+                _isComplete = true;
+                CurrentFileDataRecover = -1;
             }
         }
     }
