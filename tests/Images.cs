@@ -163,7 +163,9 @@ namespace Tests
                         "mk() { truncate -s $(($3*512)) p; $1 p >/dev/null 2>&1; dd if=p of=linux.img bs=512 seek=$2 conv=notrunc status=none; rm p; }; " +
                         "ext() { truncate -s $(($3*512)) p; mke2fs -q -F -t $1 -L $4 -d '" + files + "' p; " +
                         // on ext4, part of big.bin's hole is preallocated: an uninitialized extent, which reads as zeros
-                        "[ $1 != ext4 ] || debugfs -w -R 'fallocate Mail/big.bin 100 150' p >/dev/null 2>&1; " +
+                        // whatever its blocks hold
+                        "[ $1 != ext4 ] || { debugfs -w -R 'fallocate Mail/big.bin 100 150' p >/dev/null 2>&1; " +
+                        "dd if=/dev/urandom of=p bs=1024 seek=$(debugfs -R 'bmap Mail/big.bin 100' p 2>/dev/null | cut -d' ' -f1) count=51 conv=notrunc status=none; }; " +
                         "debugfs -w -R 'rm deleted.txt' p >/dev/null 2>&1; dd if=p of=linux.img bs=512 seek=$2 conv=notrunc status=none; rm p; }; " +
                         "ext ext2 2048 32768 LINUXEXT2; ext ext3 34816 32768 LINUXEXT3; ext ext4 67584 32768 LINUXEXT4; " +
                         "mk 'mkfs.jfs -q -L LINUXJFS' 102400 38912; mk 'mkreiserfs -q -f -l LINUXREISER' 143360 79872");

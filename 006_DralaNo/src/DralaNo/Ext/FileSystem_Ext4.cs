@@ -233,7 +233,8 @@ namespace DralaNo.Ext
         private long CopyBlock(ext4_extent objExtent, Stream outfile, long currentSize)
         {
             if (ExtPblock(objExtent) > (long)CombineHiAndLow(ObjExt4SuperBlock.s_blocks_count_hi, ObjExt4SuperBlock.s_blocks_count_lo)) return currentSize;
-            if (ExtPblock(objExtent) != 0)
+            // An uninitialized (preallocated) extent holds no data yet: like a hole, it reads as zeros
+            if (ExtPblock(objExtent) != 0 && objExtent.ee_len <= ExtInitMaxLen)
             {
                 // The extent's data starts at its file block (ee_block): the blocks before it that
                 // no extent holds are a hole, which reads as zeros.
