@@ -68,6 +68,7 @@ namespace Tests
                 main.Show();
                 PickPartition(main, start);
                 string[] shown = ScanAndView(main);
+                Assert.True(shown != null, "The viewer did not open; the message shown: " + message);
                 Assert.Equal(new[] { "sample.dbx", "sample.eml", "sample.pst", "sample.vcf", "sample.wab" }.Concat(new[] { deletedMail }.Where(f => f != null)).OrderBy(f => f),
                     shown.Where(f => !f.StartsWith("Lost")).OrderBy(f => f));
                 Assert.Equal(new[] { "Inbox  (2 )", "Contacts  (1 )", "Calendar  (1 )", "Tasks  (1 )", "Lost Emails  (1 )" }, pstFolders);
